@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using UnityEngine;
+
+public static class Encryption {
+	public static string AES_Key = "AES_KEY_PLACEHOLDER";
+	public static string AES_Key2 = "AES_KEY2_PLACEHOLDER";
+	public static string AES_IV = "AES_IV_PLACEHOLDER";
+
+	public static string password_encrypt(string password)
+	{
+		return AES_encrypt(password, AES_Key);
+	}
+	public static string login_encrypt(string user)
+	{
+		var data = user + "|||" + ZPlayerPrefs.GetString("passwordHash");
+		var encrypted = AES_encrypt(data, AES_Key2);
+		return encrypted.Replace("+", "_p_");
+	}
+	public static string market_encrypt(string data) {
+		var encrypted = AES_encrypt (data, AES_Key2);
+		return encrypted.Replace("+", "_p_");
+	}
+	public static string userStream_encrypt(string data) {
+		var encrypted = AES_encrypt (data, "USER_STREAM_KEY_PLACEHOLDER", "USER_STREAM_IV_PLACEHOLDER");
+		return encrypted.Replace("+", "_p_");
+	}
+
+
+	public static string AES_encrypt(string Input, string key, string iv = "")
+	{
+		if (iv == string.Empty)
+		{
+			iv = AES_IV;
+		}
+		var aes = new RijndaelManaged();
+		aes.KeySize = 256;
+		aes.BlockSize = 256;
+		aes.Padding = PaddingMode.PKCS7;
+
+		aes.Key = Convert.FromBase64String (key);
+		aes.IV = Convert.FromBase64String(iv);
+
+		var encrypt = aes.CreateEncryptor (aes.Key, aes.IV);
+		byte[] xBuff = null;
+		using (var ms = new MemoryStream ()) {
+			using (var cs = new CryptoStream (ms, encrypt, CryptoStreamMode.Write)) {
+				byte[] xXml = Encoding.UTF8.GetBytes (Input);
+				cs.Write (xXml, 0, xXml.Length);
+			}
+			xBuff = ms.ToArray ();
+		}
+		string Output = Convert.ToBase64String (xBuff);
+		return(Output);
+	}
+}
