@@ -74,6 +74,18 @@ public class Debugger : MonoBehaviour
 
     }
 
+    // Logged through Unity, so HandleLog records and reports them like any other error.
+    public static void LogError(string error)
+    {
+        Debug.LogError(error);
+    }
+
+    public static void LogError(Exception exception, bool showToUser)
+    {
+        Debug.LogError(exception);
+        if (showToUser) Master.LogError(exception.Message);
+    }
+
     
     void OnEnable()
     {

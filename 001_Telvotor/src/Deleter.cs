@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.Collections.Generic;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 
 public class Deleter : MonoBehaviour {
 

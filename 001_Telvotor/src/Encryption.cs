@@ -5,9 +5,9 @@ using System.Text;
 using UnityEngine;
 
 public static class Encryption {
-	public static string AES_Key = "AES_KEY_PLACEHOLDER";
-	public static string AES_Key2 = "AES_KEY2_PLACEHOLDER";
-	public static string AES_IV = "AES_IV_PLACEHOLDER";
+	public static string AES_Key = "3DUxLVaUe6OtmlMAd5D678+afsoQ5P6FT8XKGsc4IOI=";
+	public static string AES_Key2 = "kfPs0MhBhDkWcnbF1hS4+e/8xxYwLSOMr9N4mk7j6nQ=";
+	public static string AES_IV = "NaPDU7FEfIcsOcIRd1TJ1dxcPuvT/aTn6rJHpoAAp0U=";
 
 	public static string password_encrypt(string password)
 	{
@@ -24,7 +24,7 @@ public static class Encryption {
 		return encrypted.Replace("+", "_p_");
 	}
 	public static string userStream_encrypt(string data) {
-		var encrypted = AES_encrypt (data, "USER_STREAM_KEY_PLACEHOLDER", "USER_STREAM_IV_PLACEHOLDER");
+		var encrypted = AES_encrypt (data, "W3q5aQxaQEUismWfLXjB34ZkyTESF77fhFhdVqBe6O4=", "uMQW0VKi+sdB5EQ/4EFH7VAB+wESvGX45yGWFb2AAX8=");
 		return encrypted.Replace("+", "_p_");
 	}
 

@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using Hellmade.Sound;
  
 ///<summary>
 ///Súčasť herného režimu, mozog všetkých ostatných súčastí ako pohyb kamery reakcie na vstup, generovanie rýb..

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ReefLifeGoals;          
 
 /// <summary>
 /// Empty component that adds no behaviour to its object.

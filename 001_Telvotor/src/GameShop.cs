@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GameAnalyticsSDK;
-using GameResources;
+using static GameResources;
 using UnityEngine;
 using static MasterData;
 using static Player;
@@ -19,7 +19,7 @@ public class GameShop : Shop
     /// <summary>
     /// Raised through OnShopEvent once a purchase or speed-up has been applied.
     /// </summary>
-    public enum ShopEvents { GrowthSpeededUp, BreedSpeedUp, ReefExpand, BuyFishLocally, ReefHealthRestore, FishFeeded }
+    public enum ShopEvents { GrowthSpeededUp, BreedSpeedUp, ReefExpand, BuyFishLocally, ReefHealthRestore, FishFeeded, ReefLevelUp }
 
 
     /// <summary>
@@ -71,7 +71,7 @@ public class GameShop : Shop
         // species' currency, then the server request is sent.
         Action callBackBeforePayment = () =>
         {
-            if (Master.data.gameData.animals[speciesId].shop.currency == Currency.Heart)
+            if (Master.data.gameData.animals[speciesId].shop.currency == GameMaster.GameCurrencies.hearts)
                 UIMasterGamePlay.instance.particles.GenerateParticle(UIMasterGamePlay.instance.particles.heartsParticle, -Master.data.gameData.animals[speciesId].shop.price, UIMessageBox.instance.rectTransform.position);
             else
                 UIMasterGamePlay.instance.particles.GenerateParticle(UIMasterGamePlay.instance.particles.pearlsParticle, -Master.data.gameData.animals[speciesId].shop.price, UIMessageBox.instance.rectTransform.position);

@@ -1,4 +1,3 @@
-using GetSocialSdk;
 using UnityEngine;
 
 /// <summary>

@@ -136,7 +136,7 @@ public class InputData : MonoBehaviour {
 	float outputAngleY;
 	float calibratedAngleY;
 	float intialAngleY;
-	public void CalibrateGyroRotation(float angleY){
+	public void CalibrateGyroRotation(float angleY = 0f){
 		if(gyroRotaion==null)
 		{
 			gyroRotaion= new GameObject().transform;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Stores;
 
 /// <summary>
 /// UI master for the main menu scene. It exposes itself through the static instance.

@@ -1,5 +1,4 @@
 using UnityEngine.UI;
-using UnityEngine.Video;
 using UnityEngine;
 
 using UnityEngine.SceneManagement;

@@ -304,7 +304,7 @@ public class Notifications
             Master.runLink = (DeepLink)JsonUtility.FromJson(linkData, typeof(DeepLink));
 
 
-            if (GameMaster.gameplay.state == GameItem.State.None)
+            if (GameMaster.gameplay.state == GamePlay.GameStates.playing)
             {
                 GameMaster.gameplay.GoToDeepLink(Master.runLink);
             }

@@ -3,10 +3,8 @@ using System.Collections;
 
 using System.Linq;
 using System;
-using CI.QuickSave;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using RusticFlash.DeepLinking.Scripts;
 using System.Security.Cryptography;
 
 [Serializable]

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using GameAnalyticsSDK;
-using GameResources;
+using static GameResources;
 using UnityEngine;
 
 /// <summary>

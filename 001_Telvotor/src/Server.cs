@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 using System;
 using System.IO;
 using UnityEngine.UI;
@@ -10,10 +9,8 @@ using System.IO.Compression;
 using GameAnalyticsSDK;
 
 #if UNITY_IOS
-using UnityEngine.iOS;
 #endif
 #if UNITY_ANALYTICS_ON
-using UnityEngine.Analytics;
 #endif
 #if UNITY_PURCHASING_ON
 using UnityEngine.Purchasing;
@@ -22,7 +19,6 @@ using UnityEngine.Purchasing;
 using UnityEngine.Advertisements;
 #endif
 #if UNITY_CLOUDoBUILD_ON
-using UnityEngine.CloudBuild;
 #endif
 
 public class Server : MonoBehaviour {

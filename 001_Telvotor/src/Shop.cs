@@ -1,6 +1,6 @@
 using System;
 using GameAnalyticsSDK;
-using GameResources;
+using static GameResources;
 using UnityEngine;
 using static MasterData;
 using static Player;

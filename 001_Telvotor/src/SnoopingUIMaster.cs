@@ -1,7 +1,4 @@
 using UnityEngine;
-using Stores;
-using PlayFab;
-using PlayFab.ClientModels;
 using TMPro;
 
 public class SnoopingUIMaster : UIMaster

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Effects;
 
 public class UIAdultMenu : MonoBehaviour
 {

@@ -12,7 +12,7 @@ public class UIAppPurchaseCell : MonoBehaviour
 	public int id;
 	public string product_id;
 	
-	public void Initialize(MasterData.IAPsControlePannel.IAPurchase about)
+	public void Initialize(IAPurchase about)
 	{
 		// A null offer flags the cell as an ad reward. The lines below still read fields from it,
 		// so callers must pass a non-null offer.
@@ -31,7 +31,7 @@ public class UIAppPurchaseCell : MonoBehaviour
 		product_id = about.product_id;
 	}
 	
-	public void Refresh(MasterData.IAPsControlePannel.IAPurchase about)
+	public void Refresh(IAPurchase about)
 	{
 		// Same as Initialize. isAdColony is never set back to false, so once a cell is flagged it
 		// stays an ad cell.

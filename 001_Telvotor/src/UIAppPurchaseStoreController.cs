@@ -1,10 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.Purchasing;
-using GameResources;
+using static GameResources;
 using System;
 using UnityEngine.UI;
-using AudioType = GameResources.AudioType;
 
 public class UIAppPurchaseStoreController : UIViewController
 {

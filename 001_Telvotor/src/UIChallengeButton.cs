@@ -13,7 +13,7 @@ public class UIChallengeButton : MonoBehaviour
 
 	public TextMeshProUGUI rewardText;
 	
-	public void SetGoalData(MasterData.GoalJSON.Goal goal, bool achived)
+	public void SetGoalData(Goal goal, bool achived)
 	{
 		if(goal != null)
 		{
@@ -50,7 +50,7 @@ public class UIChallengeButton : MonoBehaviour
 					rewardText.text += string.Format(" <sprite=0><color=#ff0000>{0}</color> ",goal.reward_hearts);
 				}
 
-				if (goal.type == MasterData.GoalJSON.Goal.GoalType.Autonomous)
+				if (goal.type == Goal.Type.click)
 				{
                     // If progress() throws, the button is disabled and the error logged instead of
                     // the exception escaping SetGoalData.

@@ -237,7 +237,7 @@ public class UIChallengesController : UIViewController
         Goal goal = Master.data.gameData.GoalByID(id);
         switch (goal.type)
         {
-            case Goal.Type.collect:
+            case Goal.Type.click:
                 if (GameMaster.goals.CollectGoal(goal, true))
                 {
                     // A claim changes the available list and can change the grid, so cells are

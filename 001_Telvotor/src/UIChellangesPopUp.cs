@@ -25,7 +25,7 @@ public class UIChellangesPopUp : UIViewController
 	/// Read live on every access, so the length can change between two calls, for example after a
 	/// collect.
 	/// </summary>
-	public MasterData.GoalJSON.Goal[] goals
+	public Goal[] goals
 	{
 		get
 		{
@@ -88,11 +88,11 @@ public class UIChellangesPopUp : UIViewController
 	public void Collect ()
 	{
 		// Assumes goals is non-empty and currentGoalIndex is in range.
-		MasterData.GoalJSON.Goal goal = goals[currentGoalIndex];
+		Goal goal = goals[currentGoalIndex];
 
 		if(goal != null)
 		{
-			if(goal.type == MasterData.GoalJSON.Goal.GoalType.Autonomous)
+			if(goal.type == Goal.Type.click)
 			{
 				if (GameMaster.goals.CollectGoal (goal))
 				{
@@ -170,7 +170,7 @@ public class UIChellangesPopUp : UIViewController
 
 		if (goals.Length > currentGoalIndex)
 		{
-			if(goals[currentGoalIndex].type == MasterData.GoalJSON.Goal.GoalType.Autonomous)
+			if(goals[currentGoalIndex].type == Goal.Type.click)
 			{
 				collectButton.gameObject.SetActive(true);
 				collectButton.image.color = goals[currentGoalIndex].progress() >= 1 ? Color.white : Color.grey;
@@ -244,9 +244,9 @@ public class UIChellangesPopUp : UIViewController
 	#endregion
 	#region Private Methods
 
-	void SetupGoal (MasterData.GoalJSON.Goal goal)
+	void SetupGoal (Goal goal)
 	{
-		if(goal.type == MasterData.GoalJSON.Goal.GoalType.Autonomous)
+		if(goal.type == Goal.Type.click)
 		{
 			collectButton.image.color = goal.progress() >= 1 ? Color.white : Color.grey;
 		}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XDebug;
 using System.Collections.Generic;
 using System;
 

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Animals;
+using static Animals;
 using UnityEngine.UI;
 
 

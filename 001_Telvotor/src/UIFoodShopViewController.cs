@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using WelraLio;
 using TMPro;
-using XInc.XDebug;
-using UnityEngine.UI.Extensions;
 
 /// <summary>
 /// Popup that lists the food needed by all fish in one bundle and buys it with hearts at a single

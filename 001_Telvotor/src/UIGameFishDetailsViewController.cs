@@ -1,14 +1,9 @@
-using WelraLio;
 using System;
 using UnityEngine.UI;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Events;
-using XInc.XDebug;
 using static Animals.ShopDetails;
-using UnityEngine.UI.Extensions;
 using System.Linq;
-using XInc;
 /// <summary>
 /// Side panel for a single fish: shows its name, species, level and rarity, and one of four action
 /// menus that depends on the fish's state.
@@ -103,7 +98,7 @@ public class UIGameFishDetailsViewController  :  UIViewController
             case SpecialMark.none:
                 rareInfoImage.gameObject.SetActive(false);
                 break;
-            case SpecialMark.diamond:
+            case SpecialMark.rare:
                 rareInfoImage.gameObject.SetActive(true);
                 rareInfoImage.sprite = diamondRareSprite;
                 break;

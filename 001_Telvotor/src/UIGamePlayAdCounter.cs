@@ -168,7 +168,7 @@ public class UIGamePlayAdCounter : MonoBehaviour
             };
 
 
-            UIMessageBox.instance.CurrencyChange(GameDictionary.GetText("adreward_before_message"), currencyData, yesAction);
+            UIMessageBox.instance.CurrencyChange(GameDictionary.GetText("adreward_before_message"), currencyData, yesAction, true);
 
 
 

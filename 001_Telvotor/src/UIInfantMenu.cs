@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Partical;
 
 public class UIInfantMenu : MonoBehaviour
 {

@@ -1,7 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using XInc;
-using XInc.XDebug;
 
 /// <summary>
 /// Paged leaderboard screen; page holds the index of the first ranked entry, and each request asks

@@ -5,9 +5,7 @@ using System.Collections.Generic;
 
 
 using System;
-using Master_Info;
-using Master_Info.Exceptions;
-using Animals;
+using static Animals;
 
 
 

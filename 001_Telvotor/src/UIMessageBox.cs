@@ -91,7 +91,7 @@ public class UIMessageBox : UIViewController
         public CurrencyData[] currency;
         public string aditionalText;
 
-        public Details(string text, CurrencyData[] currencies, int fishID = 0, bool _boxWithImage = true, string _aditionalText = "")
+        public Details(string text, CurrencyData[] currencies = null, int fishID = 0, bool _boxWithImage = true, string _aditionalText = "")
         {
             fishId = fishID;
 
@@ -796,7 +796,7 @@ public class UIMessageBox : UIViewController
     #endregion
 
     #region Show CurrencyChange
-    public void CurrencyChange(string title, Details.CurrencyData[] currencies, Action onYes, bool yesOrNo)
+    public void CurrencyChange(string title, Details.CurrencyData[] currencies, Action onYes = null, bool yesOrNo = false)
     {
         currencyChange.SetUp(title, currencies);
         if (yesOrNo)

@@ -4,7 +4,6 @@ using UnityEngine.Purchasing;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System.Collections;
-using Codeplay;
 using TMPro;
 
 /// <summary>

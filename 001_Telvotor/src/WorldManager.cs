@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GameData;
+using static GameData;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -5,6 +5,31 @@ using System.Xml.Serialization;
 using UnityEngine;
 
 /// <summary>
+/// Base of the classes kept as XML files: loads and saves them with XmlSerializer.
+/// </summary>
+[Serializable]
+public class XMLData
+{
+    public static object LoadFromFile(string path, Type type)
+    {
+        using (FileStream stream = File.OpenRead(path))
+            return new XmlSerializer(type).Deserialize(stream);
+    }
+
+    public static object LoadFromText(string xml, Type type)
+    {
+        using (StringReader reader = new StringReader(xml))
+            return new XmlSerializer(type).Deserialize(reader);
+    }
+
+    public void Save(string path, Type type)
+    {
+        using (FileStream stream = File.Create(path))
+            new XmlSerializer(type).Serialize(stream, this);
+    }
+}
+
+/// <summary>
 /// Root of the game settings deserialized from XML; member names and the XmlArray/XmlArrayItem
 /// attributes fix the element names the XML file must use.
 /// </summary>
@@ -168,6 +193,7 @@ public class GameData : XMLData
         public Type type;
         public int value;
 
+        [XmlType("NotificationType")]
         public enum Type
         {
             Frequently = 0,
@@ -227,6 +253,7 @@ public class GameData : XMLData
             return null;
         }
 
+        [XmlType("HappinessType")]
         public enum Type
         {
             Bonus,

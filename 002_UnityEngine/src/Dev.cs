@@ -7,6 +7,7 @@ namespace UnityEngine {
 
 		public static bool devMode = false;
 
+		[Serializable]
 		public class ShowOption {
 			public string name;
 			public bool show;
@@ -16,6 +17,7 @@ namespace UnityEngine {
 			}
 		}
 	
+		[Serializable]
 		public class Data {
 			public List<ShowOption> keys = new List<ShowOption>();
 		}

@@ -1,0 +1,6 @@
+// Stand-in for FantomLib's Android plug-in (native dialogs): plain, shows nothing.
+namespace FantomLib {
+	public static class AndroidPlugin {
+		public static void ShowDialog(string title, string message, string callbackGameObject, string callbackMethod, string resultMessage, string okCaption, string style) { }
+	}
+}

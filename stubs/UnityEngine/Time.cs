@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.Time: simulated time, advanced by StandIn.Step.
+namespace UnityEngine {
+	public static class Time {
+		public static float time { get; internal set; }
+		public static float deltaTime { get; internal set; }
+		public static float timeSinceLevelLoad { get; internal set; }
+		public static float realtimeSinceStartup { get; internal set; }
+		public static int frameCount { get; internal set; }
+	}
+}

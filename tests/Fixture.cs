@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+// What every test starts from: a clean stand-in (no objects, time zero), a fresh data folder and
+// the game data XML that the server stand-in ships, loaded with the game's own classes.
+public class GameTest : IDisposable
+{
+    protected readonly string dataFolder = Path.Combine(Path.GetTempPath(), "telvotor-test-" + Guid.NewGuid().ToString("N"));
+
+    public GameTest()
+    {
+        StandIn.Reset();
+        Directory.CreateDirectory(dataFolder);
+        Application.persistentDataPath = dataFolder;
+        Master.data = new MasterData();
+        GameDictionary.instance = null;
+    }
+
+    public static string ServerFile(string path)
+    {
+        return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", path);
+    }
+
+    // The game data as the server stand-in serves it, its domains pointing at baseAddress.
+    protected GameData LoadGameData(string baseAddress = "http://127.0.0.1:1/")
+    {
+        string xml = File.ReadAllText(ServerFile("XML/AppDataAndroid2.xml")).Replace(GameServer.Server.BasePlaceholder, baseAddress);
+        Master.data.gameData = XMLData.LoadFromText(xml, typeof(GameData)) as GameData;
+        Master.data.gameData.dictionary.Load();
+        return Master.data.gameData;
+    }
+
+    public virtual void Dispose()
+    {
+        StandIn.Reset();
+        Dev.devMode = false;
+        Dev.data = null;
+        try { Directory.Delete(dataFolder, true); } catch (IOException) { }
+    }
+}
