@@ -1,6 +1,11 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
+using Xunit;
+
+// The stand-in keeps Unity's global state (objects, time, prefs): tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // What every test starts from: a clean stand-in (no objects, time zero), a fresh data folder and
 // the game data XML that the server stand-in ships, loaded with the game's own classes.
@@ -31,9 +36,32 @@ public class GameTest : IDisposable
         return Master.data.gameData;
     }
 
+    // The server stand-in, in-process on a free loopback port, with its own data folder.
+    protected GameServer.Server server;
+
+    protected GameServer.Server StartServer()
+    {
+        server = new GameServer.Server();
+        server.Start(0, Path.Combine(dataFolder, "server"));
+        return server;
+    }
+
+    // Runs frames at 30 a second until the condition holds; HTTP replies arrive in real time.
+    protected void RunUntil(Func<bool> condition, float seconds = 20f)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        while (!condition())
+        {
+            Assert.True(DateTime.Now < end, "timed out");
+            StandIn.Step(1f / 30f);
+            Thread.Sleep(1);
+        }
+    }
+
     public virtual void Dispose()
     {
         StandIn.Reset();
+        if (server != null) server.Stop();
         Dev.devMode = false;
         Dev.data = null;
         try { Directory.Delete(dataFolder, true); } catch (IOException) { }
