@@ -42,7 +42,7 @@ public class GameTest : IDisposable
     protected GameServer.Server StartServer()
     {
         server = new GameServer.Server();
-        server.Start(0, Path.Combine(dataFolder, "server"));
+        server.Start(0, Path.Combine(dataFolder, "server"), ServerFile("")); // the shipped data: xunit runs a shadow copy
         return server;
     }
 

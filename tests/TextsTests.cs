@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -51,5 +55,83 @@ public class DeveloperLogTests : GameTest
         {
             Application.logMessageReceived -= handler;
         }
+    }
+}
+
+public class WebPagesTests : RewardsTest
+{
+    // Job 35: UIWikiDotViewController loads each page at the URL built from the game data's appConfig
+    // ([userid] is the player's name; account pages carry the session id).
+    [Fact]
+    public void EachPageLoadsItsUrlFromAppConfig()
+    {
+        UIWikiDotViewController web = UIWikiDotViewController.instance = View(StandIn.Build<UIWikiDotViewController>());
+        Master.server = Master.instance.gameObject.AddComponent<Server>();
+        Master.server.ssid = "s1";
+        data.user_name = "Diver1";
+        string[] urls = // in the order of UIWikiDotViewController.Pages
+        {
+            "web/setEmail.php?ssid=s1", "wiki/activity/", "wiki/members/Diver1/messages/", "wiki/members/Diver1/friends/",
+            "wiki/forum/", "wiki/support/", "web/changePassword.php?ssid=s1", "wiki/members/Bob/messages/compose/?r=Bob",
+            "web/changeUsername.php?ssid=s1", "wiki/members/Bob", "wiki/addfriend.php?id=Bob", "web/bug.php", "web/contact.php",
+            "web/settingsCredits.php", "wiki/news/", "web/help.php?user=Diver1", "web/news.php", "web/start.php",
+        };
+        foreach (UIWikiDotViewController.Pages page in Enum.GetValues(typeof(UIWikiDotViewController.Pages)))
+        {
+            UIWikiDotViewController.ShowWebWithID(page, "Bob");
+            Assert.Equal("http://127.0.0.1:1/" + urls[(int)page], web.uniweb.url);
+        }
+    }
+}
+
+public class DebuggerTests : GameTest
+{
+    readonly Debugger debugger;
+    readonly string logs;
+
+    // The boot scene's Master with its Server and Debugger, a player's data loaded.
+    public DebuggerTests()
+    {
+        LoadGameData(StartServer().BaseAddress);
+        logs = Path.Combine(server.DataFolder, "logs");
+        Master.player = new Player();
+        Master.data.CreateNewUserWithDataValues();
+        Master.snoopingMode = false;
+        GameMaster.gameplay = null;
+        GameObject boot = new GameObject("Master");
+        Master.server = boot.AddComponent<Server>();
+        debugger = boot.AddComponent<Debugger>();
+        StandIn.Step(0.1f);
+    }
+
+    // Job 36: the Debugger keeps the log in one text, newest first and a repeated line once; an
+    // error is also reported to the server (debug.php) with that text.
+    [Fact]
+    public void DebuggerCapturesTheLogAndReportsAnError()
+    {
+        Debug.Log("fed the reef");
+        Debug.Log("fed the reef");
+        Debug.LogWarning("reef health low");
+        Assert.StartsWith("[Warning]reef health low", debugger.lastMessage);
+        Assert.Single(debugger.lastMessage.Split('\n').Where(l => l == "fed the reef"));
+        Assert.False(Directory.Exists(logs));
+
+        Debug.LogError("fish lost");
+        Assert.Contains("Auto\n[Error]fish lost", debugger.lastMessage);
+        RunUntil(() => debugger.lastMessage.Contains("debug.php")); // the report's reply is logged
+        string report = File.ReadAllText(Path.Combine(logs, "1.txt"));
+        Assert.Contains("[Error]fish lost", report);
+        Assert.Contains("[Warning]reef health low", report);
+    }
+
+    // With a player's data loaded, at most ten error reports are sent in a session.
+    [Fact]
+    public void AtMostTenErrorReportsASession()
+    {
+        for (int i = 1; i <= 12; i++) Debug.LogError("error " + i);
+        RunUntil(() => Directory.Exists(logs) && Directory.GetFiles(logs).Length == 10);
+        Thread.Sleep(200);
+        StandIn.Step(0.1f);
+        Assert.Equal(10, Directory.GetFiles(logs).Length);
     }
 }

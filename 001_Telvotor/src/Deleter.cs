@@ -106,6 +106,8 @@ public class Deleter : MonoBehaviour {
         Master.input = null;
         Master.loadingGame = false;
         Master.gameReady = false;
+        // Before the player is replaced: the goals' handlers are on its data.
+        GameMaster.goals.Dealloc();
         // A fresh Player is assigned instead of null, so code reading Master.player after the
         // reset finds an object.
         Master.player = new Player();
@@ -124,8 +126,6 @@ public class Deleter : MonoBehaviour {
 
         UIEshopPopUp.instance = null;
 
-        // Runs after GameMaster.data and gameplay are cleared, so goals must not depend on them.
-        GameMaster.goals.Dealloc();
         // ClearCache returns false while cached content is in use; the reset continues either way.
         if (Caching.ClearCache()) {
             Debug.Log("Successfully cleaned the cache.");

@@ -60,7 +60,7 @@ public class GameFood : MonoBehaviour {
     {
        fish.data.happiness = 1;
         fish.data.food_quantifies[food.id] = 0;
-        fish.AI.RemoveStep(step);
+        fish.AI.RemoveStep(step, true, true);
         fish.AI.foodSteps.Remove(this);
         fish.AI.transform.localScale = fish.AI.transform.localScale * Master.data.gameData.appConfig.feed_grow_size;
         Audio.instance.PlayClip(GameResources.SoundsResources.eat);

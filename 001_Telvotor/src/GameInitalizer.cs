@@ -38,6 +38,7 @@ public class GameInitalizer : MonoBehaviour
     public float timer;
     public bool countTime = false;
     public bool newUserCreated = false;
+    public string bootstrapApi = "https://api.aquarium-app.example/";
     public void StartNewGame()
     {
         welcomeShowed = true;
@@ -84,7 +85,7 @@ public class GameInitalizer : MonoBehaviour
     /// </summary>
     void Start()
     {
-        master.masterData.gameData.appConfig.domain_api = "https://api.aquarium-app.example/";
+        master.masterData.gameData.appConfig.domain_api = bootstrapApi;
 
 
       

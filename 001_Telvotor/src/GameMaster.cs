@@ -238,9 +238,8 @@ public class GameMaster : MonoBehaviour
                         }
                     }
                 }
-
-                Master.player.data.heartsCount += fish.price;
-                gameplay.HeartsCount(fish.price);
+                else // RiseHearts above pays a fish in the world
+                    gameplay.HeartsCount(fish.price);
                 GamePlay.Events.FishWasRemoved(fish.fishID);
                 UserData.DeleteFishByID(fish.fishID);
 
@@ -318,8 +317,6 @@ public class GameMaster : MonoBehaviour
         GameFish gameFish = GamePlay.world.gameFishByID(fishData.id);
         gameplay.particles.RiseHearts(gameFish.AI.transform.position, price);
 
-        Master.player.data.heartsCount += price;
-        gameplay.HeartsCount(price, 20);
         // This passes the species ID, while the sale path in UserMarketUpdate passes the fish ID.
         GamePlay.Events.FishWasRemoved(fishData.speciesID);
         UserData.DeleteFishByID(fishData.id);

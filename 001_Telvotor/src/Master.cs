@@ -201,9 +201,8 @@ public class Master : MonoBehaviour {
 
     public void SnoopNextUser()
     {
-        // Guard only checks for one entry, but index 1 is read below, so a single-entry list
-        // throws.
-        if(leaderboardUsersID.Count > 0)
+        // Index 1 is read below: at the list's last entry there is no next user.
+        if(leaderboardUsersID.Count > 1)
         {
             GameMaster.loaded = false;
             if (GameMaster.gameplay != null)

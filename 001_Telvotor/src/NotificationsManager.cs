@@ -203,9 +203,7 @@ public class NotificationsManager  {
 				if(fish != null) {
 					text = GameDictionary.replaceHashes(text,new string[]{fish.name,fish.speciesData.name});
 				}
-				// fish is dereferenced here even when the lookup above returned null, which
-				// throws.
-				Notification n = new Notification(text, fish.birthDate.AddMinutes(fish.speciesData.game.matureTime), link, GameData.Notification.Type.Fish_born);
+				Notification n = new Notification(text, breed.birthDate, link, GameData.Notification.Type.Fish_born);
 				return n;
 			}
 			else {
@@ -498,9 +496,8 @@ public class NotificationsManager  {
 			this.RemoveFromSchedule(obj => obj.type == GameData.Notification.Type.Reward,_otherschedule);
 			if(NotificationsManager.config!=null && NotificationsManager.config.reward!=null)
 			{
-				// Fires reward_time_break hours after the last reward; a null link is allowed
-				// here.
-				this.AddNotificationToSchedule(new Notification(NotificationsManager.config.reward.text,Master.player.data.lastReward.AddHours(MasterData.appConfig.reward_time_break), null, GameData.Notification.Type.Reward),_otherschedule); 
+				// Fires reward_time_break hours after the last reward.
+				this.AddNotificationToSchedule(new Notification(NotificationsManager.config.reward.text,Master.player.data.lastReward.AddHours(MasterData.appConfig.reward_time_break), new DeepLink(DeepLink.Actions.Reward, -1), GameData.Notification.Type.Reward),_otherschedule); 
 			}
 		}
 

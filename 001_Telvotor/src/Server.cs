@@ -883,7 +883,7 @@ public class Server : MonoBehaviour {
                         userStream.statement -= Master.data.gameData.animals[speciesID].shop.price;
                     }
                     else {
-                        if (Player.Data.pearlsCount > Master.data.gameData.animals[speciesID].shop.price) {
+                        if (Player.Data.pearlsCount >= Master.data.gameData.animals[speciesID].shop.price) {
                             Player.Data.pearlsCount -= Master.data.gameData.animals[speciesID].shop.price;
                         }
                         userStream.statement -= Master.data.gameData.animals[speciesID].shop.price;

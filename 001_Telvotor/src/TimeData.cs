@@ -64,14 +64,13 @@ public class TimeData : MonoBehaviour
 
     /// <summary>
     /// Fills in missing decay times, applies overdue ones, and keeps the earliest fish in
-    /// nextDecay; throws when the player has no fish.
+    /// nextDecay (null when the player has no fish).
     /// </summary>
     void ScheduleDecay()
     {
         nextDecay = null;
         long now = Date.TimeStamp(DateTime.UtcNow);
 
-        nextDecay = new NextDecay(Player.Data.fishes[0]);
         foreach (UserData.FishData fish in Player.Data.fishes)
         {
             // -1 marks a fish whose decay time was never set.

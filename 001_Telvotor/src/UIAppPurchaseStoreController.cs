@@ -130,6 +130,7 @@ public class UIAppPurchaseStoreController : UIViewController
     public override void AlphaAnimationShow()
     {
         base.AlphaAnimationShow();
+        view.SetUp();
         DrawCells();
         view.RefreshTutorialCell();
         reefKing.Show();

@@ -260,7 +260,7 @@ public class UIChallengesController : UIViewController
                     else
                         s = goal.title;
 
-                    UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText("message_box_goal_not_completed")), null, s);
+                    UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText("message_box_goal_not_completed"), null, 0, false), null, s);
                 }
                 break;
             default:
@@ -271,7 +271,7 @@ public class UIChallengesController : UIViewController
                 else
                     s1 = goal.title;
 
-                UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText("message_box_goal_not_completed")), null, s1);
+                UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText("message_box_goal_not_completed"), null, 0, false), null, s1);
                 break;
 
         }

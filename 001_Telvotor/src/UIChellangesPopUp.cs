@@ -123,7 +123,7 @@ public class UIChellangesPopUp : UIViewController
 					{ 
 						description = goal.title;
 					}
-					UIMessageBox.instance.Ok (new UIMessageBox.Details (GameDictionary.GetText("message_box_goal_not_completed")), null,description);
+					UIMessageBox.instance.Ok (new UIMessageBox.Details (GameDictionary.GetText("message_box_goal_not_completed"), null, 0, false), null,description);
 					
 				}
 			}
@@ -142,7 +142,7 @@ public class UIChellangesPopUp : UIViewController
 				{ 
 					description = goal.title;
 				}
-				UIMessageBox.instance.Ok (new UIMessageBox.Details (GameDictionary.GetText("message_box_goal_not_completed")), null, description);
+				UIMessageBox.instance.Ok (new UIMessageBox.Details (GameDictionary.GetText("message_box_goal_not_completed"), null, 0, false), null, description);
 			}
 		}
 	}

@@ -72,9 +72,7 @@ public class UIFoodShopViewController : UIViewController
                 }
             }
 
-            // TimeSpan.Minutes is the minutes component only, so 61 minutes since the last feed
-            // gives 1 and fails this test, while 2 minutes 30 seconds gives 2 and passes.
-            if ((DateTime.UtcNow - Master.player.data.lastFeed).Minutes > 1 && count < 2)
+            if ((DateTime.UtcNow - Master.player.data.lastFeed).TotalMinutes > 1 && count < 2)
             {
                 // Cells are built before the base show so the list is filled when the popup
                 // appears.

@@ -191,7 +191,7 @@ public class UILeaderBoardViewController : UIViewController
 
                 if (leaderboard.users.Length > i)
                 {
-                    cells[i].SetUp(leaderboard.users[i], Master.player.data.user_id == cells[i].userID, i);
+                    cells[i].SetUp(leaderboard.users[i], Master.player.data.user_id == leaderboard.users[i].user_id, i);
                 }
                 else
                 {

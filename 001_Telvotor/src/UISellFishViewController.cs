@@ -104,11 +104,9 @@ public class UISellFishViewController : UIViewController
 		// the ceiling is four times, 600.
 		priceSlider.minValue = fishPrice / 4;
 
-		// Value is set before maxValue, so the Slider clamps it against the old maximum; a price
-		// above that maximum lands lower than intended.
-		priceSlider.value = fishPrice;
-
 		priceSlider.maxValue = fishPrice * 4;
+
+		priceSlider.value = fishPrice;
 
 		SliderUpdate();
 	}

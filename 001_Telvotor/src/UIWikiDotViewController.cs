@@ -266,7 +266,7 @@ public class UIWikiDotViewController : UIViewController
         }
 
         instance.uniweb.Frame = new Rect(0, 0, (Screen.width - 100), Screen.height);
-        instance.uniweb.Load(instance.uniweb.urll);
+        instance.uniweb.Load(instance.uniweb.url);
 
 
         // Reset so the next load-complete slides the view in once.

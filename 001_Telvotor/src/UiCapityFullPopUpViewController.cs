@@ -91,11 +91,10 @@ public class UICapityFullPopUpViewController : UIViewController
 	{
 		if (canAfford)
 		{
-			Master.player.ExpandReef(Player.Data.GetReefExpand(true).PricePearls);
+			int price = Player.Data.GetReefExpand(true).PricePearls;
+			Master.player.ExpandReef(price);
 			UIGamePlayOther.instance.CheckAquariumCapity();
-			// Reads the next expansion price after ExpandReef, so the particle amount reflects the
-			// following tier.
-			UIMasterGamePlay.instance.particles.GenerateParticle(UIMasterGamePlay.instance.particles.pearlsParticle, -Player.Data.GetReefExpand(true).PricePearls, instance.rectTransform.position);
+			UIMasterGamePlay.instance.particles.GenerateParticle(UIMasterGamePlay.instance.particles.pearlsParticle, -price, instance.rectTransform.position);
 			UIGamePlayViewController.instance.RefreshPearls(Player.Data.pearlsCount);
 
 

@@ -11,7 +11,6 @@ public class UniWebView : MonoBehaviour {
 	public string url;
 	public bool shown;
 	public Rect Frame { get; set; }
-	public string urll => url;
 	public event Action<UniWebView, string> OnPageStarted;
 	public event Action<UniWebView, int, string> OnPageFinished;
 	public event Action<UniWebView, int, string> OnPageErrorReceived;

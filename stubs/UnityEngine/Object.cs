@@ -74,7 +74,7 @@ namespace UnityEngine {
 			for (var t = src.GetType(); !core.Contains(t); t = t.BaseType) {
 				bool stub = t.Assembly == typeof(Object).Assembly;
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (stub || Serialized(f)) f.SetValue(dst, Copy(f.GetValue(src), map, depth));
+					if (stub ? !f.IsNotSerialized : Serialized(f)) f.SetValue(dst, Copy(f.GetValue(src), map, depth));
 			}
 		}
 		internal static bool Serialized(FieldInfo f) {

@@ -76,6 +76,8 @@ namespace UnityEngine {
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
 		public static Object Load(string path, Type systemTypeInstance) {
+			if (StandIn.prefabs.TryGetValue(path, out var prefab) && prefab)
+				return systemTypeInstance.IsInstanceOfType(prefab) ? prefab : prefab.GetComponent(systemTypeInstance);
 			var file = Find(path);
 			var type = file == null ? null : FileType(file);
 			if (type == typeof(TextAsset) && systemTypeInstance.IsAssignableFrom(type)) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };

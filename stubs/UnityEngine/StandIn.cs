@@ -70,6 +70,7 @@ namespace UnityEngine {
 			GameObject.all.Clear();
 			Coroutine.running.Clear();
 			doomed.Clear();
+			prefabs.Clear();
 			loadedSceneName = "";
 			sceneToLoad = null;
 			Time.time = Time.deltaTime = Time.timeSinceLevelLoad = Time.realtimeSinceStartup = 0;
@@ -77,23 +78,46 @@ namespace UnityEngine {
 		}
 
 		// Builds what a scene would hold: a GameObject with a T whose null serialized GameObject/Component
-		// fields are filled with blank child objects named after the fields (one level deep). Built objects
-		// carry a RectTransform, so UI scripts find theirs; it behaves as a Transform otherwise.
-		public static T Build<T>(string name = null) where T : Component { return (T)Build(typeof(T), name); }
-		public static Component Build(Type type, string name = null) {
+		// fields are filled with blank child objects named after the fields; with depth > 1 the game's own
+		// blank components get theirs filled too, as a prefab holds them (depth 1: the T's fields only;
+		// the blanks' lists and [Serializable] objects come empty all the same).
+		// Built objects carry a RectTransform, so UI scripts find theirs; it behaves as a Transform otherwise.
+		public static T Build<T>(string name = null, Transform parent = null, int depth = 1) where T : Component { return (T)Build(typeof(T), name, parent, depth); }
+		public static Component Build(Type type, string name = null, Transform parent = null, int depth = 1) {
 			var go = new GameObject(name ?? type.Name);
 			go.Add(typeof(RectTransform));
+			go.transform.SetParent(parent, false);
 			var c = go.Add(type);
-			for (var t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+			Fill(c, depth);
+			foreach (var g in go.Tree().Reverse().ToList()) g.Activated(false, g.activeInHierarchy);
+			return c;
+		}
+		static void Fill(Component c, int depth) {
+			for (var t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					var ft = f.FieldType;
-					if (f.GetValue(c) != null || !Object.Serialized(f) || ft.IsAbstract || ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
+					if (f.GetValue(c) != null || !Object.Serialized(f) || ft.IsAbstract) continue;
+					// Unity's serializer leaves no list, array or [Serializable] class null: they come empty.
+					if (!typeof(Object).IsAssignableFrom(ft) && ft != typeof(string)) f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0)
+						: ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(ft, true) : System.Runtime.Serialization.FormatterServices.GetUninitializedObject(ft));
+					if (depth < 1 || ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 					var blank = new GameObject(f.Name);
 					blank.Add(typeof(RectTransform));
-					blank.transform.SetParent(go.transform, false);
-					f.SetValue(c, ft == typeof(GameObject) ? (object)blank : blank.GetComponent(ft) ?? blank.AddComponent(ft));
+					blank.transform.SetParent(c.transform, false);
+					var v = ft == typeof(GameObject) ? (object)blank : blank.GetComponent(ft) ?? blank.Add(ft);
+					f.SetValue(c, v);
+					if (v is MonoBehaviour m && m.GetType().Assembly != typeof(StandIn).Assembly) Fill(m, depth - 1);
 				}
-			(c as MonoBehaviour)?.Wake();
+		}
+
+		// Unity's Resources prefabs are not written: one is built (as Build does) on an inactive shelf out of
+		// the scene, asleep, and Resources.Load(path) finds it until Reset.
+		internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
+		static GameObject shelf;
+		public static T Prefab<T>(string path) where T : Component {
+			if (!shelf) { shelf = new GameObject("Prefabs") { keep = true }; shelf.SetActive(false); }
+			var c = Build<T>(null, shelf.transform);
+			prefabs[path] = c.gameObject;
 			return c;
 		}
 	}

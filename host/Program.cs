@@ -1,0 +1,80 @@
+// The start, doing Unity's part: builds the boot scene, runs the frame loop at 30 frames a second
+// (the game's log goes to the console), then quits and prints the player.
+// `mono Host.exe <serverBaseAddress> <dataFolder> [seconds]`
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
+public static class Host
+{
+    // The boot scene as Unity loads it: the Debugger first (Dev.Log raises its events unguarded), then
+    // the Master object, with what the serializer would fill in: MasterData with GameData, AppConfig
+    // and an empty assets list, AssetsUpdater's lists, leaderboardUsersID, the loading sound's source,
+    // the login screen hidden. api: GameInitalizer's bootstrap API address.
+    public static GameInitalizer BuildBootScene(string api)
+    {
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("Debugger").AddComponent<Debugger>().gameObject);
+        GameInitalizer initalizer = StandIn.Build<GameInitalizer>("Master");
+        initalizer.bootstrapApi = api;
+        initalizer.loadingBackgroundSound.AddComponent<AudioSource>();
+        initalizer.loginUI.SetActive(false);
+        Master master = initalizer.master;
+        master.initalizer = initalizer;
+        master.masterData = new MasterData { assets = new AssetsVersionData { assetsArray = new AssetData[0] } };
+        master.leaderboardUsersID = new List<int>();
+        GameObject go = initalizer.gameObject;
+        go.AddComponent<Server>();
+        go.AddComponent<XMLDownloader>();
+        AssetsUpdater updater = go.AddComponent<AssetsUpdater>();
+        updater.assetsToUpdate = new List<int>();
+        updater.updatedWhenLoading = new List<int>();
+        go.AddComponent<AdLauncher>();
+        return initalizer;
+    }
+
+    // Scenes are not written: the Game scene's loading ends with the notifications set up
+    // (GameMaster.GameReady) and Master.gameReady, which pausing and quitting read before they save.
+    public static void GameSceneLoaded()
+    {
+        Master.notificationsManager.Init();
+        Master.gameReady = true;
+    }
+
+    // Frames at 30 a second in real time, until done or the time is up.
+    static bool Run(Func<bool> done, float seconds)
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(seconds); !done(); Thread.Sleep(33))
+        {
+            if (DateTime.Now > end) return false;
+            StandIn.Step(1f / 30f);
+        }
+        return true;
+    }
+
+    static int Main(string[] args)
+    {
+        if (args.Length < 2)
+        {
+            Console.Error.WriteLine("usage: mono Host.exe <serverBaseAddress> <dataFolder> [seconds]");
+            return 1;
+        }
+        Application.persistentDataPath = args[1];
+        BuildBootScene(args[0].TrimEnd('/') + "/");
+        bool started = Run(() => Application.loadedLevelName == "Game", args.Length > 2 ? float.Parse(args[2]) : 60f);
+        Console.WriteLine(started ? "== the Game scene was asked for" : "== time is up");
+        if (started) GameSceneLoaded();
+        // Server.StreamUserData notes in bytess that its upload went out.
+        FieldInfo sent = typeof(Server).GetField("bytess", BindingFlags.Instance | BindingFlags.NonPublic);
+        sent.SetValue(Master.server, null);
+        StandIn.Quit();
+        Console.WriteLine(started && Run(() => sent.GetValue(Master.server) != null, 10) ? "== saved on quit" : "== nothing saved on quit");
+        UserData p = Master.player.data;
+        if (p != null)
+            Console.WriteLine("== player " + p.user_id + " \"" + p.user_name + "\": level " + p.level + ", " + p.heartsCount + " hearts, " + p.pearlsCount
+                + " pearls, " + p.fishes.Count + " fish (" + string.Join(", ", p.fishes.Select(f => f.name + ", species " + f.speciesID)) + ")");
+        return started ? 0 : 2;
+    }
+}

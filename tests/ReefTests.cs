@@ -1,0 +1,720 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The Game scene as the reef jobs run in it: the boot scene's Master (started there and kept), the
+// reef's GameMaster, TimeData, GamePlay, camera, input and WorldManager, the HUD and the views the
+// rules call, the prefabs they instantiate, and a new player (two grown starter fish, 200 hearts,
+// 10 pearls) whose fish the world has generated.
+public class ReefTest : GameTest
+{
+    protected readonly GameMaster game;
+    protected readonly GamePlay play;
+    protected readonly WorldManager world;
+    protected readonly TimeData time;
+    protected readonly WorldCamera cam;
+    protected readonly UIMasterGamePlay ui;
+    protected readonly UIMessageBox box;
+    protected readonly UIGameFishDetailsViewController details;
+    protected readonly UIGamePlayOther other;
+    protected UserData data { get { return Master.player.data; } }
+    static bool debuggerStarted;
+
+    public ReefTest()
+    {
+        LoadGameData();
+        Master.data.assets = (AssetsVersionData)XMLData.LoadFromText(File.ReadAllText(ServerFile("XML/Assets-android2.xml")), typeof(AssetsVersionData));
+        Master.data.assets.ToList();
+        // The clips GameResources.LoadMainResource finds in a full build (no sounds ship here).
+        foreach (FieldInfo f in typeof(GameResources.SoundsResources).GetFields()) f.SetValue(null, new AudioClip());
+
+        // Debugger takes Dev's log events; it started with the boot scene of the first test.
+        if (!debuggerStarted)
+        {
+            Debugger debugger = new GameObject("Debugger").AddComponent<Debugger>();
+            Send(debugger, "Start");
+            debugger.enabled = false;
+            debuggerStarted = true;
+        }
+        Master master = new GameObject("Master").AddComponent<Master>();
+        master.enabled = false;
+        Master.instance = master;
+        master.initalizer = master.gameObject.AddComponent<GameInitalizer>();
+        master.initalizer.enabled = false;
+        Master.server = master.gameObject.AddComponent<Server>();
+        Master.input = master.gameObject.AddComponent<InputData>();
+        Master.snoopingMode = false;
+        Master.player = new Player();
+        Master.data.CreateNewUserWithDataValues();
+        Master.player.AddEvents();
+        // Goals and the collection's discovery rewards are paid already: they pay nothing here.
+        data.achievedGoalsID = Master.data.gameData.goals.Select(g => g.id).ToList();
+        data.stats.collectedRewardsFromCollection = Master.data.gameData.animals.Select(a => a.id).ToList();
+        AdLauncher.instance = master.gameObject.AddComponent<AdLauncher>();
+        AdLauncher.instance.SetActualReward(); // as GameMaster.GameReady does
+        NotificationsManager.inited = false;
+        NotificationsManager.config = null;
+
+        ui = StandIn.Build<UIMasterGamePlay>("GameUI");
+        ui.particles.heartsParticle = ui.particles.pearlsParticle = ui.particles.pearlsXP = UIParticlePrefab();
+        Audio audio = StandIn.Build<Audio>("Audio", null, 2);
+        audio.source = StandIn.Prefab<AudioSourceManager>("Prefabs/Sound").gameObject;
+        Audio.instance = audio;
+
+        game = new GameObject("GameMaster").AddComponent<GameMaster>();
+        game.currency = ((GameMaster.GameCurrencies[])Enum.GetValues(typeof(GameMaster.GameCurrencies))).Select(c => new GameMaster.GameCurrency { currency = c }).ToArray();
+        game.UI = ui;
+        game.eventSystem = game.gameObject.AddComponent<UnityEngine.EventSystems.EventSystem>();
+        game.time = time = game.gameObject.AddComponent<TimeData>();
+        Master.game = game;
+
+        play = new GameObject("GamePlay").AddComponent<GamePlay>();
+        play.gameCore = game;
+        GameMaster.gameplay = play;
+        Step step = StandIn.Prefab<Step>("Prefabs/Step");
+        Unwire(step, "fishAI");
+        play.stepObject = step.gameObject;
+        play.particles = new GamePlay.Particles { riseHeartsEfect = Effect(), dropHeartsEfect = Effect(), risePearlsEfect = Effect(), dropPearlsEfect = Effect(), speedUpEffect = Effect() };
+
+        cam = new GameObject("Camera") { tag = "MainCamera" }.AddComponent<WorldCamera>();
+        play.gameCamera = cam;
+        cam.camera = cam.gameObject.AddComponent<Camera>();
+        cam.gameObject.AddComponent<UnityStandardAssets.ImageEffects.BloomOptimized>();
+        cam.gameObject.AddComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
+        cam.moveEffect = cam.gameObject.AddComponent<MoveEffect>();
+        cam.cameraCollider = StandIn.Prefab<CameraCollider>("Prefabs/CameraCollider");
+        cam.cameraObjectNormal = new GameObject("Normal");
+        cam.cameraObjectVR = new GameObject("VR");
+        typeof(WorldCamera).GetField("argcamera", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cam, new GameObject("AR"));
+        typeof(WorldCamera).GetField("blurs", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cam, new UnityStandardAssets.ImageEffects.BlurOptimized[0]);
+        cam.freeCamera = cam.gameObject.AddComponent<FreeCamera>();
+        cam.orbitCamera = cam.gameObject.AddComponent<OrbitCamera>();
+        cam.followCamera = cam.gameObject.AddComponent<FollowCamera>();
+        cam.freeCamera.cameraSpeed = cam.orbitCamera.cameraSpeed = cam.followCamera.cameraSpeed = 5;
+
+        world = StandIn.Build<WorldManager>("World");
+        Unwire(world, "gamePlay").gamePlay = play;
+        world.fishGenertaionPrefab = FishPrefab().gameObject;
+        FishModel();
+        GamePlay.world = world;
+
+        UIGamePlayViewController.instance = View(StandIn.Build<UIGamePlayViewController>());
+        UIGamePlayViewController.instance.enabled = false;
+        other = UIGamePlayOther.instance = View(StandIn.Build<UIGamePlayOther>(null, null, 2));
+        other.enabled = false;
+        other.cameraControll.cameraModePictures.AddRange(new Sprite[3]);
+        new GameObject("content").transform.SetParent(other.cameraControll.cameraChoiceObj.transform);
+        UIFishesInSelectionViewController.instance = View(StandIn.Build<UIFishesInSelectionViewController>(null, null, 2));
+        details = UIGameFishDetailsViewController.instance = View(StandIn.Build<UIGameFishDetailsViewController>());
+        Unwire(details, "fish");
+        UIAdultMenu adult = Menu<UIAdultMenu>("adultMenu");
+        adult.breedButton.AddComponent<Button>();
+        adult.happinessImages = new[] { new UIAdultMenu.HappinessImage { bottomValue = 0, topValue = 100 } };
+        Menu<UIInfantMenu>("infantMenu").speedUpButton = new GameObject().AddComponent<Button>();
+        Menu<UIPregnantMenu>("breedingMenu").speedUpButton = new GameObject().AddComponent<Button>();
+        box = UIMessageBox.instance = View(StandIn.Build<UIMessageBox>());
+        foreach (FieldInfo f in typeof(UIMessageBox).GetFields().Where(f => typeof(UIMessageBox.MessageBoxPop).IsAssignableFrom(f.FieldType)))
+            Blanks(f.GetValue(box), box.transform);
+        box.bigLvlWindow.cellPrefab = StandIn.Build<UILvlUpCell>();
+        UIGameBreedingViewController.instance = View(StandIn.Build<UIGameBreedingViewController>(null, null, 2));
+        UIGameBreedingViewController.instance.transform.Find("cell").gameObject.AddComponent<Button>();
+        UISellFishViewController.instance = View(StandIn.Build<UISellFishViewController>());
+        UICapityFullPopUpViewController.instance = View(StandIn.Build<UICapityFullPopUpViewController>());
+        UIFoodShopViewController.instance = View(StandIn.Build<UIFoodShopViewController>(null, null, 2));
+        GameFood food = Unwire(Unwire(StandIn.Prefab<GameFood>("Prefabs/GameFood"), "fish"), "col");
+        food.col = food.gameObject.AddComponent<SphereCollider>();
+        food.gameObject.layer = 15;
+
+        world.GenerateWorldCapacity();
+        UIGamePlayOther.RefreshFishList();
+        Master.notificationsManager.Init();
+        GameMaster.goals.Init();
+        GameMaster.gameStarted = true; // a resumed game: StartGame decays and schedules only
+        game.StartGame();
+        Run(1); // the first frames: TimeData's first size update finds the starter fish grown
+    }
+
+    public override void Dispose()
+    {
+        time.Dealloc();
+        GameMaster.goals.Dealloc();
+        base.Dispose();
+    }
+
+    // A view as the Game UI holds it: its master is the UI.
+    protected T View<T>(T view) where T : UIViewController
+    {
+        view.master = ui;
+        if (!view.GetComponent<CanvasGroup>()) view.gameObject.AddComponent<CanvasGroup>();
+        return view;
+    }
+
+    // Build fills a reference to another scene script with a blank one; the scene wires it elsewhere.
+    static T Unwire<T>(T c, string field) where T : Component
+    {
+        FieldInfo f = typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        UnityEngine.Object.DestroyImmediate(((Component)f.GetValue(c)).gameObject);
+        f.SetValue(c, null);
+        return c;
+    }
+
+    // The serialized UI a plain [Serializable] class holds, as blank objects.
+    static void Blanks(object o, Transform parent)
+    {
+        foreach (FieldInfo f in o.GetType().GetFields().Where(f => f.GetValue(o) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
+        {
+            GameObject blank = new GameObject(f.Name);
+            blank.transform.SetParent(parent);
+            f.SetValue(o, f.FieldType == typeof(GameObject) ? (object)blank : blank.AddComponent(f.FieldType));
+        }
+    }
+
+    // A fish details menu: the object the view switches holds the menu's script.
+    T Menu<T>(string field) where T : MonoBehaviour
+    {
+        FieldInfo f = typeof(UIGameFishDetailsViewController).GetField(field);
+        UnityEngine.Object.DestroyImmediate((GameObject)f.GetValue(details));
+        T menu = StandIn.Build<T>(field, details.transform);
+        f.SetValue(details, menu.gameObject);
+        return menu;
+    }
+
+    static GameObject UIParticlePrefab()
+    {
+        UIParticle p = StandIn.Prefab<UIParticle>("Prefabs/UIParticle");
+        p.transform.Find("elementRect").gameObject.AddComponent<Image>();
+        return p.gameObject;
+    }
+
+    static GameObject Effect()
+    {
+        return StandIn.Prefab<ParticleSystem>("Prefabs/Effect" + Guid.NewGuid()).gameObject;
+    }
+
+    // The prefab WorldManager spawns each fish from: a GameFish with a placeholder AI, which the
+    // species' model replaces as it loads.
+    static GameFish FishPrefab()
+    {
+        GameFish fish = Unwire(StandIn.Prefab<GameFish>("Prefabs/FishGeneration"), "worldPartner");
+        fish.AI.fishMaster = fish;
+        fish.AI.characterPivot = fish.pivot;
+        fish.AI.motor = fish.AI.gameObject.AddComponent<CharacterController>();
+        return fish;
+    }
+
+    // The species' model as its bundle holds it (the stand-in's bundles hold none): a GameFish whose
+    // AI swims with a character controller.
+    static void FishModel()
+    {
+        GameFish model = Unwire(StandIn.Prefab<GameFish>("Prefabs/FishModel"), "worldPartner");
+        model.AI.motor = model.AI.gameObject.AddComponent<CharacterController>();
+        new GameObject("Mesh").AddComponent<SkinnedMeshRenderer>().transform.SetParent(model.AI.transform);
+        foreach (AssetData asset in Master.data.assets.assetsList.Where(a => Master.data.gameData.animals.Any(s => s.game.bundle == a.name)))
+            asset.prefab = model.gameObject;
+    }
+
+    protected GameFish Fish(int id)
+    {
+        return GamePlay.world.gameFishByID(id);
+    }
+
+    // The player's account on the server stand-in, which the shop and the market need.
+    protected void Account()
+    {
+        StartServer();
+        Master.data.gameData.appConfig.domain_api = server.BaseAddress;
+        Master.server.StartCoroutine(Master.server.CreateUser());
+        RunUntil(() => Master.server.ssid != "");
+    }
+
+    // The game shop as the player opens it, its stock read from the server.
+    protected UIShopController OpenShop()
+    {
+        Account();
+        StandIn.Prefab<UIWaitingBox>("UI/Prefabs/UIWaitingBox").animationFrame = new Sprite[1];
+        UIShopController shop = UIShopController.instance = View(StandIn.Build<UIShopController>(null, ui.menusLoadedParentTransform, 3));
+        shop.gameObject.SetActive(false);
+        shop.AlphaAnimationShow();
+        RunUntil(() => shop.generatedList);
+        return shop;
+    }
+
+    // Runs frames of dt seconds for the given time.
+    protected static void Run(float seconds, float dt = 0.5f)
+    {
+        for (float t = 0; t < seconds; t += dt) StandIn.Step(dt);
+    }
+
+    // The engine's call of a script message.
+    protected static void Send(Component c, string message, params object[] args)
+    {
+        c.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(c, args);
+    }
+}
+
+public class ReefTests : ReefTest
+{
+    // Job 17: a fish bought in the shop goes through the server's two steps; the hearts are charged,
+    // the fish joins the reef and is followed, and the purchase gives xp.
+    [Fact]
+    public void BuyFishInShopChargesAndAddsTheFish()
+    {
+        UIShopController shop = OpenShop();
+
+        shop.productCells.First(c => c.id == 1).BuyActualFish();
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        RunUntil(() => data.fishes.Count == 3);
+
+        UserData.FishData fish = data.fishes[2];
+        Assert.Equal(1, fish.speciesID);
+        Assert.Equal(200 - 80, data.heartsCount);
+        Assert.Equal(40f, data.experience);
+        Assert.Same(Fish(fish.id), play.followedFish);
+    }
+
+    // The shop's filter keeps the fish the player's hearts and level allow; the stock comes from
+    // the server.
+    [Fact]
+    public void ShopFilterAndStock()
+    {
+        data.heartsCount = 60;
+        UIShopController shop = OpenShop();
+        Assert.Equal(4, shop.productCells.Count(c => c.gameObject.activeSelf));
+
+        shop.Filter(true);
+
+        Assert.Equal(new[] { 0 }, shop.productCells.Where(c => c.gameObject.activeSelf).Select(c => c.id));
+        Assert.Equal(new[] { -1, -1, 5, 2 }, Master.data.gameData.animals.Select(a => a.shop.quantify));
+    }
+
+    // A fish priced in pearls is charged in pearls, also the player's last ones.
+    [Fact]
+    public void PearlFishCostsItsPearls()
+    {
+        ((UserDataValues)data).level = 3;
+        data.pearlsCount = 15;
+        UIShopController shop = OpenShop();
+
+        shop.productCells.First(c => c.id == 3).BuyActualFish();
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        RunUntil(() => data.fishes.Count == 3);
+
+        Assert.Equal(0, data.pearlsCount);
+        Assert.Equal(200, data.heartsCount);
+    }
+
+    // The shop refuses a fish the player's hearts don't cover, one the reef has no room for, and
+    // one out of stock; nothing is charged or added.
+    [Fact]
+    public void ShopRefusesWithoutHeartsRoomOrStock()
+    {
+        UIShopCell cell = StandIn.Build<UIShopCell>();
+        cell.SetUp(1);
+        Master.data.gameData.animals[1].shop.quantify = -1; // unlimited, as the server lists it
+        data.heartsCount = 30;
+        cell.BuyActualFish();
+        Assert.Same(box.notEnough, box.messageBoxPops.Single());
+        box.OnClick((int)UIMessageBox.ClickActionType.cancel);
+
+        data.heartsCount = 200;
+        data.breeding.AddRange(new Breeding[3]);
+        cell.BuyActualFish();
+        Assert.Contains(UICapityFullPopUpViewController.instance.name, ui.viewControllersCurrentlyOn);
+        data.breeding.Clear();
+
+        Master.data.gameData.animals[1].shop.quantify = 0;
+        cell.BuyActualFish();
+        Assert.Same(box.boxWithImage, box.messageBoxPops.Single());
+
+        Assert.Equal(200, data.heartsCount);
+        Assert.Equal(2, data.fishes.Count);
+    }
+
+    // Job 18: tapping Collect on a fish whose hearts are full credits them once, with xp and the
+    // full-collection happiness bonus.
+    [Fact]
+    public void CollectHeartsCreditsHeartsXpAndHappiness()
+    {
+        UserData.FishData fish = data.fishes[0];
+        fish.happiness = 0.5f;
+        play.FollowFish(Fish(fish.id));
+
+        details.CollectButton_Click();
+        Run(2);
+
+        Assert.Equal(200 + 10, data.heartsCount);
+        Assert.Equal(5f, data.experience);
+        Assert.Equal(0.55f, fish.happiness, 3);
+        Assert.Equal(0, fish.generatedHeartsCount());
+    }
+
+    // One heart collected gives the small happiness bonus; below one heart nothing is collected.
+    [Fact]
+    public void CollectOneHeartOrNone()
+    {
+        UserData.FishData fish = data.fishes[0];
+        fish.happiness = 0.5f;
+        fish.lastHeartData = DateTime.UtcNow.AddMinutes(-5); // a heart every 5 minutes
+        play.FollowFish(Fish(fish.id));
+
+        details.CollectButton_Click();
+        details.CollectButton_Click();
+        Run(2);
+
+        Assert.Equal(200 + 1, data.heartsCount);
+        Assert.Equal(0.51f, fish.happiness, 3);
+    }
+
+    // Job 19: the food shop plans the food the unhappy fish needs; buying it charges its hearts and
+    // drops the food by the fish, which eats it on reaching it: happy again, on its way again.
+    [Fact]
+    public void FeedTheReef()
+    {
+        UserData.FishData fish = data.fishes[0]; // eats flakes (+0.1, 2 hearts) and shrimp (+0.7, 10)
+        fish.happiness = 0.75f;
+
+        UIFoodShopViewController.instance.AlphaAnimationShow();
+        UIFoodShopViewController.instance.BuyFood();
+
+        Assert.Equal(200 - 2 * 2 - 10, data.heartsCount);
+        Assert.Equal(new[] { 2, 0, 1 }, fish.food_quantifies);
+        GameFishAI ai = Fish(fish.id).AI;
+        GameFood food = UnityEngine.Object.FindObjectsOfType<GameFood>().First(f => f.fish.data == fish);
+        Send(ai, "OnTriggerEnter", food.col);
+        StandIn.Step(0.1f);
+        Assert.Equal(1f, fish.happiness);
+        Assert.False(food);
+        Assert.DoesNotContain(food.step, ai.steps);
+    }
+
+    // The food shop opens once the last feeding is over a minute old; until then, or with every
+    // fish happy, it says so instead.
+    [Fact]
+    public void FoodShopWaitsForTheLastFeeding()
+    {
+        data.fishes[0].happiness = 0.5f;
+        data.lastFeed = DateTime.UtcNow.AddSeconds(-30);
+        UIFoodShopViewController.instance.AlphaAnimationShow();
+        Assert.Equal("EATING NOW", box.boxWithoutImage.header.text);
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+
+        data.lastFeed = DateTime.UtcNow.AddMinutes(-61);
+        UIFoodShopViewController.instance.AlphaAnimationShow();
+        Assert.True(UIFoodShopViewController.instance.gameObject.activeSelf);
+        UIFoodShopViewController.instance.Cancel();
+
+        data.health.RestoreHealth();
+        UIFoodShopViewController.instance.AlphaAnimationShow();
+        Assert.Equal("ALL FISH FULL.", box.boxWithoutImage.header.text);
+    }
+
+    // Job 20: a young fish grows with its age; the frame's size update marks it grown once its
+    // mature time has passed. Growth is sped up for pearls.
+    [Fact]
+    public void FishGrowsAndGrowthIsSpedUpWithPearls()
+    {
+        Master.player.AddFish("Baby", 1);
+        UserData.FishData baby = data.fishes[2];
+        world.GenerateUserFish(baby);
+        baby.birthDate = DateTime.UtcNow.AddMinutes(-45); // half of its 90 minutes
+        Run(11);
+        Assert.Equal(0.6f + 0.6f * 0.5f, Fish(baby.id).targetSize.x, 3);
+        Assert.False(baby.isGrown);
+
+        play.FollowFish(Fish(baby.id));
+        details.SpeedUPGrowth();
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        Run(1);
+
+        Assert.True(baby.isGrown);
+        Assert.Equal(10 - 1, data.pearlsCount);
+        Assert.Equal(1.2f, Fish(baby.id).targetSize.x, 3);
+    }
+
+    // Speeding growth up costs pearl_value_time_hr pearls an hour left (1 within the last hour);
+    // without them nothing changes. A grown fish clears its mother's child link.
+    [Fact]
+    public void GrowthSpeedUpPriceAndShortfall()
+    {
+        Master.player.AddFish("Baby", 1, data.fishes[0].id);
+        UserData.FishData baby = data.fishes[2];
+        data.fishes[0].childID = baby.id;
+        world.GenerateUserFish(baby);
+        data.pearlsCount = 2;
+        GameShop.GrowthSpeededUp(baby); // 1.5 hours left: 3 pearls
+        Assert.Same(box.notEnough, box.messageBoxPops.Single());
+        box.OnClick((int)UIMessageBox.ClickActionType.cancel);
+        Run(11);
+        Assert.False(baby.isGrown);
+
+        data.pearlsCount = 3;
+        GameShop.GrowthSpeededUp(baby);
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        Run(1);
+        Assert.True(baby.isGrown);
+        Assert.Equal(0, data.pearlsCount);
+        Assert.Equal(-1, data.fishes[0].childID);
+    }
+
+    // Job 21: each fish's happiness decays by its species' rate for every decay step passed while
+    // the player was away; the reef's health is their mean; restoring it costs pearls by the
+    // missing health and makes every fish happy.
+    [Fact]
+    public void HappinessDecaysAndHealthIsRestoredWithPearls()
+    {
+        foreach (UserData.FishData fish in data.fishes)
+            fish._nextDecay = Date.TimeStamp(DateTime.UtcNow.AddHours(-3).AddMinutes(-1)); // 4 steps due
+        game.StartGame();
+        Assert.Equal(1 - 4 * 0.02f, data.fishes[0].happiness, 3);
+        Assert.Equal(1 - 4 * 0.03f, data.fishes[1].happiness, 3);
+        Assert.Equal(0.9f, data.health.reefHealth, 3);
+
+        other.RestoreReefHealth();
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+
+        Assert.Equal(10 - 5, data.pearlsCount); // 10 points missing at 0.5 pearls each
+        Assert.Equal(1f, data.health.reefHealth);
+        Assert.True(data.fishes.All(f => f.happiness == 1f));
+    }
+
+    // The decay timer keeps running without fish, and restoring health without the pearls for it
+    // changes nothing.
+    [Fact]
+    public void DecayWithoutFishAndRestoreWithoutPearls()
+    {
+        foreach (UserData.FishData fish in data.fishes) fish.happiness = 0.5f;
+        data.pearlsCount = 0;
+        other.RestoreReefHealth();
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        Assert.Same(box.notEnough, box.messageBoxPops.Single());
+        Assert.Equal(0.5f, data.health.reefHealth);
+
+        data.fishes.Clear();
+        game.StartGame();
+        Run(21);
+        Assert.Null(time.nextDecay);
+    }
+
+    // Job 22: a grown fish breeds with a partner the breeding view lists; the hearts are paid and it
+    // is pregnant. Once the birth time has passed, the frame's check brings the baby into the reef.
+    [Fact]
+    public void BreedAndBirth()
+    {
+        UserData.FishData mother = data.fishes[0], father = data.fishes[1];
+        play.FollowFish(Fish(mother.id));
+        details.BreedButton_Click();
+        UIGameBreedingViewController.instance.BreedWithFish();
+
+        Assert.True(mother.isPregnant);
+        Assert.Equal(200 - 50, data.heartsCount);
+        Breeding breeding = data.breeding.Single();
+        Assert.Equal(father.id, breeding.secondParentID);
+        breeding.birthDate = DateTime.UtcNow.AddSeconds(-1);
+        Run(11);
+
+        UserData.FishData baby = data.fishes.Last();
+        Assert.Equal(3, data.fishes.Count);
+        Assert.Equal(3, baby.speciesID); // the pair's child species
+        Assert.Equal(mother.id, baby.motherID);
+        Assert.Equal(baby.id, mother.childID);
+        Assert.False(mother.isPregnant);
+        Assert.NotNull(Fish(baby.id));
+        Assert.Equal(15 * 0.5f, data.experience);
+    }
+
+    // A pregnant fish gives its hearts as they come, without xp; the birth is sped up for pearls.
+    [Fact]
+    public void PregnancyHeartsAndBirthSpeedUp()
+    {
+        UserData.FishData mother = data.fishes[0];
+        play.FollowFish(Fish(mother.id));
+        details.BreedButton_Click();
+        UIGameBreedingViewController.instance.BreedWithFish();
+        Run(1);
+        Assert.Equal(200 - 50 + 10, data.heartsCount);
+        Assert.Equal(0f, data.experience);
+
+        details.SpeedUpBreed(); // an hour left: 1 pearl
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+
+        Assert.Equal(10 - 1, data.pearlsCount);
+        Assert.Equal(3, data.fishes.Count);
+        Assert.False(mother.isPregnant);
+    }
+
+    // No breeding for a young or pregnant fish, nor in a full reef or without the hearts.
+    [Fact]
+    public void BreedingRefusals()
+    {
+        UserData.FishData fish = data.fishes[0];
+        play.FollowFish(Fish(fish.id));
+        data.fishes[1].isGrown = false;
+        details.BreedButton_Click();
+        Assert.True(UIGameBreedingViewController.instance.transform.Find("noBreedmatesBox").gameObject.activeSelf);
+        data.fishes[1].isGrown = true;
+
+        data.heartsCount = 40;
+        details.BreedButton_Click();
+        UIGameBreedingViewController.instance.BreedWithFish();
+        Assert.Same(box.notEnough, box.messageBoxPops.Single());
+        box.OnClick((int)UIMessageBox.ClickActionType.cancel);
+
+        data.heartsCount = 200;
+        data.breeding.AddRange(new Breeding[3]);
+        details.BreedButton_Click();
+        Assert.Contains(UICapityFullPopUpViewController.instance.name, ui.viewControllersCurrentlyOn);
+        data.breeding.Clear();
+
+        fish.isPregnant = true;
+        Fish(fish.id).StartBreedingFish(Fish(fish.id).breedingPartners()[0]);
+        Assert.Empty(data.breeding);
+        Assert.Equal(200, data.heartsCount);
+    }
+
+    // Job 23: a rush sale pays the species' rush price in hearts, once, for its pearl cost, and the
+    // fish leaves the reef.
+    [Fact]
+    public void RushSale()
+    {
+        UserData.FishData fish = data.fishes[0];
+        play.FollowFish(Fish(fish.id));
+        details.SellFishMenu();
+        UISellFishViewController.instance.OnClick(0);
+        UISellFishViewController.instance.SellOnRush();
+        Run(2);
+
+        Assert.Equal(200 + 25, data.heartsCount);
+        Assert.Equal(10 - 1, data.pearlsCount);
+        Assert.Single(data.fishes);
+        Assert.Equal(1, data.stats.total_fish_sold);
+        Assert.Null(Fish(fish.id));
+    }
+
+    // No rush sale without its pearls, and no sale of a fish raising a baby.
+    [Fact]
+    public void SaleRefusals()
+    {
+        UserData.FishData fish = data.fishes[0];
+        play.FollowFish(Fish(fish.id));
+        data.pearlsCount = 0;
+        details.SellFishMenu();
+        UISellFishViewController.instance.OnClick(0);
+        UISellFishViewController.instance.SellOnRush();
+        Assert.Same(box.notEnough, box.messageBoxPops.Single());
+        box.OnClick((int)UIMessageBox.ClickActionType.cancel);
+
+        fish.childID = data.fishes[1].id;
+        details.SellFishMenu();
+        Assert.Same(box.boxWithoutImage, box.messageBoxPops.Single());
+        Assert.Equal(2, data.fishes.Count);
+        Assert.Equal(200, data.heartsCount);
+    }
+
+    // Job 23: on the market the slider starts at the fish's rush price, between a quarter and four
+    // times it; the chosen price goes to the server with the fish.
+    [Fact]
+    public void MarketSalePrice()
+    {
+        Account();
+        UserData.FishData fish = data.fishes[0];
+        play.FollowFish(Fish(fish.id));
+        details.SellFishMenu();
+        UISellFishViewController sell = UISellFishViewController.instance;
+        sell.OnClick(1);
+        Assert.Equal(new[] { 6f, 25f, 100f }, new[] { sell.priceSlider.minValue, sell.priceSlider.value, sell.priceSlider.maxValue });
+
+        sell.priceSlider.value = 40;
+        sell.SellOnMarket();
+        RunUntil(() => fish.stockedProductID != -1);
+        int price = 0;
+        Master.server.Market_GetUserStockedFishDetails(fish, p => price = p.price);
+        RunUntil(() => price != 0);
+        Assert.Equal(40, price);
+    }
+
+    // Job 24: the capacity pop-up expands the reef for the next size's pearls.
+    [Fact]
+    public void ExpandTheReef()
+    {
+        other.ExpandReefButton();
+        UICapityFullPopUpViewController.instance.BuyButton();
+
+        Assert.Equal(1, data.actualReefExpandID);
+        Assert.Equal(8, data.GetReefExpand().capacity);
+        Assert.Equal(0, data.pearlsCount);
+        Assert.True(UIMasterGamePlay.showingGame);
+    }
+
+    // The pop-up offers nothing the player's pearls don't cover, and nothing past the largest reef.
+    [Fact]
+    public void ExpandUpToTheLargestReef()
+    {
+        data.pearlsCount = 5;
+        UICapityFullPopUpViewController popup = UICapityFullPopUpViewController.instance = View(StandIn.Build<UICapityFullPopUpViewController>());
+        StandIn.Step(0.1f);
+        popup.BuyButton();
+        Assert.Equal(0, data.actualReefExpandID);
+
+        data.pearlsCount = 35;
+        foreach (int size in new[] { 1, 2 })
+        {
+            popup = UICapityFullPopUpViewController.instance = View(StandIn.Build<UICapityFullPopUpViewController>());
+            StandIn.Step(0.1f);
+            popup.OnExitSet(() => { });
+            popup.BuyButton();
+            Assert.Equal(size, data.actualReefExpandID);
+        }
+        Assert.Equal(0, data.pearlsCount);
+        popup = UICapityFullPopUpViewController.instance = View(StandIn.Build<UICapityFullPopUpViewController>());
+        StandIn.Step(0.1f);
+        Assert.True(popup.maxExpandReachedBox.activeSelf);
+    }
+
+    // Job 25: experience that ends level 1 raises the player to level 2, pays that level's rewards
+    // and shows the level-up box with the species it unlocks.
+    [Fact]
+    public void LevelUpPaysRewardsAndShowsTheBox()
+    {
+        data.experience += 100;
+
+        Assert.Equal(2, data.level);
+        Assert.Equal(200 + 50, data.heartsCount);
+        Assert.Equal(10 + 2, data.pearlsCount);
+        Assert.Same(box.bigLvlWindow, box.messageBoxPops.Single());
+        Assert.Equal("You reached level 2!", box.bigLvlWindow.levelText.text);
+        Assert.Equal("Starfish", box.bigLvlWindow.fishIconsList.Single().fishNameText.text);
+    }
+
+    // Job 26: following a fish switches the camera to follow mode and shows the fish; next and
+    // previous step through the reef's fish, back returns to the free camera; the camera modes.
+    [Fact]
+    public void FollowFishAndCameraModes()
+    {
+        GameFish first = Fish(data.fishes[0].id), second = Fish(data.fishes[1].id);
+        play.FollowFish(first);
+        Assert.Equal(WorldCamera.Modes.Follow, cam.actualMode);
+        Assert.Equal(first.data.name, details.fishNameText.text);
+
+        other.cameraControll.NextButton();
+        Assert.Same(second, play.followedFish);
+        other.cameraControll.NextButton();
+        Assert.Same(first, play.followedFish);
+        other.cameraControll.PrevButton();
+        Assert.Same(second, play.followedFish);
+
+        other.BackCamera();
+        Assert.Null(play.followedFish);
+        Assert.Equal(WorldCamera.Modes.Free, cam.actualMode);
+
+        other.cameraControll.ChangeCamera(2);
+        RunUntil(() => cam.actualMode == WorldCamera.Modes.Orbit, 5);
+        Assert.True(cam.orbitCamera.enabled);
+        other.cameraControll.ChangeCamera(0);
+        Assert.Equal(WorldCamera.Modes.Free, cam.actualMode);
+        Assert.True(cam.freeCamera.enabled);
+    }
+}

@@ -1,0 +1,627 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The Game scene as the reward and settings jobs run in it: the boot scene's Master (with the
+// Debugger that hears Dev.Log, and its Server when a job calls the server stand-in), the reef's
+// GameMaster, GamePlay and camera, the Game UI with its HUD, message box, particle, sound and
+// waiting-box prefabs, the AdLauncher, and a new player (two starter fish, 200 hearts, 10 pearls,
+// level 1, the first spin free) readied as GameMaster.GameReady readies it.
+public class RewardsTest : GameTest
+{
+    protected readonly UIMasterGamePlay ui;
+    protected readonly UIMessageBox box;
+    protected readonly GamePlay play;
+    protected UserData data { get { return Master.player.data; } }
+
+    protected RewardsTest(bool withServer = false)
+    {
+        LoadGameData(withServer ? StartServer().BaseAddress : "http://127.0.0.1:1/");
+        Master.data.assets = (AssetsVersionData)XMLData.LoadFromText(File.ReadAllText(ServerFile("XML/Assets-android2.xml")), typeof(AssetsVersionData));
+        Master.data.assets.ToList();
+        MasterData.filePath = dataFolder;
+        // The clips GameResources.LoadMainResource finds in a full build (no sounds ship here).
+        foreach (FieldInfo f in typeof(GameResources.SoundsResources).GetFields()) f.SetValue(null, new AudioClip());
+
+        Master master = new GameObject("Master").AddComponent<Master>();
+        master.enabled = false; // Master.Start is the boot (jobs 1-6): here the game has booted
+        Master.instance = master;
+        master.initalizer = master.gameObject.AddComponent<GameInitalizer>();
+        master.initalizer.enabled = false;
+        master.gameObject.AddComponent<Debugger>();
+        Master.server = withServer ? master.gameObject.AddComponent<Server>() : null;
+        Master.snoopingMode = false;
+        Master.device = new DeviceMaster();
+        Master.player = new Player();
+        Master.data.CreateNewUserWithDataValues();
+        Master.player.AddEvents();
+        NotificationsManager.inited = false;
+        NotificationsManager.config = null;
+        UIMasterGamePlay.showingGame = true;
+
+        ui = StandIn.Build<UIMasterGamePlay>("GameUI", null, 2);
+        UIParticle particle = StandIn.Prefab<UIParticle>("Prefabs/UIParticle");
+        particle.transform.Find("elementRect").gameObject.AddComponent<Image>();
+        ui.particles.heartsParticle = ui.particles.pearlsParticle = ui.particles.pearlsXP = particle.gameObject;
+        StandIn.Prefab<UIWaitingBox>(UIMasterGamePlay.uiPrefabsPath + "UIWaitingBox").animationFrame = new Sprite[1];
+        Audio.instance = StandIn.Build<Audio>("Audio", null, 2);
+        Audio.instance.source = StandIn.Prefab<AudioSourceManager>("Prefabs/Sound").gameObject;
+        AdLauncher.instance = new GameObject("AdLauncher").AddComponent<AdLauncher>();
+
+        GameMaster game = new GameObject("GameMaster").AddComponent<GameMaster>();
+        game.currency = ((GameMaster.GameCurrencies[])Enum.GetValues(typeof(GameMaster.GameCurrencies))).Select(c => new GameMaster.GameCurrency { currency = c }).ToArray();
+        game.UI = ui;
+        Master.game = game;
+        play = new GameObject("GamePlay").AddComponent<GamePlay>();
+        play.gameCore = game;
+        play.gameCamera = new GameObject("Camera").AddComponent<WorldCamera>();
+        play.gameCamera.enabled = false;
+        GameMaster.gameplay = play;
+
+        // The HUD and the views the menus switch between.
+        UIGamePlayViewController.instance = View(StandIn.Build<UIGamePlayViewController>());
+        UIGamePlayViewController.instance.enabled = false;
+        UIGamePlayViewController.instance.gameObject.AddComponent<CanvasGroup>();
+        UIGamePlayOther.instance = View(StandIn.Build<UIGamePlayOther>(null, null, 2));
+        UIGamePlayOther.instance.enabled = false;
+        UIGamePlayOther.instance.cameraControll.enabled = false;
+        UIFishesInSelectionViewController.instance = View(StandIn.Build<UIFishesInSelectionViewController>());
+        UIGameBreedingViewController.instance = View(StandIn.Build<UIGameBreedingViewController>());
+        box = UIMessageBox.instance = View(StandIn.Build<UIMessageBox>());
+        box.gameObject.AddComponent<CanvasGroup>();
+        foreach (FieldInfo f in typeof(UIMessageBox).GetFields().Where(f => typeof(UIMessageBox.MessageBoxPop).IsAssignableFrom(f.FieldType)))
+            Blanks(f.GetValue(box), box.transform);
+        box.bigLvlWindow.cellPrefab = box.smallLvlWindow.cellPrefab = StandIn.Build<UILvlUpCell>();
+
+        // As GameMaster.GameReady readies the game (goals are inited by the tests that want them).
+        AdLauncher.instance.SetActualReward();
+        Master.notificationsManager.Init();
+        StandIn.Step(0.1f);
+    }
+
+    public override void Dispose()
+    {
+        Master.notificationsManager.Dealloc();
+        GameMaster.goals.Dealloc();
+        UIMasterGamePlay.showingGame = true;
+        base.Dispose();
+    }
+
+    // A view as the Game UI holds it: its master is the UI.
+    protected T View<T>(T view) where T : UIViewController
+    {
+        view.master = ui;
+        return view;
+    }
+
+    // The serialized UI a plain [Serializable] class holds, as blank objects.
+    protected static void Blanks(object o, Transform parent)
+    {
+        foreach (FieldInfo f in o.GetType().GetFields().Where(f => f.GetValue(o) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
+        {
+            GameObject blank = new GameObject(f.Name);
+            blank.AddComponent<RectTransform>();
+            blank.transform.SetParent(parent);
+            f.SetValue(o, f.FieldType == typeof(GameObject) ? (object)blank : blank.GetComponent(f.FieldType) ?? blank.AddComponent(f.FieldType));
+        }
+    }
+
+    // Build fills a reference the scene sets at run time with a blank object: unset it.
+    protected static void Unwire(Component c, string field)
+    {
+        FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        UnityEngine.Object.DestroyImmediate(((Component)f.GetValue(c)).gameObject);
+        f.SetValue(c, null);
+    }
+
+    // The daily reward screen; its wheel prefab: a canvas group holding the Spinner with its slice
+    // and pointer prefabs.
+    protected UIDailyRewardController Wheel()
+    {
+        UIDailyRewardController wheel = UIDailyRewardController.instance = View(StandIn.Build<UIDailyRewardController>(null, null, 2));
+        Blanks(wheel.view.popUp, wheel.view.transform);
+        Unwire(wheel, "spinner"); // Show makes it from the prefab
+        CanvasGroup prefab = StandIn.Prefab<CanvasGroup>("Prefabs/Spinner");
+        StandIn.Build<Spinner>(null, prefab.transform, 2);
+        wheel.spinerPrefab = prefab.gameObject;
+        return wheel;
+    }
+
+    // The pop-up the message box shows now.
+    protected UIMessageBox.MessageBoxPop Shown { get { return box.messageBoxPops.FirstOrDefault(); } }
+
+    protected int[] Wallet { get { return new[] { data.heartsCount, data.pearlsCount, (int)data.experience }; } }
+
+    protected static void Run(float seconds, float dt = 0.1f)
+    {
+        for (float t = 0; t < seconds; t += dt) StandIn.Step(dt);
+    }
+
+    // Runs a coroutine of the game on the Master until it ends (HTTP replies come in real time).
+    protected void Run(IEnumerator routine)
+    {
+        bool done = false;
+        Master.instance.StartCoroutine(Then(routine, () => done = true));
+        RunUntil(() => done);
+    }
+
+    static IEnumerator Then(IEnumerator routine, Action after)
+    {
+        yield return routine;
+        after();
+    }
+}
+
+public class GoalsTests : RewardsTest
+{
+    readonly UIChellangesPopUp popUp;
+
+    public GoalsTests()
+    {
+        GameMaster.goals = new GoalsController();
+        GameMaster.goals.Init();
+        popUp = View(StandIn.Build<UIChellangesPopUp>());
+        foreach (Button b in new[] { popUp.prevButton, popUp.nextButton, popUp.collectButton }) b.gameObject.AddComponent<Image>();
+        StandIn.Step(0.1f); // its Start opens it on the first available goal
+    }
+
+    // Job 27: the goals pop-up pages to a met click goal ("Buy 2 fish": 4 fish bought in all);
+    // Collect pays its hearts, pearls and xp once and drops it from the available goals.
+    [Fact]
+    public void CollectPaysAMetClickGoalOnce()
+    {
+        Assert.Equal(new[] { 0, 1, 2 }, popUp.goals.Select(g => g.id));
+        data.stats.total_fish_count = 4;
+        popUp.Next();
+        popUp.Next();
+        Assert.Equal("Buy 2 fish", popUp.description.text);
+
+        popUp.Collect();
+
+        Assert.Equal(new[] { 250, 11, 20 }, Wallet);
+        Assert.Equal(new[] { 2 }, data.achievedGoalsID);
+        Assert.Equal(new[] { 0, 1 }, popUp.goals.Select(g => g.id));
+        popUp.Next();
+        popUp.Next();
+        popUp.Collect(); // goal 1 is not a click goal: nothing more is paid
+        Assert.Equal(250, data.heartsCount);
+    }
+
+    // The rules goals rest on: an auto goal pays when any change meets it, an event goal on its own
+    // event, each once; a goal not yet met is only described ("not completed") and pays nothing.
+    [Fact]
+    public void AutoAndEventGoalsPayOnceOnTheirEventsAndUnmetGoalsPayNothing()
+    {
+        popUp.Collect(); // goal 0, "Keep 3 fish": 2 of 3
+        Assert.IsType<UIMessageBox.BoxWithoutImage>(Shown);
+        Assert.Equal("THIS GOAL IS NOT COMPLETED YET.", box.boxWithoutImage.header.text);
+        Assert.Equal("Keep 3 fish\n(2/3)", box.boxWithoutImage.longLabel.text);
+        UIChallengesController screen = UIChallengesController.instance = View(StandIn.Build<UIChallengesController>(null, null, 2));
+        screen.challengeButtonPrefab = StandIn.Build<UIChallengeButton>().gameObject;
+        screen.challengeButtonPrefab.AddComponent<Button>();
+        StandIn.Step(0.1f); // the goals screen lists the available goals
+        screen.challengeButton.Single(c => c.GoalID == 2 && c.gameObject.activeSelf).Click(); // "Buy 2 fish": 0 of 4
+        Assert.Equal(2, box.messageBoxPops.Count);
+        Assert.Equal(new[] { 200, 10, 0 }, Wallet);
+
+        Spinner.Spinnedd(); // the wheel was spun: "Spin the wheel" pays 2 pearls and 5 xp
+        Spinner.Spinnedd();
+        Assert.Equal(new[] { 200, 12, 5 }, Wallet);
+
+        Master.player.AddFish("Nemo", 1); // bought: a third fish, paid in hearts
+        data.heartsCount -= 80;
+        Assert.Equal(new[] { 150, 12, 15 }, Wallet);
+        Assert.Equal(new[] { 0, 1 }, data.achievedGoalsID);
+        Assert.Equal(new[] { 2 }, popUp.goals.Select(g => g.id));
+        Assert.Contains(box.messageBoxPops, p => p == box.goalReward);
+    }
+}
+
+public class DailyRewardTests : RewardsTest
+{
+    readonly UIDailyRewardController wheel;
+
+    public DailyRewardTests()
+    {
+        wheel = Wheel();
+    }
+
+    void Open()
+    {
+        wheel.AlphaAnimationShow();
+        StandIn.Step(0.1f);
+    }
+
+    // Job 28: the free spin turns the wheel to a reward, credits it (level 1: 25 hearts, 2 pearls or
+    // 15 xp), shows it in the pop-up, and the next free spin is a day away at a price reset to 1.
+    [Fact]
+    public void FreeSpinCreditsTheRewardAndSetsTheNextFreeSpin()
+    {
+        Open();
+        wheel.SpinButton();
+        Assert.True(wheel.isSpinning);
+        RunUntil(() => !wheel.isSpinning);
+
+        int[] won = { data.heartsCount - 200, data.pearlsCount - 10, (int)data.experience };
+        Assert.Contains(string.Join(",", won), new[] { "25,0,0", "0,2,0", "0,0,15" });
+        Assert.Contains(won.Max().ToString(), wheel.view.popUp.rewardText.text);
+        Assert.True(wheel.view.popUp.popUpObject.activeSelf);
+        Assert.False(wheel.isSpinning);
+        Assert.Equal(1, data.stats.total_spins_count);
+        Assert.Equal(1, data.rewardPrice);
+        Assert.InRange(play.DailyRewardTime().TotalHours, 23.9, 24);
+        StandIn.Step(0.1f);
+        Assert.Equal("23:59", wheel.view.nextDailyRewardText.text);
+    }
+
+    // A spin not yet free is bought: the confirmed price is taken in pearls and doubles (1, 2, 4 ...)
+    // until the next free spin; without enough pearls nothing is taken and "not enough" shows.
+    [Fact]
+    public void SpinsNotYetFreeAreBoughtAtADoublingPrice()
+    {
+        data.lastReward = DateTime.UtcNow;
+        data.rewardPrice = 1;
+        Open();
+        wheel.SpinButton();
+        Assert.False(wheel.isSpinning);
+        Assert.Same(box.boxWithImage, Shown);
+        Assert.Equal("<sprite=1> 1", box.boxWithImage.foundsLabel.text);
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        Assert.Equal(new[] { 9, 2, 1 }, new[] { data.pearlsCount, data.rewardPrice, data.stats.total_spins_bonus_count });
+
+        wheel.SpinButton(); // the bought spin
+        Assert.True(wheel.isSpinning);
+        RunUntil(() => !wheel.isSpinning);
+        Assert.Equal(2, data.rewardPrice);
+        wheel.BuySpinButton();
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        Assert.Equal(4, data.rewardPrice);
+
+        data.pearlsCount = 3;
+        wheel.BuySpinButton();
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        Run(0.5f);
+        Assert.Equal(new[] { 3, 4 }, new[] { data.pearlsCount, data.rewardPrice });
+        Assert.Same(box.notEnough, Shown);
+    }
+}
+
+public class SecretClamTests : RewardsTest
+{
+    // Job 29: GamePlay.ClamReward brings the clam (prefab "NewSecrectClam") only once clam_interval
+    // hours (6) have passed since it was last shown; collecting it pays 2 to 5 pearls once, after
+    // its 3 s opening, and starts the interval again.
+    [Fact]
+    public void ClamComesByItsIntervalAndPaysPearlsOnce()
+    {
+        StandIn.Prefab<SecrectClam>("Prefabs/NewSecrectClam").animator.enabled = false; // until collected
+        data.lastClamShow = DateTime.UtcNow.AddHours(-5.9);
+        play.ClamReward();
+        StandIn.Step(0.1f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<SecrectClam>());
+
+        data.lastClamShow = DateTime.UtcNow.AddHours(-6);
+        play.ClamReward();
+        StandIn.Step(0.1f);
+        SecrectClam clam = UnityEngine.Object.FindObjectOfType<SecrectClam>();
+        Assert.Same(clam, SecrectClam.instance);
+        Assert.Equal(new Vector3(0, 0, 20), clam.transform.position);
+
+        clam.Collect();
+        clam.Collect();
+        Run(3.5f);
+        int found = data.pearlsCount - 10;
+        Assert.InRange(found, 2, 5);
+        Assert.Equal("<sprite=1> <color=#ffffff>" + found + "</color>", box.currencyChange.currencyChangeText.text);
+        Assert.Equal("You found the clam!", box.currencyChange.titleText.text);
+        play.ClamReward();
+        StandIn.Step(0.1f);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<SecrectClam>());
+    }
+}
+
+public class FishCollectionTests : RewardsTest
+{
+    readonly UIFishCollectionsViewController collection;
+
+    public FishCollectionTests()
+    {
+        collection = UIFishCollectionsViewController.instance = View(StandIn.Build<UIFishCollectionsViewController>(null, null, 3));
+        collection.cellPrefab.gameObject.SetActive(false);
+        collection.toDiscoverPrefab.SetActive(false);
+        StandIn.Step(0.1f);
+    }
+
+    string[] Cards()
+    {
+        return collection.cellPrefab.transform.parent.GetComponentsInChildren<UIFishesCollectiotnsCell>().Select(c => c.frontFishName.text)
+            .Concat(Enumerable.Repeat("?", collection.toDiscoverPrefab.transform.parent.GetComponentsInChildren<Transform>().Count(t => t.name == "toDiscoverPrefab(Clone)"))).ToArray();
+    }
+
+    // Job 30: a fish of a species not yet in the reef (Player.AddFish) discovers it: the collection
+    // pop-up, then its discovery bonus (20 xp) and the collection, discovered cards first.
+    [Fact]
+    public void NewSpeciesPaysItsDiscoveryBonusAndJoinsTheCollection()
+    {
+        Master.player.AddFish("Patrick", 2);
+        Assert.Same(box.collectionsReward, Shown);
+        Assert.Equal("Starfish", box.collectionsReward.speciesNameText.text);
+        box.OnClick((int)UIMessageBox.ClickActionType.goToMenu);
+
+        Assert.Equal(20, (int)data.experience);
+        Assert.Equal(new[] { "Clownfish", "Blue Tang", "Starfish", "?" }, Cards());
+        Assert.Equal("3/4", collection.view.ratio.text);
+        Assert.Equal("75%", collection.view.percentage.text);
+        Assert.False(collection.view.rightButton.activeSelf);
+        Master.player.AddFish("Sandy", 2);
+        Assert.Null(Shown);
+    }
+
+    // The collection pages its cards (10 a page on this grid; the shipped 4 species three times over
+    // make 12) and the genus filter keeps only the chosen genus's species, counted apart.
+    [Fact]
+    public void CollectionPagesAndFiltersByGenus()
+    {
+        for (int i = 4; i < 12; i++)
+        {
+            Animals copy = JsonUtility.FromJson<Animals>(JsonUtility.ToJson(Master.data.gameData._animals[i % 4]));
+            copy.id = i;
+            Master.data.gameData._animals.Add(copy);
+        }
+        collection.AlphaAnimationShow();
+        Assert.Equal(new[] { "Clownfish", "Blue Tang", "?", "?", "?", "?", "?", "?", "?", "?" }, Cards());
+        Assert.Equal(new[] { false, true }, new[] { collection.view.leftButton.activeSelf, collection.view.rightButton.activeSelf });
+        collection.ScrollProducts(1);
+        Assert.Equal(new[] { "?", "?" }, Cards());
+        Assert.Equal(new[] { true, false }, new[] { collection.view.leftButton.activeSelf, collection.view.rightButton.activeSelf });
+
+        collection.ShowGenusFilter();
+        UIGenusCell fish = collection.genusFilter.genusListTransform.GetComponentsInChildren<UIGenusCell>().Single(c => c.genusName.text == "FISH");
+        Assert.Equal("9", fish.genusCount.text);
+        collection.genusFilter.CellClick(fish);
+        collection.genusFilter.Hide();
+        Assert.Equal("2/9", collection.view.ratio.text);
+        Assert.Equal(new[] { "Clownfish", "Blue Tang", "?", "?", "?", "?", "?", "?", "?" }, Cards());
+        Assert.False(collection.view.rightButton.activeSelf);
+    }
+}
+
+public class NotificationsTests : RewardsTest
+{
+    NotificationsManager.Notification Next { get { return Master.notificationsManager.schedule.notificationToShow; } }
+
+    // Job 31: the schedule's next notification, once due, shows in the game as the in-app notice:
+    // the daily reward a day after the last one (here 23 h ago).
+    [Fact]
+    public void DueNotificationShowsAsTheInAppNotice()
+    {
+        UIAppNotificationViewController notice = UIAppNotificationViewController.instance = View(StandIn.Build<UIAppNotificationViewController>());
+        notice.gameObject.SetActive(false);
+        data.lastReward = DateTime.UtcNow.AddHours(-23);
+        Master.notificationsManager.schedule.RewardNotification();
+        Assert.Equal("Your daily reward is ready!", Next.alertBody);
+        Assert.Equal(data.lastReward.AddHours(24), Next.fireDate);
+
+        Next.fireDate = DateTime.UtcNow.AddSeconds(-1); // the hour has come
+        StandIn.Step(0.1f);
+
+        Assert.True(notice.gameObject.activeSelf);
+        Assert.Equal("Your daily reward is ready!", notice.description.text);
+        Assert.Equal("Your reef misses you!", Next.alertBody);
+        Run(1.5f);
+        Assert.False(notice.gameObject.activeSelf);
+    }
+
+    // Each kind is scheduled at its own time: a new fish's growing up, a birth, a fish's full hearts;
+    // the permission question is asked once, on reaching push_notification_allow_level (2).
+    [Fact]
+    public void EachKindIsScheduledAtItsTimeAndPermissionIsAskedAtItsLevel()
+    {
+        Master.player.AddFish("Nemo", 0);
+        Assert.Equal("Nemo has grown up!", Next.alertBody);
+        Assert.Equal(data.fishes[2].birthDate.AddMinutes(60), Next.fireDate);
+
+        UserData.FishData mother = data.fishes[0];
+        data.breeding.Add(new Breeding { parentID = mother.id, secondParentID = data.fishes[1].id, babySpeciesID = 3, birthDate = DateTime.UtcNow.AddMinutes(30) });
+        GamePlay.Events.BreedStarted();
+        Assert.Equal(mother.name + " the Clownfish had a baby!", Next.alertBody);
+        Assert.Equal(data.breeding[0].birthDate, Next.fireDate);
+
+        UserData.FishData fish = data.fishes[1];
+        fish.isGrown = true;
+        fish.lastHeartData = DateTime.UtcNow.AddMinutes(-65); // Blue Tang: a heart each 6 min, 12 full
+        fish.RefreshHeartFullData();
+        GamePlay.Events.FishWasHeartsCollected(fish);
+        Assert.Equal(fish.name + " the Blue Tang has a full heart!", Next.alertBody);
+        Assert.Equal(fish.heartFullData, Next.fireDate);
+
+        Assert.True(NotificationsManager.shouldASK);
+        data.experience = 99;
+        Assert.False(NotificationsManager.everAsked);
+        data.experience = 100; // level 2
+        Assert.True(NotificationsManager.everAsked);
+        Assert.False(NotificationsManager.shouldASK);
+    }
+}
+
+public class StoreTests : RewardsTest
+{
+    readonly UIAppPurchaseStoreController store;
+
+    public StoreTests() : base(true)
+    {
+        store = UIAppPurchaseStoreController.instance = View(StandIn.Build<UIAppPurchaseStoreController>(null, null, 2));
+        Unwire(store, "waitingBox"); // opened by BuyProduct
+        StandIn.Step(0.1f); // the store's AppPurchases starts Unity IAP
+    }
+
+    public override void Dispose()
+    {
+        UnityEngine.Purchasing.StandInBilling.pays = false;
+        base.Dispose();
+    }
+
+    // Job 32: the opened store offers its trade and products; ExchangePearls trades a pearl for
+    // pearl_trade_hearts (50) once confirmed; a product's BuyProduct goes to the store, which answers
+    // unpaid: nothing is credited and the waiting box closes.
+    [Fact]
+    public void ExchangeTradesAPearlAndAnUnpaidPurchaseCreditsNothing()
+    {
+        ui.LaunchAppPurchaseViewController(); // the menu's store button
+        Assert.Equal("<sprite=0> 50", store.gameObject.GetComponentInChildren<UIAppPurchaseStoreView>().tradePearlCount.text);
+        UIAppPurchaseCell[] products = store.cellsListRect.GetComponentsInChildren<UIAppPurchaseCell>();
+        Assert.Equal(new[] { "+<sprite=1>10", "+<sprite=1>500" }, products.Select(c => c.pearls.text));
+
+        store.ExchangePearls();
+        Assert.Same(box.sellWindow, Shown);
+        Assert.Equal(new[] { 200, 10 }, Wallet.Take(2));
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        Run(1.2f);
+        Assert.Equal(new[] { 250, 9 }, Wallet.Take(2));
+
+        products[0].Clicked();
+        Assert.Null(store.waitingBox); // closed on the store's answer
+        Run(2f);
+        Assert.False(UIWaitingBox.instance.gameObject.activeSelf);
+        Assert.Equal(new[] { 250, 9 }, Wallet.Take(2));
+    }
+
+    // Without a pearl the trade is refused ("not enough"); a purchase the billing pays (the test's
+    // own call) credits the product and reports it to the server (purchase.php).
+    [Fact]
+    public void NoPearlNoTradeAndAPaidPurchaseIsCreditedAndReported()
+    {
+        data.pearlsCount = 0;
+        store.ExchangePearls();
+        Assert.Same(box.notEnough, Shown);
+        box.OnClick((int)UIMessageBox.ClickActionType.nobutton);
+        Assert.Equal(new[] { 200, 0 }, Wallet.Take(2));
+
+        Run(Master.server.CreateUser(true)); // the player's account: the report carries its session
+        UnityEngine.Purchasing.StandInBilling.pays = true;
+        store.BuyProduct("hearts_small");
+        Assert.Equal(new[] { 700, 0 }, Wallet.Take(2));
+        string user = Path.Combine(server.DataFolder, "users", "1.json");
+        RunUntil(() => File.ReadAllText(user).Contains("\"hearts_small|"));
+    }
+}
+
+public class RewardedAdsTests : RewardsTest
+{
+    readonly UIGamePlayAdCounter counter = StandIn.Build<UIGamePlayAdCounter>();
+
+    // The HUD's ad offer, confirmed: the ad (Unity Ads stand-in) is watched to the end; then the
+    // "earned" message is closed.
+    void WatchAd()
+    {
+        counter.PlayDailyDemo();
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        box.OnClick((int)UIMessageBox.ClickActionType.cancel);
+    }
+
+    // Job 33: the HUD's free reward (ad_freereward_settings: first 3 ads 2 pearls each) is granted
+    // once the ad is watched, with the "earned" message; the offer counts down.
+    [Fact]
+    public void WatchedAdGrantsTheFreeReward()
+    {
+        Assert.Equal(new[] { 3, 2 }, new[] { AdLauncher.actualReward.countLeft, AdLauncher.actualReward.amount });
+        WatchAd();
+        Assert.Equal(new[] { 200, 12 }, Wallet.Take(2));
+        Assert.Equal("You earned pearls!", box.currencyChange.titleText.text);
+        Assert.Equal(new[] { 1, 2 }, new[] { data.viewdAdverts, AdLauncher.actualReward.countLeft });
+    }
+
+    // Eligibility: after 3 pearl ads come 2 ads of 50 hearts (the message box's ad button among
+    // them), then none until the 4 h cooldown since the last ad has passed.
+    [Fact]
+    public void AdsFollowTheirLimitsAndCooldown()
+    {
+        WatchAd();
+        WatchAd();
+        WatchAd();
+        Assert.Equal(GameMaster.GameCurrencies.hearts, AdLauncher.actualReward.currency);
+        WatchAd();
+        data.pearlsCount = 0;
+        Wheel().enabled = false; // closed: the message box refreshes its ad cell too
+        UIAppPurchaseStoreController.instance = View(StandIn.Build<UIAppPurchaseStoreController>(null, null, 2));
+        UIAppPurchaseStoreController.instance.ExchangePearls(); // not enough pearls: offers an ad
+        box.OnClick((int)UIMessageBox.ClickActionType.showAd);
+        Assert.Equal(new[] { 300, 0 }, Wallet.Take(2));
+        Assert.True(AdLauncher.actualReward.showTimer);
+
+        int shown = box.messageBoxPops.Count;
+        counter.PlayDailyDemo(); // no offer while the timer runs
+        Assert.Equal(shown, box.messageBoxPops.Count);
+        counter.UpdateDemoTimer();
+        Assert.Equal("3H 59M", counter.nextDailyDemoText.text);
+
+        data.lastAdvertView = DateTime.UtcNow.AddHours(-4);
+        Assert.False(AdLauncher.actualReward.showTimer);
+        Assert.Equal(new[] { 0, 3 }, new[] { data.viewdAdverts, AdLauncher.actualReward.countLeft });
+    }
+}
+
+public class SettingsTests : RewardsTest
+{
+    readonly UISettingsViewCotroller settings;
+
+    public SettingsTests()
+    {
+        settings = UISettingsViewCotroller.instance = View(StandIn.Build<UISettingsViewCotroller>());
+        foreach (var toggle in new[] { settings.backGroundMusic, settings.soundFx, settings.pushAlerts, settings.alertSounds, settings.ripple })
+            Blanks(toggle, settings.transform);
+        StandIn.Step(0.1f);
+    }
+
+    // Job 34: muting music and sound effects applies at once and is saved: the next start's Audio
+    // and settings screen read it back.
+    [Fact]
+    public void MusicAndEffectsMuteAreSavedAndReadBack()
+    {
+        settings.BackgroundMusic();
+        settings.SoundFx();
+        Assert.True(Audio.instance.backgroundMuted && Audio.instance.currentBackgroundMusic.source.mute);
+        Assert.True(Audio.instance.fxMuted);
+
+        Audio.instance = StandIn.Build<Audio>("Audio", null, 2); // the next start
+        UISettingsViewCotroller next = View(StandIn.Build<UISettingsViewCotroller>());
+        foreach (var toggle in new[] { next.backGroundMusic, next.soundFx, next.pushAlerts, next.alertSounds, next.ripple })
+            Blanks(toggle, next.transform);
+        StandIn.Step(0.1f);
+        Assert.True(Audio.instance.backgroundMuted && Audio.instance.currentBackgroundMusic.source.mute);
+        Assert.True(Audio.instance.fxMuted);
+        Assert.True(next.backGroundMusic.Enabled && next.soundFx.Enabled);
+        next.BackgroundMusic();
+        Assert.False(Audio.instance.backgroundMuted);
+    }
+
+    // Touch sensitivity is saved and read back by the input on the next start; alert sounds are
+    // muted for the notifications; push alerts stay off (this build has no push service).
+    [Fact]
+    public void TouchSensitivityAlertSoundsAndPush()
+    {
+        settings.OnTouchSensitivitySroll(0.8f);
+        Master.device = new DeviceMaster();
+        new GameObject("Input").AddComponent<InputData>();
+        StandIn.Step(0.1f);
+        Assert.Equal(0.8f, Master.device.touchSensivityMutipler);
+        settings.Show();
+        Assert.Equal(0.8f, settings.touchSensitivitySlider.value);
+
+        settings.AlertSounds();
+        Assert.True(Notifications.mute);
+        Assert.Equal(1, ZPlayerPrefs.GetInt("Notifications_Mute"));
+        settings.AlertSounds();
+        Assert.False(Notifications.mute);
+
+        settings.PushAlerts();
+        Assert.False(NotificationsManager.enabled);
+        Assert.False(settings.pushAlerts.Enabled);
+        Assert.True(settings.pushAlerts.offGraphic.activeSelf);
+    }
+}
