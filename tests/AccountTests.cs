@@ -46,19 +46,6 @@ public class AccountTest : GameTest
         base.Dispose();
     }
 
-    protected void Run(IEnumerator routine)
-    {
-        bool done = false;
-        master.StartCoroutine(Then(routine, () => done = true));
-        RunUntil(() => done);
-    }
-
-    static IEnumerator Then(IEnumerator routine, Action after)
-    {
-        yield return routine;
-        after();
-    }
-
     // A new account as the first start makes it (a new user's starter reef, GameInitalizer's part),
     // uploaded; returns its password. The player stays logged in on this device.
     protected string NewAccount(float experience = 0)
@@ -305,19 +292,6 @@ public class ReefAccountTests : ReefTest
         Master.snoopedPlayer = null;
         if (Master.player.data == null) Master.player.data = new UserData(); // reset: the reef's Dispose unhooks from a player
         base.Dispose();
-    }
-
-    void Run(IEnumerator routine)
-    {
-        bool done = false;
-        Master.instance.StartCoroutine(Then(routine, () => done = true));
-        RunUntil(() => done);
-    }
-
-    static IEnumerator Then(IEnumerator routine, Action after)
-    {
-        yield return routine;
-        after();
     }
 
     // Another player's account with a starter reef of the given species, made and uploaded by the

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Threading;
 using UnityEngine;
@@ -56,6 +57,20 @@ public class GameTest : IDisposable
             StandIn.Step(1f / 30f);
             Thread.Sleep(1);
         }
+    }
+
+    // Runs a coroutine of the game on the Master until it ends (HTTP replies come in real time).
+    protected void Run(IEnumerator routine)
+    {
+        bool done = false;
+        Master.instance.StartCoroutine(Then(routine, () => done = true));
+        RunUntil(() => done);
+    }
+
+    protected static IEnumerator Then(IEnumerator routine, Action after)
+    {
+        yield return routine;
+        after();
     }
 
     public virtual void Dispose()

@@ -141,20 +141,6 @@ public class RewardsTest : GameTest
     {
         for (float t = 0; t < seconds; t += dt) StandIn.Step(dt);
     }
-
-    // Runs a coroutine of the game on the Master until it ends (HTTP replies come in real time).
-    protected void Run(IEnumerator routine)
-    {
-        bool done = false;
-        Master.instance.StartCoroutine(Then(routine, () => done = true));
-        RunUntil(() => done);
-    }
-
-    static IEnumerator Then(IEnumerator routine, Action after)
-    {
-        yield return routine;
-        after();
-    }
 }
 
 public class GoalsTests : RewardsTest
