@@ -13,7 +13,8 @@ public static class Host
     // The boot scene as Unity loads it: the Debugger first (Dev.Log raises its events unguarded), then
     // the Master object, with what the serializer would fill in: MasterData with GameData, AppConfig
     // and an empty assets list, AssetsUpdater's lists, leaderboardUsersID, the loading sound's source,
-    // the login screen hidden. api: GameInitalizer's bootstrap API address.
+    // the login screen hidden. api: the server stand-in, as GameInitalizer's bootstrap API
+    // address and the Server's avatar service.
     public static GameInitalizer BuildBootScene(string api)
     {
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("Debugger").AddComponent<Debugger>().gameObject);
@@ -26,7 +27,7 @@ public static class Host
         master.masterData = new MasterData { assets = new AssetsVersionData { assetsArray = new AssetData[0] } };
         master.leaderboardUsersID = new List<int>();
         GameObject go = initalizer.gameObject;
-        go.AddComponent<Server>();
+        go.AddComponent<Server>().avatarApi = api + "avatars/";
         go.AddComponent<XMLDownloader>();
         AssetsUpdater updater = go.AddComponent<AssetsUpdater>();
         updater.assetsToUpdate = new List<int>();

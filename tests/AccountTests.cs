@@ -28,7 +28,7 @@ public class AccountTest : GameTest
         master.loadingScreen.enabled = false;
         master.leaderboardUsersID = new List<int>();
         Master.instance = master;
-        master.gameObject.AddComponent<Server>();
+        master.gameObject.AddComponent<Server>().avatarApi = server.BaseAddress + "avatars/";
         debugger = master.gameObject.AddComponent<Debugger>();
         StandIn.Step(0.1f);
         Server.OnLogedIn += onLogin = () => logins++;
@@ -142,6 +142,7 @@ public class AccountTests : AccountTest
         NewAccount();
         UIUserProfileController profile = StandIn.Build<UIUserProfileController>(depth: 2);
         UIUserProfileController.instance = profile;
+        profile.qrApi = server.BaseAddress + "create-qr-code/";
         Text shown = profile.gameObject.GetComponentInChildren<UIUserProfileView>().passcodeText;
 
         profile.ShowMyPasscode();
@@ -276,6 +277,7 @@ public class ReefAccountTests : ReefTest
     public ReefAccountTests()
     {
         LoadGameData(StartServer().BaseAddress);
+        Master.server.avatarApi = server.BaseAddress + "avatars/";
         Master.data.GetFilePath();
         Master.instance.leaderboardUsersID = new List<int>();
         Master.assetsUpdater = Master.instance.gameObject.AddComponent<AssetsUpdater>();

@@ -227,6 +227,7 @@ public class ReefTest : GameTest
     {
         StartServer();
         Master.data.gameData.appConfig.domain_api = server.BaseAddress;
+        Master.server.avatarApi = server.BaseAddress + "avatars/";
         Master.server.StartCoroutine(Master.server.CreateUser());
         RunUntil(() => Master.server.ssid != "");
     }

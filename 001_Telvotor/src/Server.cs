@@ -22,6 +22,9 @@ using UnityEngine.Advertisements;
 #endif
 
 public class Server : MonoBehaviour {
+    // The avatar service for players without their own picture (an inspector setting).
+    public string avatarApi = "https://api.adorable.io/avatars/";
+
     public delegate void LogedIn();
     public static event LogedIn OnLogedIn;
 
@@ -334,7 +337,7 @@ public class Server : MonoBehaviour {
             yield return StartCoroutine(DownloadPicture(MasterData.game.appConfig.domain_cdn + "assets/images/userphotos/" + Player.Data.user_id.ToString() + ".png"));
         }
         else {
-            yield return StartCoroutine(DownloadPicture("https://api.adorable.io/avatars/250/user" + Player.Data.user_id.ToString() + ".png"));
+            yield return StartCoroutine(DownloadPicture(avatarApi + "250/user" + Player.Data.user_id.ToString() + ".png"));
         }
         Debug.Log("Got it");
     }
@@ -355,7 +358,7 @@ public class Server : MonoBehaviour {
             www = new WWW(MasterData.game.appConfig.domain_cdn + "assets/images/userphotos/small_" + id + ".png");
         }
         else {
-            www = new WWW("https://api.adorable.io/avatars/100/user" + id + ".png");
+            www = new WWW(avatarApi + "100/user" + id + ".png");
         }
         Dev.Log(www.url);
         yield return www;
@@ -384,7 +387,7 @@ public class Server : MonoBehaviour {
             yield return StartCoroutine(DownloadPhoto(MasterData.game.appConfig.domain_cdn + "assets/images/userphotos/small_" + id + ".png"));
         }
         else {
-            yield return StartCoroutine(DownloadPhoto("https://api.adorable.io/avatars/100/user" + id + ".png"));
+            yield return StartCoroutine(DownloadPhoto(avatarApi + "100/user" + id + ".png"));
         }
     }
 

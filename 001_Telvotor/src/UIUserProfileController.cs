@@ -16,6 +16,8 @@ public class UIUserProfileController : UIViewController
 
     [SerializeField]
     private UIUserProfileView view;
+    // The QR code service the passcode is drawn by (an inspector setting).
+    public string qrApi = "https://api.qrserver.com/v1/create-qr-code/";
     #endregion
 
     #region Properties
@@ -156,7 +158,7 @@ public class UIUserProfileController : UIViewController
         {
             // The passcode goes into the query unescaped, so characters reserved in URLs would
             // change the request.
-            var qrwww = new WWW("https://api.qrserver.com/v1/create-qr-code/?size=150x150&data=" + view.passcodeText.text);
+            var qrwww = new WWW(qrApi + "?size=150x150&data=" + view.passcodeText.text);
             yield return qrwww;
 
             view.SetQR(qrwww.texture, true);

@@ -1,5 +1,6 @@
 // A stand-in for the game's PHP server: the endpoints the client calls (accounts, saves, market,
-// game shop, leaderboard, photos, logs), the game data and assets XML, and the CDN's files.
+// game shop, leaderboard, photos, logs), the game data and assets XML, and the CDN's files; also
+// the outside avatar service (the default avatar) and QR code service (QRCoder draws the code).
 // Every reply is computed from the request and the stored state.
 using System;
 using System.Collections.Generic;
@@ -12,6 +13,7 @@ using System.Threading;
 using System.Xml.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using QRCoder;
 
 namespace GameServer
 {
@@ -75,6 +77,7 @@ namespace GameServer
                 ["/Shop/buyGameStockFish.php"] = BuyStockFish,
                 ["/Shop/buyGameStockFishKey.php"] = BuyStockFishKey,
                 ["/Shop/gameShopFishQuantify.php"] = StockList,
+                ["/create-qr-code/"] = r => new Reply { Body = new PngByteQRCode(new QRCodeGenerator().CreateQrCode(r.Q("data") ?? "", QRCodeGenerator.ECCLevel.Q)).GetGraphic(5), Type = "image/png" },
             };
         }
 
@@ -165,7 +168,7 @@ namespace GameServer
         {
             string rel = path.TrimStart('/');
             string file = (rel.StartsWith("XML/") || rel.StartsWith("cdn/")) && !rel.Contains("..") ? Find(rel) : null;
-            if (file == null && rel.StartsWith(PhotoPath)) file = Find(PhotoPath + "default.png");
+            if (file == null && (rel.StartsWith(PhotoPath) || rel.StartsWith("avatars/"))) file = Find(PhotoPath + "default.png");
             if (file == null) return new Reply { Status = 404, Body = Encoding.UTF8.GetBytes("Not found: " + path) };
             byte[] body = File.ReadAllBytes(file);
             if (file.EndsWith(".xml"))
