@@ -19,6 +19,7 @@ public class GameTest : IDisposable
         StandIn.Reset();
         Directory.CreateDirectory(dataFolder);
         Application.persistentDataPath = dataFolder;
+        MasterData.filePath = dataFolder; // as MasterData.GetFilePath sets it on a device
         Master.data = new MasterData();
         GameDictionary.instance = null;
     }

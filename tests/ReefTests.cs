@@ -1,37 +1,26 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The Game scene as the reef jobs run in it: the boot scene's Master (started there and kept), the
-// reef's GameMaster, TimeData, GamePlay, camera, input and WorldManager, the HUD and the views the
-// rules call, the prefabs they instantiate, and a new player (two grown starter fish, 200 hearts,
-// 10 pearls) whose fish the world has generated.
-public class ReefTest : GameTest
+// The Game scene as the reef jobs run in it (GameSceneTest) with what the reef adds: the Master's
+// Server and input, the Debugger, TimeData, camera and WorldManager, the fish details with their
+// menus and the other views the rules call, the prefabs they instantiate; goals and discovery
+// rewards paid already, and the starter fish generated in the world and grown.
+public class ReefTest : GameSceneTest
 {
-    protected readonly GameMaster game;
-    protected readonly GamePlay play;
     protected readonly WorldManager world;
     protected readonly TimeData time;
     protected readonly WorldCamera cam;
-    protected readonly UIMasterGamePlay ui;
-    protected readonly UIMessageBox box;
     protected readonly UIGameFishDetailsViewController details;
     protected readonly UIGamePlayOther other;
-    protected UserData data { get { return Master.player.data; } }
     static bool debuggerStarted;
 
     public ReefTest()
     {
-        LoadGameData();
-        Master.data.assets = (AssetsVersionData)XMLData.LoadFromText(File.ReadAllText(ServerFile("XML/Assets-android2.xml")), typeof(AssetsVersionData));
-        Master.data.assets.ToList();
-        // The clips GameResources.LoadMainResource finds in a full build (no sounds ship here).
-        foreach (FieldInfo f in typeof(GameResources.SoundsResources).GetFields()) f.SetValue(null, new AudioClip());
-
+        frame = 0.5f; // the reef's Run(seconds) steps half-second frames
         // Debugger takes Dev's log events; it started with the boot scene of the first test.
         if (!debuggerStarted)
         {
@@ -40,41 +29,14 @@ public class ReefTest : GameTest
             debugger.enabled = false;
             debuggerStarted = true;
         }
-        Master master = new GameObject("Master").AddComponent<Master>();
-        master.enabled = false;
-        Master.instance = master;
-        master.initalizer = master.gameObject.AddComponent<GameInitalizer>();
-        master.initalizer.enabled = false;
-        Master.server = master.gameObject.AddComponent<Server>();
-        Master.input = master.gameObject.AddComponent<InputData>();
-        Master.snoopingMode = false;
-        Master.player = new Player();
-        Master.data.CreateNewUserWithDataValues();
-        Master.player.AddEvents();
+        Master.server = Master.instance.gameObject.AddComponent<Server>();
+        Master.input = Master.instance.gameObject.AddComponent<InputData>();
         // Goals and the collection's discovery rewards are paid already: they pay nothing here.
         data.achievedGoalsID = Master.data.gameData.goals.Select(g => g.id).ToList();
         data.stats.collectedRewardsFromCollection = Master.data.gameData.animals.Select(a => a.id).ToList();
-        AdLauncher.instance = master.gameObject.AddComponent<AdLauncher>();
-        AdLauncher.instance.SetActualReward(); // as GameMaster.GameReady does
-        NotificationsManager.inited = false;
-        NotificationsManager.config = null;
 
-        ui = StandIn.Build<UIMasterGamePlay>("GameUI");
-        ui.particles.heartsParticle = ui.particles.pearlsParticle = ui.particles.pearlsXP = UIParticlePrefab();
-        Audio audio = StandIn.Build<Audio>("Audio", null, 2);
-        audio.source = StandIn.Prefab<AudioSourceManager>("Prefabs/Sound").gameObject;
-        Audio.instance = audio;
-
-        game = new GameObject("GameMaster").AddComponent<GameMaster>();
-        game.currency = ((GameMaster.GameCurrencies[])Enum.GetValues(typeof(GameMaster.GameCurrencies))).Select(c => new GameMaster.GameCurrency { currency = c }).ToArray();
-        game.UI = ui;
         game.eventSystem = game.gameObject.AddComponent<UnityEngine.EventSystems.EventSystem>();
         game.time = time = game.gameObject.AddComponent<TimeData>();
-        Master.game = game;
-
-        play = new GameObject("GamePlay").AddComponent<GamePlay>();
-        play.gameCore = game;
-        GameMaster.gameplay = play;
         Step step = StandIn.Prefab<Step>("Prefabs/Step");
         Unwire(step, "fishAI");
         play.stepObject = step.gameObject;
@@ -102,13 +64,9 @@ public class ReefTest : GameTest
         FishModel();
         GamePlay.world = world;
 
-        UIGamePlayViewController.instance = View(StandIn.Build<UIGamePlayViewController>());
-        UIGamePlayViewController.instance.enabled = false;
-        other = UIGamePlayOther.instance = View(StandIn.Build<UIGamePlayOther>(null, null, 2));
-        other.enabled = false;
+        other = UIGamePlayOther.instance;
         other.cameraControll.cameraModePictures.AddRange(new Sprite[3]);
         new GameObject("content").transform.SetParent(other.cameraControll.cameraChoiceObj.transform);
-        UIFishesInSelectionViewController.instance = View(StandIn.Build<UIFishesInSelectionViewController>(null, null, 2));
         details = UIGameFishDetailsViewController.instance = View(StandIn.Build<UIGameFishDetailsViewController>());
         Unwire(details, "fish");
         UIAdultMenu adult = Menu<UIAdultMenu>("adultMenu");
@@ -116,11 +74,6 @@ public class ReefTest : GameTest
         adult.happinessImages = new[] { new UIAdultMenu.HappinessImage { bottomValue = 0, topValue = 100 } };
         Menu<UIInfantMenu>("infantMenu").speedUpButton = new GameObject().AddComponent<Button>();
         Menu<UIPregnantMenu>("breedingMenu").speedUpButton = new GameObject().AddComponent<Button>();
-        box = UIMessageBox.instance = View(StandIn.Build<UIMessageBox>());
-        foreach (FieldInfo f in typeof(UIMessageBox).GetFields().Where(f => typeof(UIMessageBox.MessageBoxPop).IsAssignableFrom(f.FieldType)))
-            Blanks(f.GetValue(box), box.transform);
-        box.bigLvlWindow.cellPrefab = StandIn.Build<UILvlUpCell>();
-        UIGameBreedingViewController.instance = View(StandIn.Build<UIGameBreedingViewController>(null, null, 2));
         UIGameBreedingViewController.instance.transform.Find("cell").gameObject.AddComponent<Button>();
         UISellFishViewController.instance = View(StandIn.Build<UISellFishViewController>());
         UICapityFullPopUpViewController.instance = View(StandIn.Build<UICapityFullPopUpViewController>());
@@ -141,36 +94,7 @@ public class ReefTest : GameTest
     public override void Dispose()
     {
         time.Dealloc();
-        GameMaster.goals.Dealloc();
         base.Dispose();
-    }
-
-    // A view as the Game UI holds it: its master is the UI.
-    protected T View<T>(T view) where T : UIViewController
-    {
-        view.master = ui;
-        if (!view.GetComponent<CanvasGroup>()) view.gameObject.AddComponent<CanvasGroup>();
-        return view;
-    }
-
-    // Build fills a reference to another scene script with a blank one; the scene wires it elsewhere.
-    static T Unwire<T>(T c, string field) where T : Component
-    {
-        FieldInfo f = typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        UnityEngine.Object.DestroyImmediate(((Component)f.GetValue(c)).gameObject);
-        f.SetValue(c, null);
-        return c;
-    }
-
-    // The serialized UI a plain [Serializable] class holds, as blank objects.
-    static void Blanks(object o, Transform parent)
-    {
-        foreach (FieldInfo f in o.GetType().GetFields().Where(f => f.GetValue(o) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
-        {
-            GameObject blank = new GameObject(f.Name);
-            blank.transform.SetParent(parent);
-            f.SetValue(o, f.FieldType == typeof(GameObject) ? (object)blank : blank.AddComponent(f.FieldType));
-        }
     }
 
     // A fish details menu: the object the view switches holds the menu's script.
@@ -181,13 +105,6 @@ public class ReefTest : GameTest
         T menu = StandIn.Build<T>(field, details.transform);
         f.SetValue(details, menu.gameObject);
         return menu;
-    }
-
-    static GameObject UIParticlePrefab()
-    {
-        UIParticle p = StandIn.Prefab<UIParticle>("Prefabs/UIParticle");
-        p.transform.Find("elementRect").gameObject.AddComponent<Image>();
-        return p.gameObject;
     }
 
     static GameObject Effect()
@@ -236,18 +153,11 @@ public class ReefTest : GameTest
     protected UIShopController OpenShop()
     {
         Account();
-        StandIn.Prefab<UIWaitingBox>("UI/Prefabs/UIWaitingBox").animationFrame = new Sprite[1];
         UIShopController shop = UIShopController.instance = View(StandIn.Build<UIShopController>(null, ui.menusLoadedParentTransform, 3));
         shop.gameObject.SetActive(false);
         shop.AlphaAnimationShow();
         RunUntil(() => shop.generatedList);
         return shop;
-    }
-
-    // Runs frames of dt seconds for the given time.
-    protected static void Run(float seconds, float dt = 0.5f)
-    {
-        for (float t = 0; t < seconds; t += dt) StandIn.Step(dt);
     }
 
     // The engine's call of a script message.

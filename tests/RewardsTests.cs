@@ -1,85 +1,25 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The Game scene as the reward and settings jobs run in it: the boot scene's Master (with the
-// Debugger that hears Dev.Log, and its Server when a job calls the server stand-in), the reef's
-// GameMaster, GamePlay and camera, the Game UI with its HUD, message box, particle, sound and
-// waiting-box prefabs, the AdLauncher, and a new player (two starter fish, 200 hearts, 10 pearls,
-// level 1, the first spin free) readied as GameMaster.GameReady readies it.
-public class RewardsTest : GameTest
+// The Game scene as the reward and settings jobs run in it (GameSceneTest) with what they add: the
+// Debugger on the Master (it hears Dev.Log), a fresh device, the game shown, and the reef's camera
+// (off).
+public class RewardsTest : GameSceneTest
 {
-    protected readonly UIMasterGamePlay ui;
-    protected readonly UIMessageBox box;
-    protected readonly GamePlay play;
-    protected UserData data { get { return Master.player.data; } }
-
-    protected RewardsTest(bool withServer = false)
+    protected RewardsTest(bool withServer = false) : base(withServer)
     {
-        LoadGameData(withServer ? StartServer().BaseAddress : "http://127.0.0.1:1/");
-        Master.data.assets = (AssetsVersionData)XMLData.LoadFromText(File.ReadAllText(ServerFile("XML/Assets-android2.xml")), typeof(AssetsVersionData));
-        Master.data.assets.ToList();
-        MasterData.filePath = dataFolder;
-        // The clips GameResources.LoadMainResource finds in a full build (no sounds ship here).
-        foreach (FieldInfo f in typeof(GameResources.SoundsResources).GetFields()) f.SetValue(null, new AudioClip());
-
-        Master master = new GameObject("Master").AddComponent<Master>();
-        master.enabled = false; // Master.Start is the boot (jobs 1-6): here the game has booted
-        Master.instance = master;
-        master.initalizer = master.gameObject.AddComponent<GameInitalizer>();
-        master.initalizer.enabled = false;
-        master.gameObject.AddComponent<Debugger>();
-        Master.server = withServer ? master.gameObject.AddComponent<Server>() : null;
-        Master.snoopingMode = false;
+        Master.instance.gameObject.AddComponent<Debugger>();
         Master.device = new DeviceMaster();
-        Master.player = new Player();
-        Master.data.CreateNewUserWithDataValues();
-        Master.player.AddEvents();
-        NotificationsManager.inited = false;
-        NotificationsManager.config = null;
         UIMasterGamePlay.showingGame = true;
-
-        ui = StandIn.Build<UIMasterGamePlay>("GameUI", null, 2);
-        UIParticle particle = StandIn.Prefab<UIParticle>("Prefabs/UIParticle");
-        particle.transform.Find("elementRect").gameObject.AddComponent<Image>();
-        ui.particles.heartsParticle = ui.particles.pearlsParticle = ui.particles.pearlsXP = particle.gameObject;
-        StandIn.Prefab<UIWaitingBox>(UIMasterGamePlay.uiPrefabsPath + "UIWaitingBox").animationFrame = new Sprite[1];
-        Audio.instance = StandIn.Build<Audio>("Audio", null, 2);
-        Audio.instance.source = StandIn.Prefab<AudioSourceManager>("Prefabs/Sound").gameObject;
-        AdLauncher.instance = new GameObject("AdLauncher").AddComponent<AdLauncher>();
-
-        GameMaster game = new GameObject("GameMaster").AddComponent<GameMaster>();
-        game.currency = ((GameMaster.GameCurrencies[])Enum.GetValues(typeof(GameMaster.GameCurrencies))).Select(c => new GameMaster.GameCurrency { currency = c }).ToArray();
-        game.UI = ui;
-        Master.game = game;
-        play = new GameObject("GamePlay").AddComponent<GamePlay>();
-        play.gameCore = game;
         play.gameCamera = new GameObject("Camera").AddComponent<WorldCamera>();
         play.gameCamera.enabled = false;
-        GameMaster.gameplay = play;
-
-        // The HUD and the views the menus switch between.
-        UIGamePlayViewController.instance = View(StandIn.Build<UIGamePlayViewController>());
-        UIGamePlayViewController.instance.enabled = false;
-        UIGamePlayViewController.instance.gameObject.AddComponent<CanvasGroup>();
-        UIGamePlayOther.instance = View(StandIn.Build<UIGamePlayOther>(null, null, 2));
-        UIGamePlayOther.instance.enabled = false;
         UIGamePlayOther.instance.cameraControll.enabled = false;
-        UIFishesInSelectionViewController.instance = View(StandIn.Build<UIFishesInSelectionViewController>());
-        UIGameBreedingViewController.instance = View(StandIn.Build<UIGameBreedingViewController>());
-        box = UIMessageBox.instance = View(StandIn.Build<UIMessageBox>());
-        box.gameObject.AddComponent<CanvasGroup>();
-        foreach (FieldInfo f in typeof(UIMessageBox).GetFields().Where(f => typeof(UIMessageBox.MessageBoxPop).IsAssignableFrom(f.FieldType)))
-            Blanks(f.GetValue(box), box.transform);
-        box.bigLvlWindow.cellPrefab = box.smallLvlWindow.cellPrefab = StandIn.Build<UILvlUpCell>();
 
         // As GameMaster.GameReady readies the game (goals are inited by the tests that want them).
-        AdLauncher.instance.SetActualReward();
         Master.notificationsManager.Init();
         StandIn.Step(0.1f);
     }
@@ -87,36 +27,8 @@ public class RewardsTest : GameTest
     public override void Dispose()
     {
         Master.notificationsManager.Dealloc();
-        GameMaster.goals.Dealloc();
         UIMasterGamePlay.showingGame = true;
         base.Dispose();
-    }
-
-    // A view as the Game UI holds it: its master is the UI.
-    protected T View<T>(T view) where T : UIViewController
-    {
-        view.master = ui;
-        return view;
-    }
-
-    // The serialized UI a plain [Serializable] class holds, as blank objects.
-    protected static void Blanks(object o, Transform parent)
-    {
-        foreach (FieldInfo f in o.GetType().GetFields().Where(f => f.GetValue(o) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))))
-        {
-            GameObject blank = new GameObject(f.Name);
-            blank.AddComponent<RectTransform>();
-            blank.transform.SetParent(parent);
-            f.SetValue(o, f.FieldType == typeof(GameObject) ? (object)blank : blank.GetComponent(f.FieldType) ?? blank.AddComponent(f.FieldType));
-        }
-    }
-
-    // Build fills a reference the scene sets at run time with a blank object: unset it.
-    protected static void Unwire(Component c, string field)
-    {
-        FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        UnityEngine.Object.DestroyImmediate(((Component)f.GetValue(c)).gameObject);
-        f.SetValue(c, null);
     }
 
     // The daily reward screen; its wheel prefab: a canvas group holding the Spinner with its slice
@@ -136,11 +48,6 @@ public class RewardsTest : GameTest
     protected UIMessageBox.MessageBoxPop Shown { get { return box.messageBoxPops.FirstOrDefault(); } }
 
     protected int[] Wallet { get { return new[] { data.heartsCount, data.pearlsCount, (int)data.experience }; } }
-
-    protected static void Run(float seconds, float dt = 0.1f)
-    {
-        for (float t = 0; t < seconds; t += dt) StandIn.Step(dt);
-    }
 }
 
 public class GoalsTests : RewardsTest
