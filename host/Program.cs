@@ -1,6 +1,7 @@
-// The start, doing Unity's part: builds the boot scene, runs the frame loop at 30 frames a second
-// (the game's log goes to the console), then quits and prints the player.
-// `mono Host.exe <serverBaseAddress> <dataFolder> [seconds]`
+// The start, doing Unity's part: builds the boot scene and each scene the game then asks for, runs the
+// frame loop at 30 frames a second (the game's log goes to the console), lets the reef play, then
+// quits and prints the player.
+// `mono Host.exe <serverBaseAddress> <dataFolder> [seconds the reef plays]`
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,8 +9,10 @@ using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
-public static class Host
+public static partial class Host
 {
+    static string api;
+
     // The boot scene as Unity loads it: the Debugger first (Dev.Log raises its events unguarded), then
     // the Master object, with what the serializer would fill in: MasterData with GameData, AppConfig
     // and an empty assets list, AssetsUpdater's lists, leaderboardUsersID, the loading sound's source,
@@ -17,6 +20,8 @@ public static class Host
     // address and the Server's avatar service.
     public static GameInitalizer BuildBootScene(string api)
     {
+        Host.api = api;
+        StandIn.sceneBuilder = BuildScene;
         UnityEngine.Object.DontDestroyOnLoad(new GameObject("Debugger").AddComponent<Debugger>().gameObject);
         GameInitalizer initalizer = StandIn.Build<GameInitalizer>("Master");
         initalizer.bootstrapApi = api;
@@ -36,12 +41,12 @@ public static class Host
         return initalizer;
     }
 
-    // Scenes are not written: the Game scene's loading ends with the notifications set up
-    // (GameMaster.GameReady) and Master.gameReady, which pausing and quitting read before they save.
-    public static void GameSceneLoaded()
+    // The scene the game asks for, by name or build index: 0 is the boot scene, 2 the reset's.
+    static void BuildScene(string scene)
     {
-        Master.notificationsManager.Init();
-        Master.gameReady = true;
+        if (scene == "Game") BuildGameScene();
+        else if (scene == "0") BuildBootScene(api);
+        else if (scene == "2") new GameObject("Deleter").AddComponent<Deleter>();
     }
 
     // Frames at 30 a second in real time, until done or the time is up.
@@ -59,14 +64,14 @@ public static class Host
     {
         if (args.Length < 2)
         {
-            Console.Error.WriteLine("usage: mono Host.exe <serverBaseAddress> <dataFolder> [seconds]");
+            Console.Error.WriteLine("usage: mono Host.exe <serverBaseAddress> <dataFolder> [seconds the reef plays]");
             return 1;
         }
         Application.persistentDataPath = args[1];
         BuildBootScene(args[0].TrimEnd('/') + "/");
-        bool started = Run(() => Application.loadedLevelName == "Game", args.Length > 2 ? float.Parse(args[2]) : 60f);
-        Console.WriteLine(started ? "== the Game scene was asked for" : "== time is up");
-        if (started) GameSceneLoaded();
+        bool started = Run(() => GameMaster.gameStarted, 60);
+        Console.WriteLine(started ? "== the game started" : "== time is up");
+        if (started) Run(() => false, args.Length > 2 ? float.Parse(args[2]) : 5f);
         // Server.StreamUserData notes in bytess that its upload went out.
         FieldInfo sent = typeof(Server).GetField("bytess", BindingFlags.Instance | BindingFlags.NonPublic);
         sent.SetValue(Master.server, null);
@@ -76,6 +81,8 @@ public static class Host
         if (p != null)
             Console.WriteLine("== player " + p.user_id + " \"" + p.user_name + "\": level " + p.level + ", " + p.heartsCount + " hearts, " + p.pearlsCount
                 + " pearls, " + p.fishes.Count + " fish (" + string.Join(", ", p.fishes.Select(f => f.name + ", species " + f.speciesID)) + ")");
+        Console.WriteLine("== game started: " + GameMaster.gameStarted + ", gameReady: " + Master.gameReady + ", "
+            + (GamePlay.world != null ? GamePlay.world.fishes.Count(f => f && f.hasGraphics) : 0) + " fish swim in the world");
         return started ? 0 : 2;
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -17,11 +19,23 @@ public class GameTest : IDisposable
     public GameTest()
     {
         StandIn.Reset();
+        NewProcess();
         Directory.CreateDirectory(dataFolder);
         Application.persistentDataPath = dataFolder;
         MasterData.filePath = dataFolder; // as MasterData.GetFilePath sets it on a device
         Master.data = new MasterData();
-        GameDictionary.instance = null;
+    }
+
+    // The game's static state as a new process has it: every static field of its classes back to its
+    // initial value.
+    protected static void NewProcess()
+    {
+        foreach (Type type in typeof(Master).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+        {
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                f.SetValue(null, null);
+            if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+        }
     }
 
     public static string ServerFile(string path)
@@ -78,8 +92,6 @@ public class GameTest : IDisposable
     {
         StandIn.Reset();
         if (server != null) server.Stop();
-        Dev.devMode = false;
-        Dev.data = null;
         try { Directory.Delete(dataFolder, true); } catch (IOException) { }
     }
 }

@@ -5,165 +5,29 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The Game scene as the reef jobs run in it (GameSceneTest) with what the reef adds: the Master's
-// Server and input, the Debugger, TimeData, camera and WorldManager, the fish details with their
-// menus and the other views the rules call, the prefabs they instantiate; goals and discovery
-// rewards paid already, and the starter fish generated in the world and grown.
+// The reef as the reef jobs run in it (GameSceneTest): goals and discovery rewards paid already, so
+// they pay nothing here, and the first frames run (TimeData's first size update finds the starter
+// fish grown).
 public class ReefTest : GameSceneTest
 {
-    protected readonly WorldManager world;
-    protected readonly TimeData time;
-    protected readonly WorldCamera cam;
-    protected readonly UIGameFishDetailsViewController details;
-    protected readonly UIGamePlayOther other;
-    static bool debuggerStarted;
+    protected TimeData time { get { return game.time; } }
+    protected WorldCamera cam { get { return play.gameCamera; } }
+    protected UIGamePlayShortcuts shortcuts { get { return ui.gameObject.GetComponentInChildren<UIGamePlayShortcuts>(); } }
 
     public ReefTest()
     {
         frame = 0.5f; // the reef's Run(seconds) steps half-second frames
-        // Debugger takes Dev's log events; it started with the boot scene of the first test.
-        if (!debuggerStarted)
-        {
-            Debugger debugger = new GameObject("Debugger").AddComponent<Debugger>();
-            Send(debugger, "Start");
-            debugger.enabled = false;
-            debuggerStarted = true;
-        }
-        Master.server = Master.instance.gameObject.AddComponent<Server>();
-        Master.input = Master.instance.gameObject.AddComponent<InputData>();
-        // Goals and the collection's discovery rewards are paid already: they pay nothing here.
         data.achievedGoalsID = Master.data.gameData.goals.Select(g => g.id).ToList();
         data.stats.collectedRewardsFromCollection = Master.data.gameData.animals.Select(a => a.id).ToList();
-
-        game.eventSystem = game.gameObject.AddComponent<UnityEngine.EventSystems.EventSystem>();
-        game.time = time = game.gameObject.AddComponent<TimeData>();
-        Step step = StandIn.Prefab<Step>("Prefabs/Step");
-        Unwire(step, "fishAI");
-        play.stepObject = step.gameObject;
-        play.particles = new GamePlay.Particles { riseHeartsEfect = Effect(), dropHeartsEfect = Effect(), risePearlsEfect = Effect(), dropPearlsEfect = Effect(), speedUpEffect = Effect() };
-
-        cam = new GameObject("Camera") { tag = "MainCamera" }.AddComponent<WorldCamera>();
-        play.gameCamera = cam;
-        cam.camera = cam.gameObject.AddComponent<Camera>();
-        cam.gameObject.AddComponent<UnityStandardAssets.ImageEffects.BloomOptimized>();
-        cam.gameObject.AddComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
-        cam.moveEffect = cam.gameObject.AddComponent<MoveEffect>();
-        cam.cameraCollider = StandIn.Prefab<CameraCollider>("Prefabs/CameraCollider");
-        cam.cameraObjectNormal = new GameObject("Normal");
-        cam.cameraObjectVR = new GameObject("VR");
-        typeof(WorldCamera).GetField("argcamera", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cam, new GameObject("AR"));
-        typeof(WorldCamera).GetField("blurs", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cam, new UnityStandardAssets.ImageEffects.BlurOptimized[0]);
-        cam.freeCamera = cam.gameObject.AddComponent<FreeCamera>();
-        cam.orbitCamera = cam.gameObject.AddComponent<OrbitCamera>();
-        cam.followCamera = cam.gameObject.AddComponent<FollowCamera>();
-        cam.freeCamera.cameraSpeed = cam.orbitCamera.cameraSpeed = cam.followCamera.cameraSpeed = 5;
-
-        world = StandIn.Build<WorldManager>("World");
-        Unwire(world, "gamePlay").gamePlay = play;
-        world.fishGenertaionPrefab = FishPrefab().gameObject;
-        FishModel();
-        GamePlay.world = world;
-
-        other = UIGamePlayOther.instance;
-        other.cameraControll.cameraModePictures.AddRange(new Sprite[3]);
-        new GameObject("content").transform.SetParent(other.cameraControll.cameraChoiceObj.transform);
-        details = UIGameFishDetailsViewController.instance = View(StandIn.Build<UIGameFishDetailsViewController>());
-        Unwire(details, "fish");
-        UIAdultMenu adult = Menu<UIAdultMenu>("adultMenu");
-        adult.breedButton.AddComponent<Button>();
-        adult.happinessImages = new[] { new UIAdultMenu.HappinessImage { bottomValue = 0, topValue = 100 } };
-        Menu<UIInfantMenu>("infantMenu").speedUpButton = new GameObject().AddComponent<Button>();
-        Menu<UIPregnantMenu>("breedingMenu").speedUpButton = new GameObject().AddComponent<Button>();
-        UIGameBreedingViewController.instance.transform.Find("cell").gameObject.AddComponent<Button>();
-        UISellFishViewController.instance = View(StandIn.Build<UISellFishViewController>());
-        UICapityFullPopUpViewController.instance = View(StandIn.Build<UICapityFullPopUpViewController>());
-        UIFoodShopViewController.instance = View(StandIn.Build<UIFoodShopViewController>(null, null, 2));
-        GameFood food = Unwire(Unwire(StandIn.Prefab<GameFood>("Prefabs/GameFood"), "fish"), "col");
-        food.col = food.gameObject.AddComponent<SphereCollider>();
-        food.gameObject.layer = 15;
-
-        world.GenerateWorldCapacity();
-        UIGamePlayOther.RefreshFishList();
-        Master.notificationsManager.Init();
-        GameMaster.goals.Init();
-        GameMaster.gameStarted = true; // a resumed game: StartGame decays and schedules only
-        game.StartGame();
-        Run(1); // the first frames: TimeData's first size update finds the starter fish grown
+        Run(1);
     }
 
-    public override void Dispose()
-    {
-        time.Dealloc();
-        base.Dispose();
-    }
-
-    // A fish details menu: the object the view switches holds the menu's script.
-    T Menu<T>(string field) where T : MonoBehaviour
-    {
-        FieldInfo f = typeof(UIGameFishDetailsViewController).GetField(field);
-        UnityEngine.Object.DestroyImmediate((GameObject)f.GetValue(details));
-        T menu = StandIn.Build<T>(field, details.transform);
-        f.SetValue(details, menu.gameObject);
-        return menu;
-    }
-
-    static GameObject Effect()
-    {
-        return StandIn.Prefab<ParticleSystem>("Prefabs/Effect" + Guid.NewGuid()).gameObject;
-    }
-
-    // The prefab WorldManager spawns each fish from: a GameFish with a placeholder AI, which the
-    // species' model replaces as it loads.
-    static GameFish FishPrefab()
-    {
-        GameFish fish = Unwire(StandIn.Prefab<GameFish>("Prefabs/FishGeneration"), "worldPartner");
-        fish.AI.fishMaster = fish;
-        fish.AI.characterPivot = fish.pivot;
-        fish.AI.motor = fish.AI.gameObject.AddComponent<CharacterController>();
-        return fish;
-    }
-
-    // The species' model as its bundle holds it (the stand-in's bundles hold none): a GameFish whose
-    // AI swims with a character controller.
-    static void FishModel()
-    {
-        GameFish model = Unwire(StandIn.Prefab<GameFish>("Prefabs/FishModel"), "worldPartner");
-        model.AI.motor = model.AI.gameObject.AddComponent<CharacterController>();
-        new GameObject("Mesh").AddComponent<SkinnedMeshRenderer>().transform.SetParent(model.AI.transform);
-        foreach (AssetData asset in Master.data.assets.assetsList.Where(a => Master.data.gameData.animals.Any(s => s.game.bundle == a.name)))
-            asset.prefab = model.gameObject;
-    }
-
-    protected GameFish Fish(int id)
-    {
-        return GamePlay.world.gameFishByID(id);
-    }
-
-    // The player's account on the server stand-in, which the shop and the market need.
-    protected void Account()
-    {
-        StartServer();
-        Master.data.gameData.appConfig.domain_api = server.BaseAddress;
-        Master.server.avatarApi = server.BaseAddress + "avatars/";
-        Master.server.StartCoroutine(Master.server.CreateUser());
-        RunUntil(() => Master.server.ssid != "");
-    }
-
-    // The game shop as the player opens it, its stock read from the server.
+    // The game shop as the player opens it from the reef's shortcuts, its stock read from the server.
     protected UIShopController OpenShop()
     {
-        Account();
-        UIShopController shop = UIShopController.instance = View(StandIn.Build<UIShopController>(null, ui.menusLoadedParentTransform, 3));
-        shop.gameObject.SetActive(false);
-        shop.AlphaAnimationShow();
-        RunUntil(() => shop.generatedList);
-        return shop;
-    }
-
-    // The engine's call of a script message.
-    protected static void Send(Component c, string message, params object[] args)
-    {
-        c.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(c, args);
+        shortcuts.ShowShop();
+        RunUntil(() => UIShopController.instance.generatedList);
+        return UIShopController.instance;
     }
 }
 
@@ -223,8 +87,7 @@ public class ReefTests : ReefTest
     [Fact]
     public void ShopRefusesWithoutHeartsRoomOrStock()
     {
-        UIShopCell cell = StandIn.Build<UIShopCell>();
-        cell.SetUp(1);
+        UIShopCell cell = OpenShop().productCells.First(c => c.id == 1);
         Master.data.gameData.animals[1].shop.quantify = -1; // unlimited, as the server lists it
         data.heartsCount = 30;
         cell.BuyActualFish();
@@ -288,7 +151,7 @@ public class ReefTests : ReefTest
         UserData.FishData fish = data.fishes[0]; // eats flakes (+0.1, 2 hearts) and shrimp (+0.7, 10)
         fish.happiness = 0.75f;
 
-        UIFoodShopViewController.instance.AlphaAnimationShow();
+        shortcuts.ShowFoodShop();
         UIFoodShopViewController.instance.BuyFood();
 
         Assert.Equal(200 - 2 * 2 - 10, data.heartsCount);
@@ -302,25 +165,26 @@ public class ReefTests : ReefTest
         Assert.DoesNotContain(food.step, ai.steps);
     }
 
-    // The food shop opens once the last feeding is over a minute old; until then, or with every
-    // fish happy, it says so instead.
+    // The food shop opens once the last feeding is over a minute old, until then it says so; with
+    // every fish happy its shortcut opens nothing.
     [Fact]
     public void FoodShopWaitsForTheLastFeeding()
     {
         data.fishes[0].happiness = 0.5f;
         data.lastFeed = DateTime.UtcNow.AddSeconds(-30);
-        UIFoodShopViewController.instance.AlphaAnimationShow();
+        shortcuts.ShowFoodShop();
         Assert.Equal("EATING NOW", box.boxWithoutImage.header.text);
         box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
 
         data.lastFeed = DateTime.UtcNow.AddMinutes(-61);
-        UIFoodShopViewController.instance.AlphaAnimationShow();
+        shortcuts.ShowFoodShop();
         Assert.True(UIFoodShopViewController.instance.gameObject.activeSelf);
         UIFoodShopViewController.instance.Cancel();
+        RunUntil(() => !UIFoodShopViewController.instance.gameObject.activeSelf);
 
         data.health.RestoreHealth();
-        UIFoodShopViewController.instance.AlphaAnimationShow();
-        Assert.Equal("ALL FISH FULL.", box.boxWithoutImage.header.text);
+        shortcuts.ShowFoodShop();
+        Assert.False(UIFoodShopViewController.instance.gameObject.activeSelf);
     }
 
     // Job 20: a young fish grows with its age; the frame's size update marks it grown once its
@@ -530,7 +394,6 @@ public class ReefTests : ReefTest
     [Fact]
     public void MarketSalePrice()
     {
-        Account();
         UserData.FishData fish = data.fishes[0];
         play.FollowFish(Fish(fish.id));
         details.SellFishMenu();
@@ -565,24 +428,26 @@ public class ReefTests : ReefTest
     public void ExpandUpToTheLargestReef()
     {
         data.pearlsCount = 5;
-        UICapityFullPopUpViewController popup = UICapityFullPopUpViewController.instance = View(StandIn.Build<UICapityFullPopUpViewController>());
+        other.ExpandReefButton();
         StandIn.Step(0.1f);
-        popup.BuyButton();
+        UICapityFullPopUpViewController.instance.BuyButton();
         Assert.Equal(0, data.actualReefExpandID);
+        UICapityFullPopUpViewController.instance.CancelButton();
 
         data.pearlsCount = 35;
         foreach (int size in new[] { 1, 2 })
         {
-            popup = UICapityFullPopUpViewController.instance = View(StandIn.Build<UICapityFullPopUpViewController>());
+            Run(0.5f); // the last pop-up is gone
+            other.ExpandReefButton();
             StandIn.Step(0.1f);
-            popup.OnExitSet(() => { });
-            popup.BuyButton();
+            UICapityFullPopUpViewController.instance.BuyButton();
             Assert.Equal(size, data.actualReefExpandID);
         }
         Assert.Equal(0, data.pearlsCount);
-        popup = UICapityFullPopUpViewController.instance = View(StandIn.Build<UICapityFullPopUpViewController>());
+        Run(0.5f);
+        other.ExpandReefButton();
         StandIn.Step(0.1f);
-        Assert.True(popup.maxExpandReachedBox.activeSelf);
+        Assert.True(UICapityFullPopUpViewController.instance.maxExpandReachedBox.activeSelf);
     }
 
     // Job 25: experience that ends level 1 raises the player to level 2, pays that level's rewards

@@ -14,16 +14,11 @@ public class OrbitCamera : CameraView
 
     protected virtual WorldCamera.Modes mode { get { return WorldCamera.Modes.Orbit; } }
 
-    // The target is made in Awake, because WorldCamera moves it as soon as the camera object is
-    // switched on, before Start has run.
-    protected void Awake()
-    {
-        InitTransform();
-    }
-
-    // WorldCamera enables one view at a time; this one stays off until its mode is chosen.
+    // WorldCamera enables one view at a time; this one stays off until its mode is chosen. Its
+    // target is made here, as the free view makes its own, once GamePlay is registered.
     protected void Start()
     {
+        InitTransform();
         enabled = GameMaster.gameplay.gameCamera.actualMode == mode;
     }
 

@@ -88,16 +88,18 @@ namespace UnityEngine {
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true, progress = 1f };
 	}
 
+	// A stand-in bundle file says which bundle it is ("Stand-in asset bundle "<name>"); the bundle holds one
+	// prefab, named after it, which the host builds (StandIn.Prefab("AssetBundles/<name>")).
 	public class AssetBundle : Object {
-		byte[] contents;
-
-		public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { contents = File.ReadAllBytes(path), name = Path.GetFileNameWithoutExtension(path) } : null;
-		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) => new AssetBundleCreateRequest(new AssetBundle { contents = binary, name = "" });
+		public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? LoadFromMemoryAsync(File.ReadAllBytes(path)).assetBundle : null;
+		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) {
+			var m = System.Text.RegularExpressions.Regex.Match(Encoding.UTF8.GetString(binary), "asset bundle \"([^\"]+)\"");
+			return new AssetBundleCreateRequest(m.Success ? new AssetBundle { name = m.Groups[1].Value } : null);
+		}
 		public static void UnloadAllAssetBundles(bool unloadAllObjects) { }
 
-		// A bundle here holds one asset, named after the bundle; its prefab cannot be built, so it loads as null.
 		public string[] GetAllAssetNames() => new[] { name };
-		public Object LoadAsset(string name) => null;
+		public Object LoadAsset(string name) => Resources.Load("AssetBundles/" + name, typeof(GameObject));
 	}
 
 	public class AssetBundleCreateRequest : AsyncOperation {

@@ -7,6 +7,8 @@ using System.Reflection;
 namespace UnityEngine {
 	public static class StandIn {
 		public static string loadedSceneName = "";
+		// Scenes are not written: the host builds what the scene of this name (or build index) holds, as Unity loads it.
+		public static Action<string> sceneBuilder;
 		static string sceneToLoad;
 		static AsyncOperation sceneLoad;
 		internal static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
@@ -57,6 +59,7 @@ namespace UnityEngine {
 			Time.timeSinceLevelLoad = 0;
 			sceneLoad.progress = 1;
 			sceneLoad.isDone = true;
+			sceneBuilder?.Invoke(loadedSceneName);
 		}
 		// The load happens at the end of the next Step, as Unity loads at the end of the frame.
 		public static AsyncOperation LoadScene(string name) {
@@ -82,31 +85,38 @@ namespace UnityEngine {
 		// blank components get theirs filled too, as a prefab holds them (depth 1: the T's fields only;
 		// the blanks' lists and [Serializable] objects come empty all the same).
 		// Built objects carry a RectTransform, so UI scripts find theirs; it behaves as a Transform otherwise.
-		public static T Build<T>(string name = null, Transform parent = null, int depth = 1) where T : Component { return (T)Build(typeof(T), name, parent, depth); }
-		public static Component Build(Type type, string name = null, Transform parent = null, int depth = 1) {
+		// wire sets the references the scene holds to its other objects, before the blanks fill the rest.
+		public static T Build<T>(string name = null, Transform parent = null, int depth = 1, Action<T> wire = null) where T : Component {
+			return (T)Build(typeof(T), name, parent, depth, wire == null ? null : (Action<Component>)(c => wire((T)c)));
+		}
+		public static Component Build(Type type, string name = null, Transform parent = null, int depth = 1, Action<Component> wire = null) {
 			var go = new GameObject(name ?? type.Name);
 			go.Add(typeof(RectTransform));
 			go.transform.SetParent(parent, false);
 			var c = go.Add(type);
-			Fill(c, depth);
+			wire?.Invoke(c);
+			Fill(c, c.transform, depth);
 			foreach (var g in go.Tree().Reverse().ToList()) g.Activated(false, g.activeInHierarchy);
 			return c;
 		}
-		static void Fill(Component c, int depth) {
-			for (var t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+		// Unity's serializer leaves no list, array or [Serializable] class null, nested ones too: they come empty,
+		// their GameObject/Component fields filled as the component's own.
+		static void Fill(object c, Transform owner, int depth, int nesting = 0) {
+			for (var t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					var ft = f.FieldType;
-					if (f.GetValue(c) != null || !Object.Serialized(f) || ft.IsAbstract) continue;
-					// Unity's serializer leaves no list, array or [Serializable] class null: they come empty.
-					if (!typeof(Object).IsAssignableFrom(ft) && ft != typeof(string)) f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0)
+					if (!Object.Serialized(f) || ft.IsAbstract) continue;
+					var v = f.GetValue(c);
+					if (v == null && !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string)) f.SetValue(c, v = ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0)
 						: ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(ft, true) : System.Runtime.Serialization.FormatterServices.GetUninitializedObject(ft));
-					if (depth < 1 || ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
+					if (v != null && ft.IsClass && !ft.IsArray && !ft.IsGenericType && !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string) && nesting < 3) Fill(v, owner, depth, nesting + 1);
+					if (v != null || depth < 1 || ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 					var blank = new GameObject(f.Name);
 					blank.Add(typeof(RectTransform));
-					blank.transform.SetParent(c.transform, false);
-					var v = ft == typeof(GameObject) ? (object)blank : blank.GetComponent(ft) ?? blank.Add(ft);
+					blank.transform.SetParent(owner, false);
+					v = ft == typeof(GameObject) ? (object)blank : blank.GetComponent(ft) ?? blank.Add(ft);
 					f.SetValue(c, v);
-					if (v is MonoBehaviour m && m.GetType().Assembly != typeof(StandIn).Assembly) Fill(m, depth - 1);
+					if (v is MonoBehaviour m && m.GetType().Assembly != typeof(StandIn).Assembly) Fill(m, m.transform, depth - 1);
 				}
 		}
 
@@ -114,9 +124,10 @@ namespace UnityEngine {
 		// the scene, asleep, and Resources.Load(path) finds it until Reset.
 		internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
 		static GameObject shelf;
-		public static T Prefab<T>(string path) where T : Component {
+		// An AssetBundle holds the prefab built at "AssetBundles/<bundle name>".
+		public static T Prefab<T>(string path, int depth = 1) where T : Component {
 			if (!shelf) { shelf = new GameObject("Prefabs") { keep = true }; shelf.SetActive(false); }
-			var c = Build<T>(null, shelf.transform);
+			var c = Build<T>(path.Substring(path.LastIndexOf('/') + 1), shelf.transform, depth);
 			prefabs[path] = c.gameObject;
 			return c;
 		}

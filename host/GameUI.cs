@@ -1,0 +1,48 @@
+// The Game scene's UI prefab ("UI/GameUI", which GamePlay loads for the scene): the HUD and the views
+// it holds, and the particle prefab its rewards fly with.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Host
+{
+    static void BuildGameUIPrefab()
+    {
+        UIParticle particle = StandIn.Prefab<UIParticle>("Prefabs/UIParticle");
+        particle.transform.Find("elementRect").gameObject.AddComponent<Image>();
+
+        UIMasterGamePlay ui = Unwire(StandIn.Prefab<UIMasterGamePlay>("UI/GameUI"), "uICurrentlyOn");
+        ui.particles.heartsParticle = ui.particles.pearlsParticle = ui.particles.pearlsXP = particle.gameObject;
+        Transform canvas = ui.transform;
+
+        StandIn.Build<UIGamePlayViewController>("GamePlayViewController", canvas).gameObject.AddComponent<CanvasGroup>();
+        UIGamePlayOther other = StandIn.Build<UIGamePlayOther>("UIGamePlayOther", canvas, 2);
+        other.gameObject.AddComponent<CanvasGroup>();
+        other.cameraControll.cameraModePictures.AddRange(new Sprite[3]);
+        new GameObject("content").transform.SetParent(other.cameraControll.cameraChoiceObj.transform);
+        UIChellangesPopUp goals = StandIn.Build<UIChellangesPopUp>("UIChellangesPopUp", other.goalsPopUpContainerRect);
+        foreach (Button b in new[] { goals.prevButton, goals.nextButton, goals.collectButton }) b.gameObject.AddComponent<Image>();
+
+        UIFishesInSelectionViewController list = StandIn.Build<UIFishesInSelectionViewController>("UIFishesInSelectionViewController", canvas, 2);
+        list.cellPrefab.gameObject.SetActive(false);
+
+        UIGameFishDetailsViewController details = Unwire(StandIn.Build<UIGameFishDetailsViewController>("UIGameFishDetailsViewController", canvas), "fish");
+        details.gameObject.AddComponent<CanvasGroup>();
+        UIAdultMenu adult = Menu<UIAdultMenu>(details, "adultMenu");
+        adult.breedButton.AddComponent<Button>();
+        adult.happinessImages = new[] { new UIAdultMenu.HappinessImage { bottomValue = 0, topValue = 100 } };
+        Menu<UIInfantMenu>(details, "infantMenu");
+        Menu<UIPregnantMenu>(details, "breedingMenu");
+        Menu<UIFishOnSale>(details, "onSaleMenu");
+        foreach (UIViewController view in ui.gameObject.GetComponentsInChildren<UIViewController>(true)) view.master = ui;
+    }
+
+    // A fish details menu: the object the view switches holds the menu's script.
+    static T Menu<T>(UIGameFishDetailsViewController details, string field) where T : MonoBehaviour
+    {
+        System.Reflection.FieldInfo f = typeof(UIGameFishDetailsViewController).GetField(field);
+        Object.DestroyImmediate((GameObject)f.GetValue(details));
+        T menu = StandIn.Build<T>(field, details.transform);
+        f.SetValue(details, menu.gameObject);
+        return menu;
+    }
+}
