@@ -24,6 +24,7 @@ public static partial class Host
             g.currency = ((GameMaster.GameCurrencies[])Enum.GetValues(typeof(GameMaster.GameCurrencies))).Select(c => new GameMaster.GameCurrency { currency = c }).ToArray();
         });
         StandIn.Build<InputData>("InputData");
+        new GameObject("Unimgpicker").AddComponent<Telvotor.Unimgpicker>();
         StandIn.Build<Audio>("Audio", null, 2, a => a.source = Resources.Load("Prefabs/Sound"));
 
         GamePlay play = StandIn.Build<GamePlay>("GamePlay", null, 0, p =>

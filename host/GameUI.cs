@@ -1,5 +1,5 @@
 // The Game scene's UI prefab ("UI/GameUI", which GamePlay loads for the scene): the HUD and the views
-// it holds, and the particle prefab its rewards fly with.
+// it holds, and the particle prefab its rewards fly with; and the UI of a visit ("UI/SnoopingUI").
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -25,6 +25,22 @@ public static partial class Host
         UIFishesInSelectionViewController list = StandIn.Build<UIFishesInSelectionViewController>("UIFishesInSelectionViewController", canvas, 2);
         list.cellPrefab.gameObject.SetActive(false);
 
+        FishDetails(canvas);
+        UIEMarketController market = StandIn.Build<UIEMarketController>("UIEMarketController", ui.menusLoadedParentTransform, 2);
+        market.gameObject.AddComponent<CanvasGroup>();
+        market.cellPrefab.gameObject.SetActive(false);
+        foreach (UIViewController view in ui.gameObject.GetComponentsInChildren<UIViewController>(true)) view.master = ui;
+
+        // The UI of a visit to another player's reef: the visited player's view and the fish details.
+        SnoopingUIMaster snooping = StandIn.Prefab<SnoopingUIMaster>("UI/SnoopingUI");
+        FishDetails(snooping.transform);
+        StandIn.Build<UIOtherPlayerVewController>("UIOtherPlayerVewController", snooping.transform).cameraModePictures.AddRange(new Sprite[4]);
+        foreach (UIViewController view in snooping.gameObject.GetComponentsInChildren<UIViewController>(true)) view.master = snooping;
+    }
+
+    // The fish details view with its adult, infant, pregnant and on-sale menus.
+    static void FishDetails(Transform canvas)
+    {
         UIGameFishDetailsViewController details = Unwire(StandIn.Build<UIGameFishDetailsViewController>("UIGameFishDetailsViewController", canvas), "fish");
         details.gameObject.AddComponent<CanvasGroup>();
         UIAdultMenu adult = Menu<UIAdultMenu>(details, "adultMenu");
@@ -33,7 +49,6 @@ public static partial class Host
         Menu<UIInfantMenu>(details, "infantMenu");
         Menu<UIPregnantMenu>(details, "breedingMenu");
         Menu<UIFishOnSale>(details, "onSaleMenu");
-        foreach (UIViewController view in ui.gameObject.GetComponentsInChildren<UIViewController>(true)) view.master = ui;
     }
 
     // A fish details menu: the object the view switches holds the menu's script.

@@ -16,7 +16,7 @@ public static partial class Host
     // The boot scene as Unity loads it: the Debugger first (Dev.Log raises its events unguarded), then
     // the Master object, with what the serializer would fill in: MasterData with GameData, AppConfig
     // and an empty assets list, AssetsUpdater's lists, leaderboardUsersID, the loading sound's source,
-    // the login screen hidden. api: the server stand-in, as GameInitalizer's bootstrap API
+    // the login screen (UILogin and UIRemindPassword) hidden. api: the server stand-in, as GameInitalizer's bootstrap API
     // address and the Server's avatar service.
     public static GameInitalizer BuildBootScene(string api)
     {
@@ -27,6 +27,8 @@ public static partial class Host
         initalizer.bootstrapApi = api;
         initalizer.loadingBackgroundSound.AddComponent<AudioSource>();
         initalizer.loginUI.SetActive(false);
+        StandIn.Build<UILogin>("UILogin", initalizer.loginUI.transform, 2);
+        StandIn.Build<UIRemindPassword>("UIRemindPassword", initalizer.loginUI.transform);
         Master master = initalizer.master;
         master.initalizer = initalizer;
         master.masterData = new MasterData { assets = new AssetsVersionData { assetsArray = new AssetData[0] } };

@@ -40,7 +40,9 @@ public static partial class Host
         Unwire(Screen<UIAppPurchaseStoreController>("UIAppPurhaseController", 2), "waitingBox");
         Screen<UIAppNotificationViewController>("UIAppNotifyViewController").gameObject.SetActive(false);
         Screen<UISettingsViewCotroller>("UISettingsViewCotroller");
-        Screen<UIUserProfileController>("UIUserProfileViewController", 2);
+        UIUserProfileController profile = Screen<UIUserProfileController>("UIUserProfileViewController", 2);
+        profile.qrApi = api + "create-qr-code/";
+        StandIn.Build<UIUsernameChangeViewController>("UIUsernameChangeViewController", profile.transform);
         Screen<UILeaderBoardViewController>("UILeaderBoardViewController", 2).cellPrefab.gameObject.SetActive(false);
         Screen<UILeaderboardPopUp>("UILeaderboardPopUp");
         Screen<UIEshopPopUp>("UIEshopPopUp");

@@ -12,6 +12,9 @@ public class Deleter : MonoBehaviour {
     void Start() {
         // Runs before the scene objects are destroyed and before Master.game is set to null below.
         Master.game.time.Dealloc();
+        // The initializer lives until the end of this frame: its Update would load the Game scene
+        // again once the loading flags below are cleared.
+        Master.instance.initalizer.enabled = false;
 
         // Collected before the wipe, so the list covers every object present when the reset
         // starts.
@@ -62,8 +65,8 @@ public class Deleter : MonoBehaviour {
         if (UIEMarketController.instance != null)
             UIEMarketController.instance.Dealloc();
         UIEMarketController.instance = null;
-        // No null check here, so UIUserProfileController.instance must be set when a reset starts.
-        UIUserProfileController.instance.OnDisable();
+        // The profile screen went with the Game scene and ran its OnDisable then; its getter would
+        // make a new one here.
 
         if (UIGamePlayOther.instance != null)
             UIGamePlayOther.instance.Dealloc();

@@ -21,6 +21,13 @@ public class UIEMarketController : UIViewController
         instance = this;
     }
 
+    // The market is part of the game's UI and waits hidden until a shortcut or the menu opens it.
+    public override void Start()
+    {
+        base.Start();
+        gameObject.SetActive(false);
+    }
+
     /// <summary>
     /// The list is asked for again on every opening, so sold items drop out.
     /// </summary>
