@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources, TextAsset, AssetBundle and Caching: data files from 001_Telvotor/Resources, art as blank placeholders.
+// Stand-in for UnityEngine.Resources, TextAsset, AssetBundle and Caching: data files from 001_Telvotor/Resources, art as blank placeholders, bundles holding the prefab the host builds.
 using System;
 using System.Collections.Generic;
 using System.IO;
