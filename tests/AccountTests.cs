@@ -57,28 +57,18 @@ public class AccountTests : GameSceneTest
     }
 
     // The next start of this device after a reset wiped it (Deleter's wipe): the login screen.
-    GameInitalizer LoggedOutStart()
+    void LoggedOutStart()
     {
         PlayerPrefs.DeleteAll();
         PlayerPrefs.SetInt("logedOUT", 1);
-        StandIn.Reset();
-        NewProcess();
-        GameInitalizer initalizer = Host.BuildBootScene(server.BaseAddress);
+        GameInitalizer initalizer = Boot();
         RunUntil(() => initalizer.loginUI.activeSelf);
-        return initalizer;
     }
 
     // Waits for the login screen's answer: the loading screen it raised goes.
     void Answered()
     {
         RunUntil(() => !Master.instance.loadingScreen.enabled);
-    }
-
-    // The menu's screen, opened from the reef's menu button.
-    static UIMenuViewController Menu()
-    {
-        UIGamePlayOther.instance.ShowMenu();
-        return UIMenuViewController.instance;
     }
 
     // Job 7: the login screen's username and password load the account's saved reef and the game

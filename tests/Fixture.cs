@@ -62,6 +62,14 @@ public class GameTest : IDisposable
         return server;
     }
 
+    // A start of the game on this data folder in a new process: the host's boot scene.
+    protected GameInitalizer Boot()
+    {
+        StandIn.Reset();
+        NewProcess();
+        return Host.BuildBootScene(server.BaseAddress);
+    }
+
     // Runs frames at 30 a second until the condition holds; HTTP replies arrive in real time.
     protected void RunUntil(Func<bool> condition, float seconds = 20f)
     {

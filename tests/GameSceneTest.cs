@@ -19,8 +19,16 @@ public class GameSceneTest : GameTest
 
     protected GameSceneTest()
     {
-        Host.BuildBootScene(StartServer().BaseAddress);
+        StartServer();
+        Boot();
         RunUntil(() => GameMaster.gameStarted && world.fishes.All(f => f.hasGraphics) && !Master.instance.loadingScreen.enabled);
+    }
+
+    // The menu, opened from the HUD's menu button.
+    protected UIMenuViewController Menu()
+    {
+        other.ShowMenu();
+        return UIMenuViewController.instance;
     }
 
     protected GameFish Fish(int id)

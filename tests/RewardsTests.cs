@@ -17,13 +17,6 @@ public class RewardsTest : GameSceneTest
     protected UIMessageBox.MessageBoxPop Shown { get { return box.messageBoxPops.FirstOrDefault(); } }
 
     protected int[] Wallet { get { return new[] { data.heartsCount, data.pearlsCount, (int)data.experience }; } }
-
-    // The menu, opened from the HUD's menu button.
-    protected UIMenuViewController Menu()
-    {
-        other.ShowMenu();
-        return UIMenuViewController.instance;
-    }
 }
 
 public class GoalsTests : RewardsTest
@@ -423,11 +416,7 @@ public class SettingsTests : RewardsTest
     // The game's next start on this device: a new process, logged in with the saved session.
     void NextStart()
     {
-        StandIn.Reset();
-        NewProcess();
-        MasterData.filePath = dataFolder;
-        Master.data = new MasterData();
-        Host.BuildBootScene(server.BaseAddress);
+        Boot();
         RunUntil(() => GameMaster.gameStarted);
     }
 

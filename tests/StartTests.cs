@@ -17,14 +17,11 @@ public class StartTests : GameTest
         StartServer().Log = line => { lock (requests) requests.Add(line); };
     }
 
-    // A start of the game on this data folder in a new process: the boot scene, the requests of this
-    // start noted.
-    void Boot()
+    // A start, the requests of this start noted.
+    void NewStart()
     {
-        StandIn.Reset();
-        NewProcess();
         lock (requests) requests.Clear();
-        initalizer = Host.BuildBootScene(server.BaseAddress);
+        initalizer = Boot();
     }
 
     void RunToGame() { RunUntil(() => GameMaster.gameStarted); }
@@ -60,7 +57,7 @@ public class StartTests : GameTest
     [Fact]
     public void FirstStartMakesUploadsAndLogsInANewAccount()
     {
-        Boot();
+        NewStart();
         RunToGame();
         RunUntil(() => Asked("data=sent"));
         Assert.True(Master.gameReady);
@@ -81,7 +78,7 @@ public class StartTests : GameTest
     [Fact]
     public void SecondStartLogsInWithTheSavedSession()
     {
-        Boot();
+        NewStart();
         RunToGame();
         RunUntil(() => Asked("data=sent"));
         int id = Player.Data.user_id;
@@ -89,7 +86,7 @@ public class StartTests : GameTest
         Player.Data.actionsCount = 0;
         Master.player.SaveInGame();
 
-        Boot();
+        NewStart();
         RunToGame();
 
         Assert.True(Asked("POST /user.php?ssid=" + ZPlayerPrefs.GetString("ssid") + "&actions=1 "));
@@ -103,7 +100,7 @@ public class StartTests : GameTest
     [Fact]
     public void PauseAndQuitUploadTheSave()
     {
-        Boot();
+        NewStart();
         RunToGame();
         Assert.True(UIWikiDotViewController.isShown);
         int id = Player.Data.user_id;
@@ -129,7 +126,7 @@ public class StartTests : GameTest
         Directory.CreateDirectory(dataFolder + "/XML");
         saved.Save(dataFolder + MasterData.assetsDataFilePath, typeof(AssetsVersionData));
 
-        Boot();
+        NewStart();
         RunUntil(() => initalizer.assetsReady);
 
         Assert.True(Asked("GET /cdn/bundles/scene.bundle"));
@@ -145,7 +142,7 @@ public class StartTests : GameTest
     public void VersionGateBlocksOldBuildsAndAsksOnNotifyVersion()
     {
         Application.version = "0.9";
-        Boot();
+        NewStart();
         RunUntil(() => initalizer.xmlReady);
         float later = Time.time + 1f;
         RunUntil(() => Time.time > later);
@@ -164,13 +161,13 @@ public class StartTests : GameTest
     [Fact]
     public void NewGameFromTheLoginScreenMakesANewAccount()
     {
-        Boot();
+        NewStart();
         RunUntil(() => initalizer.userReady);
         int first = Player.Data.user_id;
         PlayerPrefs.DeleteAll();
         PlayerPrefs.SetInt("logedOUT", 1);
 
-        Boot();
+        NewStart();
         RunUntil(() => initalizer.loginUI.activeSelf);
         Assert.False(Asked("loaduser.php"));
 
