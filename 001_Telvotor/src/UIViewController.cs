@@ -6,12 +6,9 @@ using UnityEngine;
 /// </summary>
 public class UIViewController : MonoBehaviour
 {
-    /// <summary>
-    /// IN and OUT alternate, so an even value is an IN type.
-    /// </summary>
     public enum TweenTypes
     {
-        alphaIN, alphaOUT, bottomIN, bottomOUT, leftIN, leftOUT, rightIN, rightOUT, topIN, topOUT, zoomIN, zoomOUT
+        alphaIN, alphaOUT, bottomIN, bottomOUT, leftIN, leftOUT, rightOUT, topOUT, zoomOUT
     }
 
     public UIMaster master;
@@ -64,18 +61,11 @@ public class UIViewController : MonoBehaviour
     }
 
     /// <summary>
-    /// Registers the screen as open and current, then fades it in from zero.
+    /// Fades the screen in through AnimatedShow, so a screen's own AnimatedShow override runs.
     /// </summary>
     public virtual void AlphaAnimationShow()
     {
-        if (!UIMasterGamePlay.instance.viewControllersCurrentlyOn.Contains(name))
-            UIMasterGamePlay.instance.viewControllersCurrentlyOn.Add(name);
-        UIMasterGamePlay.instance.uICurrentlyOn = gameObject;
-
-        Show();
-        if (canvasGroup != null)
-            canvasGroup.alpha = 0;
-        Tween(Vector2.zero, UITween.TweenType.alpha, 1f, this, true);
+        AnimatedShow(TweenTypes.alphaIN);
     }
 
     /// <summary>
@@ -88,9 +78,14 @@ public class UIViewController : MonoBehaviour
         Tween(Vector2.zero, UITween.TweenType.alpha, 1f, this, false);
     }
 
+    /// <summary>
+    /// Registers the screen as open and current; pop-ups' overrides leave the current screen as it
+    /// is.
+    /// </summary>
     public virtual void AnimatedShow(TweenTypes tweenType, float speed = 1f)
     {
         UIMasterGamePlay.instance.viewControllersCurrentlyOn.Add(name);
+        UIMasterGamePlay.instance.uICurrentlyOn = gameObject;
         Animate(tweenType, speed);
         Show();
     }
@@ -108,7 +103,7 @@ public class UIViewController : MonoBehaviour
     /// </summary>
     public void Animate(TweenTypes tweenType, float speed, bool hideAtEnd = true)
     {
-        bool fadeIn = (int)tweenType % 2 == 0;
+        bool fadeIn = tweenType.ToString().EndsWith("IN");
         UIViewController owner = hideAtEnd && !fadeIn ? this : null;
         RectTransform rect = rectTransform;
         Vector2 position = rect.anchoredPosition;
@@ -120,10 +115,6 @@ public class UIViewController : MonoBehaviour
             case TweenTypes.alphaOUT:
                 Tween(Vector2.zero, UITween.TweenType.alpha, speed, this, fadeIn);
                 return;
-            case TweenTypes.zoomIN:
-                rect.localScale = Vector3.zero;
-                Tween(Vector2.one, UITween.TweenType.zoom, speed, null, true);
-                return;
             case TweenTypes.zoomOUT:
                 Tween(Vector2.zero, UITween.TweenType.zoom, speed, owner, false);
                 return;
@@ -131,7 +122,6 @@ public class UIViewController : MonoBehaviour
             case TweenTypes.bottomOUT:
                 side = new Vector2(0, -rect.rect.height);
                 break;
-            case TweenTypes.topIN:
             case TweenTypes.topOUT:
                 side = new Vector2(0, rect.rect.height);
                 break;
