@@ -4,6 +4,7 @@ using System.Security.Cryptography;
 using System.Collections.Generic;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
+using UnityEngine.Rendering;
 
 public class Deleter : MonoBehaviour {
 

@@ -5,7 +5,7 @@ using System.Text;
 using UnityEngine;
 
 public static class Encryption {
-	public static string AES_Key = "3DUxLVaUe6OtmlMAd5D678+afsoQ5P6FT8XKGsc4IOI=";
+	public static string AES_Key = "AES_KEY_PLACEHOLDER";
 	public static string AES_Key2 = "kfPs0MhBhDkWcnbF1hS4+e/8xxYwLSOMr9N4mk7j6nQ=";
 	public static string AES_IV = "NaPDU7FEfIcsOcIRd1TJ1dxcPuvT/aTn6rJHpoAAp0U=";
 

@@ -238,6 +238,7 @@ public class GameMaster : MonoBehaviour
                         }
                     }
                 }
+
                 else // RiseHearts above pays a fish in the world
                     gameplay.HeartsCount(fish.price);
                 GamePlay.Events.FishWasRemoved(fish.fishID);

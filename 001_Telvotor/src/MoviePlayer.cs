@@ -1,4 +1,5 @@
 using UnityEngine.UI;
+using UnityEngine.Video;
 using UnityEngine;
 
 using UnityEngine.SceneManagement;

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Networking;
 using System;
 using System.IO;
 using UnityEngine.UI;
@@ -9,8 +10,10 @@ using System.IO.Compression;
 using GameAnalyticsSDK;
 
 #if UNITY_IOS
+using UnityEngine.iOS;
 #endif
 #if UNITY_ANALYTICS_ON
+using UnityEngine.Analytics;
 #endif
 #if UNITY_PURCHASING_ON
 using UnityEngine.Purchasing;
@@ -19,6 +22,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.Advertisements;
 #endif
 #if UNITY_CLOUDoBUILD_ON
+using UnityEngine.CloudBuild;
 #endif
 
 public class Server : MonoBehaviour {

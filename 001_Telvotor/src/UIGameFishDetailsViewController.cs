@@ -1,6 +1,7 @@
 using System;
 using UnityEngine.UI;
 using UnityEngine;
+using UnityEngine.Assertions;
 using UnityEngine.Events;
 using static Animals.ShopDetails;
 using System.Linq;

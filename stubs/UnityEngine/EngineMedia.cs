@@ -17,3 +17,7 @@ namespace UnityEngine {
 		public bool Play(string animation) => true;
 	}
 }
+
+// Named only in a using of the game: a namespace reaches the game's assembly only with a type
+// in it, so it holds an internal placeholder.
+namespace UnityEngine.Video { class Placeholder { } }

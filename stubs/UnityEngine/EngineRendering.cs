@@ -137,3 +137,7 @@ namespace UnityEngine {
 		public static void PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { }
 	}
 }
+
+// Named only in a using of the game: a namespace reaches the game's assembly only with a type
+// in it, so it holds an internal placeholder.
+namespace UnityEngine.Rendering { class Placeholder { } }

@@ -50,3 +50,7 @@ namespace UnityEngine {
 		}
 	}
 }
+
+// Named only in a using of the game: a namespace reaches the game's assembly only with a type
+// in it, so it holds an internal placeholder.
+namespace UnityEngine.Assertions { class Placeholder { } }
