@@ -296,7 +296,7 @@ public class Notifications
     public void LocalNotificationWasReceivedAtLaunchEvent(System.Collections.IDictionary notification)
     {
         // userInfo is expected to carry the deep link JSON; it is stored on Master.runLink and
-        // acted on right away only when gameplay is in state None.
+        // acted on right away only when the game is playing.
         if (notification["userInfo"] != null)
         {
             string linkData = DeepLinkFromUserInfo(notification["userInfo"].ToString());
