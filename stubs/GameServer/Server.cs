@@ -204,7 +204,7 @@ namespace GameServer
             {
                 callback = "NewUser", ssid = user.ssid, id = user.id, username = user.username,
                 location_short = user.location_short, location_long = user.location_long, city = user.location_long,
-                timezone = "UTC", actions_count = user.actions, picture = "1", password = user.password,
+                timezone = "UTC", actions_count = user.actions, picture = user.photo ? "1" : "0", password = user.password,
                 keychain = "", wordpress_id = "", selledFishID = "", developer_mode = user.developer_mode,
             });
         }
@@ -251,7 +251,7 @@ namespace GameServer
                 callback = "Success", id = user.id.ToString(), ssid = self ? user.ssid : "", username = user.username,
                 user_email = user.email, keychain_key = "", heartsCount = (int)Store.Number(data, "heartsCount"),
                 pearlsCount = (int)Store.Number(data, "pearlsCount"), ranking = Ranked().IndexOf(user) + 1,
-                picture = "1", password = self ? user.password : "null", sell, gamedata, developer_mode = user.developer_mode,
+                picture = user.photo ? "1" : "0", password = self ? user.password : "null", sell, gamedata, developer_mode = user.developer_mode,
             });
         }
 
@@ -306,7 +306,7 @@ namespace GameServer
             if (user == null) return Json(new { callback = "Error" });
             return Json(new
             {
-                callback = "Success", costum_picture = "1", xp = user.Xp, user_name = user.username, level = user.Level,
+                callback = "Success", costum_picture = user.photo ? "1" : "0", xp = user.Xp, user_name = user.username, level = user.Level,
                 loc_code = user.location_short, loc_city = user.location_long, loc_region = user.location_long,
             });
         }
@@ -349,7 +349,7 @@ namespace GameServer
             for (int i = from; i < Math.Min(to, list.Count); i++)
             {
                 var u = list[i];
-                users.Add(new XElement("user", new XElement("rank", i + 1), new XElement("user_id", u.id), new XElement("costum_picture", 1),
+                users.Add(new XElement("user", new XElement("rank", i + 1), new XElement("user_id", u.id), new XElement("costum_picture", u.photo ? 1 : 0),
                     new XElement("user_name", u.username), new XElement("xp", u.Xp), new XElement("level", u.Level),
                     new XElement("location", u.location_long), new XElement("flag", u.location_short)));
             }

@@ -18,7 +18,7 @@ namespace UnityEngine {
 		public string error => done ? failure : null;
 		public byte[] bytes => done ? result : new byte[0];
 		public string text => done ? new StreamReader(new MemoryStream(result), Encoding.UTF8, true).ReadToEnd() : "";
-		public Texture2D texture => new Texture2D(8, 8);
+		public Texture2D texture { get { var t = new Texture2D(8, 8); t.LoadImage(bytes); return t; } }
 
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
