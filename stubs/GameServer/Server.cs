@@ -1,7 +1,8 @@
 // A stand-in for the game's PHP server: the endpoints the client calls (accounts, saves, market,
 // game shop, leaderboard, photos, logs), the game data and assets XML, and the CDN's files; also
 // the outside avatar service (the default avatar) and QR code service (QRCoder draws the code).
-// Every reply is computed from the request and the stored state.
+// Every reply is computed from the request and the stored state; reply fields the game does not
+// read (timezone, keychain ...) hold fixed values.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 using System.Linq;
 public static class AppsFlyer {
-	public static readonly List<string> sent = new List<string>();
+	static readonly List<string> sent = new List<string>();
 	public static void setAppsFlyerKey(string key) { sent.Add("setAppsFlyerKey " + key); }
 	public static void setAppID(string appleAppId) { sent.Add("setAppID " + appleAppId); }
 	public static void init(string devKey, string callbackObject) { sent.Add("init " + devKey + " " + callbackObject); }

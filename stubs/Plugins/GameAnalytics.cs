@@ -6,7 +6,7 @@ namespace GameAnalyticsSDK {
 	public enum GAResourceFlowType { Source = 1, Sink = 2 }
 	public enum GAProgressionStatus { Start = 1, Complete = 2 }
 	public static class GameAnalytics {
-		public static readonly List<string> sent = new List<string>();
+		static readonly List<string> sent = new List<string>();
 		static void Keep(params object[] call) { sent.Add(string.Join(" ", call.Select(a => System.Convert.ToString(a, CultureInfo.InvariantCulture)))); }
 		public static void SetCustomId(string customId) { Keep("SetCustomId", customId); }
 		public static void StartSession() { Keep("StartSession"); }

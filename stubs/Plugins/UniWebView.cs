@@ -9,7 +9,7 @@ public struct UniWebViewMessage {
 }
 public class UniWebView : MonoBehaviour {
 	public string url;
-	public bool shown;
+	internal bool shown;
 	public Rect Frame { get; set; }
 	public event Action<UniWebView, string> OnPageStarted;
 	public event Action<UniWebView, int, string> OnPageFinished;

@@ -7,7 +7,7 @@ namespace UnityEngine.Purchasing {
 	public enum ProductType { Consumable, Subscription }
 	public enum PurchaseProcessingResult { Complete }
 	public enum PurchaseFailureReason { PaymentDeclined }
-	public enum InitializationFailureReason { PurchasingUnavailable }
+	public enum InitializationFailureReason { }
 	public class ProductDefinition {
 		public string id { get; internal set; }
 	}

@@ -14,12 +14,12 @@ namespace UnityEngine.EventSystems {
 	}
 	public class BaseEventData {
 		public GameObject selectedObject;
-		public BaseEventData(EventSystem eventSystem) { }
+		internal BaseEventData(EventSystem eventSystem) { }
 	}
 	public class PointerEventData : BaseEventData {
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
-	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+	public enum EventTriggerType { PointerExit = 1, PointerDown, PointerUp, PointerClick }
 	public class EventTrigger : MonoBehaviour {
 		[Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
 		[Serializable] public class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }

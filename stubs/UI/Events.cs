@@ -1,21 +1,10 @@
-// Stand-in for UnityEngine.Events: UnityEvent and UnityAction; listeners really run, in the order added.
+// Stand-in for UnityEngine.Events: UnityEvent<T0> and UnityAction<T0>; listeners are kept in the order added, and nothing here raises the event.
 using System;
 using System.Collections.Generic;
 namespace UnityEngine.Events {
-	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
-	[Serializable] public class UnityEvent {
-		[NonSerialized] List<UnityAction> calls = new List<UnityAction>();
-		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.RemoveAll(c => c.Equals(call)); }
-		public void RemoveAllListeners() { calls.Clear(); }
-		public void Invoke() { foreach (var c in calls.ToArray()) c(); }
-	}
 	[Serializable] public class UnityEvent<T0> {
 		[NonSerialized] List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { calls.RemoveAll(c => c.Equals(call)); }
-		public void RemoveAllListeners() { calls.Clear(); }
-		public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
 	}
 }

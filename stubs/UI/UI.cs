@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine.UI: graphics, selectables and layout, plain; Slider and InputField raise onValueChanged when their value changes.
-using System;
-using UnityEngine.Events;
+// Stand-in for UnityEngine.UI: graphics, selectables and layout, plain.
 using UnityEngine.EventSystems;
 namespace UnityEngine.UI {
 	public abstract class Graphic : UIBehaviour {
@@ -27,29 +25,19 @@ namespace UnityEngine.UI {
 		public bool interactable = true;
 		public Image image { get { if (targetImage == null) targetImage = GetComponent<Image>(); return targetImage; } set { targetImage = value; } }
 	}
-	public class Button : Selectable {
-		[Serializable] public class ButtonClickedEvent : UnityEvent { }
-		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-	}
+	public class Button : Selectable { }
 	public class Slider : Selectable {
-		[Serializable] public class SliderEvent : UnityEvent<float> { }
 		float min, max = 1f, current;
-		public SliderEvent onValueChanged = new SliderEvent();
 		public float minValue { get { return min; } set { if (min != value) { min = value; Set(current); } } }
 		public float maxValue { get { return max; } set { if (max != value) { max = value; Set(current); } } }
 		public float value { get { return current; } set { Set(value); } }
 		void Set(float input) {
-			float v = input < min ? min : input > max ? max : input;
-			if (current == v) return;
-			current = v;
-			onValueChanged.Invoke(v);
+			current = input < min ? min : input > max ? max : input;
 		}
 	}
 	public class InputField : Selectable {
-		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 		string current = "";
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
-		public string text { get { return current; } set { value = value ?? ""; if (current == value) return; current = value; onValueChanged.Invoke(value); } }
+		public string text { get { return current; } set { current = value ?? ""; } }
 		public virtual void OnPointerClick(PointerEventData eventData) { }
 		public void MoveTextEnd(bool shift) { }
 	}
@@ -64,7 +52,7 @@ namespace UnityEngine.UI {
 	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 	public class GridLayoutGroup : LayoutGroup {
-		public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+		public enum Constraint { FixedColumnCount = 1 }
 		public Vector2 cellSize = new Vector2(100f, 100f), spacing;
 		public Constraint constraint;
 		public int constraintCount = 2;

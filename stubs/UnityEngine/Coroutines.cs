@@ -55,7 +55,6 @@ namespace UnityEngine {
 		internal void Stop() { done = true; }
 		bool Ready() {
 			if (wait is Coroutine c) return c.done;
-			if (wait is WaitForEndOfFrame) return true;
 			if (Time.frameCount == frame) return false;
 			if (wait is WaitForSeconds) return Time.time >= until;
 			return !(wait is AsyncOperation a) || a.isDone;
@@ -64,7 +63,7 @@ namespace UnityEngine {
 			foreach (var c in running.ToList()) {
 				if (c.done) continue;
 				if (!c.owner || !c.owner.gameObject.activeInHierarchy) c.Stop();
-				else if ((c.wait is WaitForEndOfFrame) == endOfFrame && c.Ready()) c.Resume();
+				else if (!endOfFrame && c.Ready()) c.Resume(); // no yield instruction here waits for the end of the frame
 			}
 			running.RemoveAll(c => c.done);
 		}
@@ -74,7 +73,6 @@ namespace UnityEngine {
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator {
@@ -100,14 +98,9 @@ namespace UnityEngine {
 		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
 		public override bool keepWaiting { get { return !predicate(); } }
 	}
-	public sealed class WaitWhile : CustomYieldInstruction {
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
-	}
 
 	public class AsyncOperation : YieldInstruction {
-		public bool isDone { get; internal set; }
+		internal bool isDone { get; set; }
 		public float progress { get; internal set; }
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUISkin, GUIStyle): draws nothing, no button is ever pressed.
 namespace UnityEngine {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft }
 	public class GUIStyleState { public Texture2D background; public Color textColor = Color.black; }
 	public class GUIStyle {
 		public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), onHover = new GUIStyleState(), onFocused = new GUIStyleState();

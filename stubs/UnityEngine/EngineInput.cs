@@ -1,20 +1,20 @@
-// Stand-in for Unity's input and device services: no touches unless a test adds them, no keys, no gyro.
+// Stand-in for Unity's input and device services: no touches, no keys, no gyro.
 using System;
 using System.Collections.Generic;
 namespace UnityEngine {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Ended = 3 }
 	public struct Touch {
 		public int fingerId;
 		public Vector2 position, deltaPosition;
 		public TouchPhase phase;
 	}
-	public enum KeyCode { None = 0, T = 116 }
+	public enum KeyCode { T = 116 }
 	public class Gyroscope {
 		public bool enabled;
 		public Quaternion attitude = Quaternion.identity;
 	}
 	public static class Input {
-		public static readonly List<Touch> touchList = new List<Touch>();
+		static readonly List<Touch> touchList = new List<Touch>();
 		public static int touchCount => touchList.Count;
 		public static Touch[] touches => touchList.ToArray();
 		public static Touch GetTouch(int index) => touchList[index];

@@ -15,7 +15,7 @@ namespace UnityEngine {
 	public class CapsuleCollider : Collider { }
 	public class Collision { }
 
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	public enum CollisionFlags { None = 0 }
 	public class CharacterController : Collider {
 		public float height = 2f, radius = 0.5f, stepOffset = 0.3f;
 		public Vector3 center;
@@ -24,7 +24,7 @@ namespace UnityEngine {
 }
 
 namespace UnityEngine.AI {
-	public enum ObstacleAvoidanceType { NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance, GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance }
+	public enum ObstacleAvoidanceType { LowQualityObstacleAvoidance = 1, HighQualityObstacleAvoidance = 4 }
 	public struct NavMeshHit { public Vector3 position; }
 	public static class NavMesh {
 		public const int AllAreas = -1;

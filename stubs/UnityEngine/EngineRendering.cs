@@ -4,7 +4,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 namespace UnityEngine {
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public enum ScreenOrientation { LandscapeLeft = 3 }
 	public static class Screen {
 		public static int width = 1920, height = 1080;
 		public static float dpi = 400f;
@@ -12,7 +12,7 @@ namespace UnityEngine {
 		public static Rect safeArea => new Rect(0, 0, width, height);
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 	public class Camera : Behaviour {
 		public int cullingMask = -1;
 		public float orthographicSize = 5f, farClipPlane = 1000f;
@@ -25,7 +25,7 @@ namespace UnityEngine {
 		public Vector3 ViewportToWorldPoint(Vector3 p) => transform.position + transform.forward * p.z;
 	}
 
-	public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
+	public enum FogMode { }
 	public static class RenderSettings {
 		public static Color fogColor = Color.gray, ambientSkyColor = Color.gray;
 	}
@@ -78,7 +78,7 @@ namespace UnityEngine {
 			var raw = new MemoryStream();
 			for (int y = height - 1; y >= 0; y--) {
 				raw.WriteByte(0);
-				for (int x = 0; x < width; x++) { Color32 c = px == null ? new Color32() : (Color32)px[x + y * width]; raw.Write(new[] { c.r, c.g, c.b, c.a }, 0, 4); }
+				for (int x = 0; x < width; x++) { Color32 c = px == null ? new Color32() : Color32.From(px[x + y * width]); raw.Write(new[] { c.r, c.g, c.b, c.a }, 0, 4); }
 			}
 			byte[] data = raw.ToArray();
 			var z = new MemoryStream(); z.WriteByte(0x78); z.WriteByte(0x01);
@@ -100,8 +100,8 @@ namespace UnityEngine {
 			Put(s, ~crc);
 		}
 	}
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1 }
-	public enum RenderTextureReadWrite { Default, Linear, sRGB }
+	public enum RenderTextureFormat { ARGB32 = 0 }
+	public enum RenderTextureReadWrite { Linear = 1 }
 	public class RenderTexture : Texture {
 		public static RenderTexture active;
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite) => new RenderTexture { width = width, height = height };
@@ -112,10 +112,7 @@ namespace UnityEngine {
 	}
 
 	public class Sprite : Object {
-		public Texture2D texture;
-		public Rect rect;
-		public Vector2 pivot;
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, pivot = pivot };
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
 	}
 
 	public class ParticleSystem : Component {
@@ -126,13 +123,12 @@ namespace UnityEngine {
 	}
 
 	public struct LayerMask {
-		public int value;
+		internal int value;
 		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 	}
 
-	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
-	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+	public enum FullScreenMovieControlMode { Hidden = 3 }
+	public enum FullScreenMovieScalingMode { Fill = 3 }
 	public static class Handheld {
 		public static void PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) { }
 	}

@@ -12,7 +12,6 @@ namespace UnityEngine {
 		internal bool dead;
 		string objName = "";
 		public virtual string name { get { return objName; } set { objName = value; } }
-		public int GetInstanceID() { return id; }
 		public override int GetHashCode() { return id; }
 		public override bool Equals(object o) { return (o == null || o is Object) && this == (Object)o; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }

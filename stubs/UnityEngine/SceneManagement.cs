@@ -1,9 +1,5 @@
-// Stand-in for UnityEngine.SceneManagement: the active scene is the name of the last StandIn.LoadScene.
+// Stand-in for UnityEngine.SceneManagement, which the scripts name only in usings: a namespace
+// reaches the game's assembly only with a type in it, so it holds an internal placeholder.
 namespace UnityEngine.SceneManagement {
-	public struct Scene {
-		public string name { get { return StandIn.loadedSceneName; } }
-	}
-	public static class SceneManager {
-		public static Scene GetActiveScene() { return new Scene(); }
-	}
+	class Placeholder { }
 }

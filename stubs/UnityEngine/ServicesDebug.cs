@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 
 namespace UnityEngine {
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning = 2, Log, Exception }
 
 	public class UnityException : Exception {
 		public UnityException(string message) : base(message) { }
@@ -15,7 +15,7 @@ namespace UnityEngine {
 		public static void Log(object message) { Write(LogType.Log, message == null ? "Null" : message.ToString(), null); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message == null ? "Null" : message.ToString(), null); }
 		public static void LogError(object message) { Write(LogType.Error, message == null ? "Null" : message.ToString(), null); }
-		public static void LogException(Exception exception) {
+		internal static void LogException(Exception exception) {
 			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
 		}
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }

@@ -35,6 +35,6 @@ namespace UnityEngine {
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
 		public static void DeleteAll() { Prefs.Clear(); Save(); }
-		public static void Save() { File.WriteAllText(PrefsFile, JsonConvert.SerializeObject(Prefs)); }
+		internal static void Save() { File.WriteAllText(PrefsFile, JsonConvert.SerializeObject(Prefs)); }
 	}
 }

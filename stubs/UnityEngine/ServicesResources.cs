@@ -9,9 +9,7 @@ namespace UnityEngine {
 	public class TextAsset : Object {
 		readonly byte[] data;
 		internal TextAsset(byte[] data) { this.data = data; }
-		public byte[] bytes => data;
 		public string text => new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd();
-		public override string ToString() => text;
 	}
 
 	public static class Resources {
@@ -20,7 +18,7 @@ namespace UnityEngine {
 		static string indexedRoot;
 
 		// Unity's Assets/Resources: the first 001_Telvotor/Resources above the current directory or the stand-in's folder.
-		public static string root {
+		internal static string root {
 			get { return rootPath ?? (rootPath = FindRoot(Directory.GetCurrentDirectory()) ?? FindRoot(Path.GetDirectoryName(typeof(Resources).Assembly.Location))); }
 			set { rootPath = value; }
 		}

@@ -65,9 +65,9 @@ namespace UnityEngine {
 			parts.Add((fieldName, contents, fileName ?? "file.dat", mimeType ?? "application/octet-stream"));
 		}
 
-		public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "multipart/form-data; boundary=" + boundary } };
+		internal Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "multipart/form-data; boundary=" + boundary } };
 
-		public byte[] data {
+		internal byte[] data {
 			get {
 				var m = new MemoryStream();
 				void Write(string s) { var b = Encoding.UTF8.GetBytes(s); m.Write(b, 0, b.Length); }

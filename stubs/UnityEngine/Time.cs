@@ -4,7 +4,7 @@ namespace UnityEngine {
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
 		public static float timeSinceLevelLoad { get; internal set; }
-		public static float realtimeSinceStartup { get; internal set; }
-		public static int frameCount { get; internal set; }
+		internal static float realtimeSinceStartup { get; set; }
+		internal static int frameCount { get; set; }
 	}
 }
