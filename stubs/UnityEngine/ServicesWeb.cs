@@ -18,7 +18,7 @@ namespace UnityEngine {
 		public string error => done ? failure : null;
 		public byte[] bytes => done ? result : new byte[0];
 		public string text => done ? new StreamReader(new MemoryStream(result), Encoding.UTF8, true).ReadToEnd() : "";
-		public Texture2D texture => new Texture2D(8, 8);
+		public Texture2D texture { get { var t = new Texture2D(8, 8); t.LoadImage(bytes); return t; } }
 
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
@@ -65,9 +65,9 @@ namespace UnityEngine {
 			parts.Add((fieldName, contents, fileName ?? "file.dat", mimeType ?? "application/octet-stream"));
 		}
 
-		public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "multipart/form-data; boundary=" + boundary } };
+		internal Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "multipart/form-data; boundary=" + boundary } };
 
-		public byte[] data {
+		internal byte[] data {
 			get {
 				var m = new MemoryStream();
 				void Write(string s) { var b = Encoding.UTF8.GetBytes(s); m.Write(b, 0, b.Length); }
@@ -83,3 +83,7 @@ namespace UnityEngine {
 		}
 	}
 }
+
+// Named only in a using of the game: a namespace reaches the game's assembly only with a type
+// in it, so it holds an internal placeholder.
+namespace UnityEngine.Networking { class Placeholder { } }
