@@ -493,4 +493,16 @@ public class ReefTests : ReefTest
         Assert.Equal(WorldCamera.Modes.Free, cam.actualMode);
         Assert.True(cam.freeCamera.enabled);
     }
+
+    // A screen shown the game's way runs its own show: the screenshot view, once the photo is
+    // taken, stops the game display until it is closed.
+    [Fact]
+    public void ScreenshotViewStopsTheGameDisplay()
+    {
+        UIScreenShotViewController.instance.LoadImage("photo.png");
+        Assert.False(UIMasterGamePlay.showingGame);
+
+        UIScreenShotViewController.instance.CloseButton();
+        Assert.True(UIMasterGamePlay.showingGame);
+    }
 }
