@@ -38,26 +38,19 @@ public static partial class Host
         foreach (UIViewController view in snooping.gameObject.GetComponentsInChildren<UIViewController>(true)) view.master = snooping;
     }
 
-    // The fish details view with its adult, infant, pregnant and on-sale menus.
+    // The fish details view with the menus it switches between, each holding its script.
     static void FishDetails(Transform canvas)
     {
-        UIGameFishDetailsViewController details = Unwire(StandIn.Build<UIGameFishDetailsViewController>("UIGameFishDetailsViewController", canvas), "fish");
+        UIAdultMenu adult = null;
+        UIGameFishDetailsViewController details = Unwire(StandIn.Build<UIGameFishDetailsViewController>("UIGameFishDetailsViewController", canvas, 1, d =>
+        {
+            d.adultMenu = (adult = StandIn.Build<UIAdultMenu>("adultMenu", d.transform)).gameObject;
+            d.infantMenu = StandIn.Build<UIInfantMenu>("infantMenu", d.transform).gameObject;
+            d.breedingMenu = StandIn.Build<UIPregnantMenu>("breedingMenu", d.transform).gameObject;
+            d.onSaleMenu = StandIn.Build<UIFishOnSale>("onSaleMenu", d.transform).gameObject;
+        }), "fish");
         details.gameObject.AddComponent<CanvasGroup>();
-        UIAdultMenu adult = Menu<UIAdultMenu>(details, "adultMenu");
         adult.breedButton.AddComponent<Button>();
         adult.happinessImages = new[] { new UIAdultMenu.HappinessImage { bottomValue = 0, topValue = 100 } };
-        Menu<UIInfantMenu>(details, "infantMenu");
-        Menu<UIPregnantMenu>(details, "breedingMenu");
-        Menu<UIFishOnSale>(details, "onSaleMenu");
-    }
-
-    // A fish details menu: the object the view switches holds the menu's script.
-    static T Menu<T>(UIGameFishDetailsViewController details, string field) where T : MonoBehaviour
-    {
-        System.Reflection.FieldInfo f = typeof(UIGameFishDetailsViewController).GetField(field);
-        Object.DestroyImmediate((GameObject)f.GetValue(details));
-        T menu = StandIn.Build<T>(field, details.transform);
-        f.SetValue(details, menu.gameObject);
-        return menu;
     }
 }

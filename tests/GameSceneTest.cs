@@ -19,8 +19,7 @@ public class GameSceneTest : GameTest
 
     protected GameSceneTest()
     {
-        StartServer();
-        Boot();
+        Host.BuildBootScene(StartServer().BaseAddress);
         RunUntil(() => GameMaster.gameStarted && world.fishes.All(f => f.hasGraphics) && !Master.instance.loadingScreen.enabled);
     }
 
