@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 // The reef as a new player finds it: the host's boot scene started against the server stand-in, the
@@ -39,11 +38,5 @@ public class GameSceneTest : GameTest
     protected void Run(float seconds)
     {
         for (float t = 0; t < seconds; t += frame) StandIn.Step(frame);
-    }
-
-    // The engine's call of a script message.
-    protected static void Send(Component c, string message, params object[] args)
-    {
-        c.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(c, args);
     }
 }

@@ -157,12 +157,12 @@ public class ReefTests : ReefTest
         Assert.Equal(200 - 2 * 2 - 10, data.heartsCount);
         Assert.Equal(new[] { 2, 0, 1 }, fish.food_quantifies);
         GameFishAI ai = Fish(fish.id).AI;
-        GameFood food = UnityEngine.Object.FindObjectsOfType<GameFood>().First(f => f.fish.data == fish);
-        Send(ai, "OnTriggerEnter", food.col);
-        StandIn.Step(0.1f);
+        GameFood[] foods = UnityEngine.Object.FindObjectsOfType<GameFood>();
+        Assert.Equal(2, foods.Count(f => f.fish.data == fish)); // one of each food it is given
+        RunUntil(() => foods.All(f => !f));
         Assert.Equal(1f, fish.happiness);
-        Assert.False(food);
-        Assert.DoesNotContain(food.step, ai.steps);
+        Assert.Equal(new[] { 0, 0, 0 }, fish.food_quantifies);
+        Assert.DoesNotContain(ai.steps, s => s.isFood);
     }
 
     // The food shop opens once the last feeding is over a minute old, until then it says so; with

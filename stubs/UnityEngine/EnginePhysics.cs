@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics and navigation: colliders hold their fields, raycasts hit nothing, there is no NavMesh.
+// Stand-in for Unity's physics and navigation: colliders hold their fields (StandIn.Step sends their trigger messages), raycasts hit nothing, there is no NavMesh.
 namespace UnityEngine {
 	public struct RaycastHit {
 		public float distance;

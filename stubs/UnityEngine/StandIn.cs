@@ -1,4 +1,4 @@
-// The stand-in's own entry (not a Unity API): the frame loop, scene loads and the scene helper.
+// The stand-in's own entry (not a Unity API): the frame loop (with the physics' trigger messages), scene loads and the scene helper.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -45,6 +45,7 @@ namespace UnityEngine {
 			Time.realtimeSinceStartup += deltaTime;
 			Send("Start", true);
 			Send("FixedUpdate");
+			Triggers();
 			Send("Update");
 			Coroutine.Tick(false);
 			MonoBehaviour.RunInvokes();
@@ -61,6 +62,30 @@ namespace UnityEngine {
 			sceneLoad.isDone = true;
 			sceneBuilder?.Invoke(loadedSceneName);
 		}
+		// Unity's physics: OnTriggerEnter goes to the scripts of both objects, with the other's collider, when
+		// an enabled collider comes within an enabled SphereCollider's radius (a CharacterController reaches
+		// out by its own), radii scaled as the objects are; once, until the two have parted.
+		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		static void Triggers() {
+			var colliders = GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled).ToArray();
+			var now = new HashSet<(Collider, Collider)>();
+			for (int i = 0; i < colliders.Length; i++)
+				for (int j = i + 1; j < colliders.Length; j++) {
+					Collider a = colliders[i], b = colliders[j];
+					if (a.go == b.go || !(a is SphereCollider || b is SphereCollider)
+						|| Vector3.Distance(a.transform.position, b.transform.position) > Reach(a) + Reach(b)) continue;
+					now.Add((a, b));
+					if (touching.Contains((a, b))) continue;
+					foreach (var s in a.go.components.OfType<MonoBehaviour>().ToArray()) Call(s, "OnTriggerEnter", b);
+					foreach (var s in b.go.components.OfType<MonoBehaviour>().ToArray()) Call(s, "OnTriggerEnter", a);
+				}
+			touching = now;
+		}
+		static float Reach(Collider c) {
+			Vector3 scale = c.transform.lossyScale;
+			float radius = c is SphereCollider ? ((SphereCollider)c).radius : c is CharacterController ? ((CharacterController)c).radius : 0;
+			return radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
+		}
 		// The load happens at the end of the next Step, as Unity loads at the end of the frame.
 		public static AsyncOperation LoadScene(string name) {
 			sceneToLoad = name;
@@ -73,6 +98,7 @@ namespace UnityEngine {
 			GameObject.all.Clear();
 			Coroutine.running.Clear();
 			doomed.Clear();
+			touching.Clear();
 			prefabs.Clear();
 			loadedSceneName = "";
 			sceneToLoad = null;
