@@ -13,7 +13,7 @@ public static partial class Host
 {
     static string api;
 
-    // The boot scene as Unity loads it: the Debugger first (Dev.Log raises its events unguarded), then
+    // The boot scene as Unity loads it: the Debugger first, then
     // the Master object, with what the serializer would fill in: MasterData with GameData, AppConfig
     // and an empty assets list, AssetsUpdater's lists, leaderboardUsersID, the loading sound's source,
     // the login screen (UILogin and UIRemindPassword) hidden. api: the server stand-in, as GameInitalizer's bootstrap API

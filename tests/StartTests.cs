@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using FantomLib;
@@ -136,6 +137,72 @@ public class StartTests : GameTest
         Assert.Equal(1, saved.assetsArray[0].version);
     }
 
+    // An asset the CDN fails to send is not saved: no file is written and it stays not ready.
+    [Fact]
+    public void AFailedAssetDownloadIsNotMarkedReady()
+    {
+        Directory.CreateDirectory(Path.Combine(server.DataFolder, "XML"));
+        File.WriteAllText(Path.Combine(server.DataFolder, "XML/Assets-android2.xml"),
+            File.ReadAllText(ServerFile("XML/Assets-android2.xml")).Replace("icons/species_0_dirt.png", "icons/missing.png"));
+
+        NewStart();
+        RunUntil(() => Asked("GET /cdn/icons/species_1_dirt.png")); // the download after the failed one
+
+        Assert.True(Asked("GET /cdn/icons/missing.png"));
+        Assert.False(Master.data.assets.assetsList.Find(a => a.name == "species_0_dirt").ready);
+        Assert.False(File.Exists(dataFolder + "/BundleAssets/icons/missing.png"));
+    }
+
+    // When the assets list cannot be fetched, nothing is saved in its place and the start does not
+    // go on as if it had been.
+    [Fact]
+    public void AFailedAssetsListDownloadIsNotSaved()
+    {
+        server.Stop();
+        string shipped = Path.Combine(dataFolder, "shipped"); // the game data XML alone
+        Directory.CreateDirectory(Path.Combine(shipped, "XML"));
+        File.Copy(ServerFile("XML/AppDataAndroid2.xml"), Path.Combine(shipped, "XML/AppDataAndroid2.xml"));
+        server = new GameServer.Server();
+        server.Start(0, Path.Combine(dataFolder, "server"), shipped);
+        AndroidPlugin.shown = null;
+
+        NewStart();
+        RunUntil(() => AndroidPlugin.shown == "Error");
+
+        Assert.False(File.Exists(dataFolder + MasterData.newAssetsDataFilePath));
+        Assert.False(initalizer.xmlReady);
+    }
+
+    // While the required assets download, the loading bar moves towards their share downloaded.
+    [Fact]
+    public void LoadingBarFollowsTheRequiredDownloads()
+    {
+        float bar = 0;
+        NewStart();
+        RunUntil(() =>
+        {
+            if (Master.assetsUpdater != null && Master.assetsUpdater.requiredCount > 0) bar = Master.instance.loadingScreen.progress2;
+            return initalizer.assetsReady;
+        });
+
+        Assert.True(bar > 0.1f, "bar " + bar);
+    }
+
+    // The scene asset not ready yet: the world is given the demo world once.
+    [Fact]
+    public void SceneNotReadyGivesTheDemoWorldOnce()
+    {
+        NewStart();
+        RunToGame();
+        Master.data.assets.assetsList.Find(a => a.name == "scene").ready = false;
+        int calls = 0;
+
+        Run(Master.assetsUpdater.LoadScenePrefab(0, asset => calls++));
+
+        Assert.Equal(1, calls);
+        Assert.True(GamePlay.world.demoScene);
+    }
+
     // Job 5: a build older than min_version stops at the version check with an update alert and
     // never logs in; one at or below notify_version is asked to update and goes on.
     [Fact]
@@ -153,6 +220,13 @@ public class StartTests : GameTest
         Application.version = "1.6";
         MasterData.appConfig.notify_version = 2;
         Assert.True(initalizer.checkGameVersion());
+        Assert.Equal("Please Update", AndroidPlugin.shown);
+
+        AndroidPlugin.shown = null;
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a device with a decimal comma
+        try { Assert.True(initalizer.checkGameVersion()); }
+        finally { CultureInfo.CurrentCulture = culture; }
         Assert.Equal("Please Update", AndroidPlugin.shown);
     }
 

@@ -55,6 +55,16 @@ public class DeveloperLogTests : GameTest
             Application.logMessageReceived -= handler;
         }
     }
+
+    // With developer mode off and nothing listening yet (the Debugger not started), a log or an
+    // error goes on quietly instead of throwing at its caller.
+    [Fact]
+    public void DevLogWithNoListenerDoesNotThrow()
+    {
+        Dev.devMode = false;
+        Dev.Log("reef loaded");
+        Dev.LogError("fish lost");
+    }
 }
 
 public class WebPagesTests : GameSceneTest

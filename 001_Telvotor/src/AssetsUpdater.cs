@@ -54,6 +54,7 @@ public class AssetsUpdater : MonoBehaviour
                     asset.prefab = Resources.Load("Prefabs/demo_world", typeof(UnityEngine.Object));
                     GamePlay.world.demoScene = true;
                     assetData(asset);
+                    yield break;
                 }
 
                 string bundlePath = GetBundleAssetPath(asset.path);
@@ -253,6 +254,7 @@ public class AssetsUpdater : MonoBehaviour
             if (fileDownload.error != null)
             {
                 Master.LogError("We can't download required assets, please try again later or check FAQ!", true, null, "Error");
+                continue;
             }
             Master.data.assets.assetsList[assetsToUpdate[i]].version = Master.data.assets.assetsList[assetsToUpdate[i]].targetVersion;
             File.WriteAllBytes(targetPath, fileDownload.bytes);
@@ -317,7 +319,7 @@ public class AssetsUpdater : MonoBehaviour
             requested = requestion;
             StartCoroutine(LoadAsset());
 
-            return instance.requestedBundle;
+            return requestion.assetBundle;
         }
     }
 

@@ -299,16 +299,16 @@ public class Debugger : MonoBehaviour
             }
 
 
-            // The text is shown in 5000-character pages. With 12000 characters, page 0 shows "+"
-            // because 10000 < 12000; page 1 does not because 15000 is not below 12000.
-            if ((page + 1) * 5000 + 5000 < lastMessage.Length)
-            if (GUI.Button(new Rect(700, 50, 50, 50), "+" + page))
+            // The text is shown in 5000-character pages. With 12000 characters, pages 0 and 1 show
+            // "+" because 5000 and 10000 are below 12000; page 2 does not because 15000 is not.
+            if ((page + 1) * 5000 < lastMessage.Length)
+            if (GUI.Button(new Rect(800, 50, 50, 50), "+" + page))
             {
                 page += 1;
             }
 
             if (page > 0)
-            if (GUI.Button(new Rect(750, 50, 50, 50), "-"))
+            if (GUI.Button(new Rect(850, 50, 50, 50), "-"))
             {
                 page -= 1;
             }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.IO;
+using System.Globalization;
 using System.Xml.Serialization;
 /// <summary>
 /// Drives startup: game data XML, version check, login or account creation, assets, then scene
@@ -536,10 +537,10 @@ public class GameInitalizer : MonoBehaviour
     /// </summary>
     public bool checkGameVersion()
     {
-        if (MasterData.game.appConfig.min_version <= float.Parse(Application.version))
+        if (MasterData.game.appConfig.min_version <= float.Parse(Application.version, CultureInfo.InvariantCulture))
         {
 
-            if (MasterData.game.appConfig.notify_version >= float.Parse(Application.version))
+            if (MasterData.game.appConfig.notify_version >= float.Parse(Application.version, CultureInfo.InvariantCulture))
             {
                 string[] buttons = new string[] { "No thanks", "Update" };
                 Master.device.ShowAlertWithTitleMessageAndButtons("Please Update", MasterData.game.appConfig.notify_update_msg, buttons);

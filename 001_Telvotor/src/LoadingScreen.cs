@@ -174,7 +174,7 @@ public class LoadingScreen : MonoBehaviour
     private void ShowHelp()
     {
         // Counts help presses. A count of exactly 3 lets the hidden console button open the
-        // console.
+        // console on a registered device.
         a++;
         Master.LogError(helpMessage, true, new string[] { "HELP", "Log off", "Try Again", "Wait" }, "Connection");
     }
@@ -263,7 +263,7 @@ public class LoadingScreen : MonoBehaviour
 				}
 				else
 				{
-                    progress2 = Mathf.Lerp(0,(float)Master.assetsUpdater.downloadedFiles/(float)Master.assetsUpdater.requiredCountt,1f * Time.deltaTime);
+                    progress2 = Mathf.Lerp(progress2,(float)Master.assetsUpdater.downloadedFiles/(float)Master.assetsUpdater.requiredCountt,1f * Time.deltaTime);
 					GUI.DrawTexture(new Rect(0,Screen.height * 0.964f,Screen.width*progress2,Screen.height*0.036f),loadingPixel);
 					     
                         GUI.Label(new Rect(0, Screen.height * 0.9726670f, Screen.width, Screen.height * 0.01667f), "[" + LoadingScreen.debug + "]", "loading-description");
@@ -323,8 +323,8 @@ public class LoadingScreen : MonoBehaviour
 
 			if (GUI.Button(new Rect(0,200,100,100), string.Empty))
 			{
-				// The console opens for registered device IDs, or for any device after exactly
-				// three help presses.
+				// The console opens only for registered device IDs, also after exactly three help
+				// presses.
 				if(Master.data.gameData.devDevices.Contains(SystemInfo.deviceUniqueIdentifier))
 				{
 					showDebug = true;
@@ -334,14 +334,14 @@ public class LoadingScreen : MonoBehaviour
 					
 				}
 				
-				if (a == 3)
+				if (a == 3 && Master.data.gameData.devDevices.Contains(SystemInfo.deviceUniqueIdentifier))
 				{
 					showDebug = true;
 					Dev.devMode = true;
 					Behind.devMode = true;
 					Master.server.StreamDebug(false,false);
 				}
-				if(a == 3)
+				if(a == 3 && Master.data.gameData.devDevices.Contains(SystemInfo.deviceUniqueIdentifier))
 				{
 					showDebug = true;
 					Dev.devMode = true;

@@ -180,7 +180,7 @@ public class UIWikiDotViewController : UIViewController
         instance.uniweb.SetShowToolbar(false);
 
         
-
+        instance.loadedWebID = -1;
         switch (page)
         {
             case Pages.start:

@@ -19,6 +19,7 @@ public class Utilites : MonoBehaviour {
 		// The key's UTF-8 bytes must number 16, 24 or 32, or setting Key throws; this also
 		// overrides the KeySize above.
 		cryptic.Key = Encoding.UTF8.GetBytes (key);
+		cryptic.IV = Encoding.UTF8.GetBytes (iv);
 		// PKCS7 always pads, so n plaintext bytes give 16*(n/16+1) cipher bytes; empty text gives
 		// one block.
 		cryptic.Padding = PaddingMode.PKCS7;

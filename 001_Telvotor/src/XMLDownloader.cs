@@ -53,14 +53,10 @@ public class XMLDownloader : MonoBehaviour {
 				var www2 = new WWW (MasterData.game.appConfig.actual_domain_api+"XML/" + assetsDataHttp + "?t=" + ticks);
 				// Uses the same "t" value as the game data request.
 				yield return www2;
-				// The error is only reported here. Whether the file gets written still depends on
-				// the www2.bytes check below.
+				// On an error nothing is written and the download event does not fire.
 				if (www2.error != null) {
 					Master.LogError ("[2]WARNING2 " + www2.error, true, new string[] {"Continue"}, "Error");
-				}
-					
-
-				if (www2.bytes != null) {
+				} else if (www2.bytes != null) {
 
 					if (File.Exists (MasterData.filePath + MasterData.newAssetsDataFilePath)) {
 						File.Delete (MasterData.filePath + MasterData.newAssetsDataFilePath);

@@ -66,7 +66,7 @@ namespace UnityEngine {
 				if(data.keys[index].show) Debug.Log("<b>[" + filename + "]</b> " + log);
 			}
 			else {
-				LogCallbackReceived(log.ToString());
+				if(LogCallbackReceived != null) LogCallbackReceived(log.ToString());
 			}
 		}
 	
@@ -76,7 +76,7 @@ namespace UnityEngine {
 			}
 			
 			// Listeners receive errors in every mode, not only outside the editor.
-			ErrorCallbackReceived(log.ToString());
+			if(ErrorCallbackReceived != null) ErrorCallbackReceived(log.ToString());
 		}
 	}
 }
