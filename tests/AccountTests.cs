@@ -163,6 +163,9 @@ public class AccountTests : GameSceneTest
         Run(Master.server.DownloadProfilePicture(true));
 
         Assert.Equal(5, data.profilePicture.height);
+        object picture = null; // the player's details (getuserdetails.php) come with the photo
+        Run(Master.server.GetUserDetails(data.user_id, user => user.TryGetValue("picture", out picture)));
+        Assert.Equal(5, ((Texture2D)picture).height);
     }
 
     // Job 13: the leaderboard opens on the first page of the global ranking by experience, with the
@@ -180,6 +183,27 @@ public class AccountTests : GameSceneTest
         UILeaderBoardCell[] cells = board.gameObject.GetComponentsInChildren<UILeaderBoardCell>();
         Assert.Equal(new[] { "Diver2", "Diver1", "Diver3" }, cells.Select(c => c.userName.text));
         Assert.True(cells[1].isThisMe);
+        Assert.DoesNotContain(ui.viewControllersCurrentlyOn, name => name.StartsWith("UIWaitingBox"));
+
+        board.MenuButton(); // shown again from the menu: the same rows
+        UIMenuViewController.instance.ShowLeaderBoard();
+        RunUntil(() => !UIWaitingBox.instance.gameObject.activeSelf);
+        Assert.Equal(new[] { "Diver2", "Diver1", "Diver3" }, Names(board));
+    }
+
+    // Job 13 offline: a leaderboard that could not load shows no rows.
+    [Fact]
+    public void LeaderboardOffline()
+    {
+        server.Stop();
+        UILeaderBoardViewController board = OpenLeaderboard();
+        int errors = 0;
+        Application.LogCallback handler = (condition, trace, type) => { if (type == LogType.Exception) errors++; };
+        Application.logMessageReceived += handler;
+        RunUntil(() => !UIWaitingBox.instance.gameObject.activeSelf);
+        Application.logMessageReceived -= handler;
+        Assert.Empty(Names(board));
+        Assert.Equal(0, errors);
     }
 
     // The leaderboard's pages (Next, Preverious), the jump to the player's own rank and the filters.
@@ -260,6 +284,20 @@ public class AccountTests : GameSceneTest
         Assert.Equal(data.fishes.Select(f => f.id), world.fishes.Select(f => f.data.id));
     }
 
+    // Job 14: the reef of a player whose first save has not reached the server (an account made by
+    // loaduser.php only) is not loaded.
+    [Fact]
+    public void VisitReefNeverSaved()
+    {
+        WWWForm form = new WWWForm();
+        form.AddField("key", Encryption.userStream_encrypt("oceantestfresh"));
+        JSONCreateUserStream fresh = JsonUtility.FromJson<JSONCreateUserStream>(Request("loaduser.php?device=fresh&p=1", form));
+
+        Run(Master.server.GetSnoopedUserDetails(fresh.id));
+
+        Assert.Null(Master.snoopedPlayer.data);
+    }
+
     // Job 15: a fish put on the market (the sale price slider's Player.AddFishToMarket) gets its
     // product and is followed; the on-sale menu's cancel takes it off the market.
     [Fact]
@@ -274,6 +312,25 @@ public class AccountTests : GameSceneTest
         box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
 
         RunUntil(() => fish.stockedProductID == -1);
+    }
+
+    // Job 15 offline: a cancel or a purchase whose request never reached the server changes nothing.
+    [Fact]
+    public void MarketOffline()
+    {
+        UserData.FishData fish = data.fishes[0];
+        Master.player.AddFishToMarket(fish, 30);
+        RunUntil(() => fish.stockedProductID != -1);
+        int hearts = data.heartsCount;
+        server.Stop();
+
+        Run(Master.server.FishRemoveFromStockCorutine(Fish(fish.id), false));
+        Master.server.Market_BuyItem(new ProductsStream.Product(999, 2, 1, 40));
+        RunUntil(() => box.boxWithoutImage.header.text != "");
+
+        Assert.NotEqual(-1, fish.stockedProductID);
+        Assert.Equal(hearts, data.heartsCount);
+        Assert.Equal(2, data.fishes.Count);
     }
 
     // Job 15: a fish on sale that another player bought is found sold, taken from the reef and paid.

@@ -157,7 +157,7 @@ public class Server : MonoBehaviour {
         Dev.Log(data["callback"]);
 
         if (data["callback"].ToString() == "Success") {
-            StartCoroutine(GetUserPicture(data["costum_picture"] == "0", id.ToString(), (Texture2D callback) => {
+            yield return StartCoroutine(GetUserPicture(data["costum_picture"].ToString() == "1", id.ToString(), (Texture2D callback) => {
                 data["picture"] = callback;
             }));
             user(data);
@@ -235,7 +235,7 @@ public class Server : MonoBehaviour {
         WWW www = new WWW(MasterData.game.appConfig.actual_domain_api + "/Shop/buyShopItem.php?ssid=" + this.ssid, form);
         yield return www;
 
-        if (www.text != "ERROR") {
+        if (www.error == null && www.text != "ERROR") {
             fish.data.stockedProductID = -1;
             if (followAfter) {
                 GameMaster.gameplay.FolowFishWithWorldID(fish.worldID, true);
@@ -299,6 +299,7 @@ public class Server : MonoBehaviour {
             }
             catch (Exception e) {
                 Master.LogError("Couldn't Snoop user.", true, null, "Error");
+                yield break;
             }
 
             if (Master.snoopedPlayer.data != null) {
@@ -409,7 +410,7 @@ public class Server : MonoBehaviour {
         WWW www = new WWW(MasterData.game.appConfig.actual_domain_api + "changeusername.php?ssid=" + this.ssid + "&username=" + WWW.EscapeURL(username ?? string.Empty));
         yield return www;
         Dev.Log(www.url);
-        if (www.text != "Taken") {
+        if (www.error == null && www.text != "Taken") {
             Player.Data.user_name = username;
             Master.player.SaveInGame();
             UIUsernameChangeViewController.instance.UsernameSuccess();
@@ -814,7 +815,7 @@ public class Server : MonoBehaviour {
         Dev.Log(www.url);
         yield return www;
         Dev.Log(www.url);
-        if (www.text != "Error") {
+        if (www.error == null && www.text != "Error") {
             Player.Data.heartsCount -= details.price;
             UIMasterGamePlay.instance.particles.GenerateParticle(UIMasterGamePlay.instance.particles.heartsParticle, -details.price, UIEMarketController.instance.rectTransform.position);
             userStream = new JSONUserStream();
@@ -826,7 +827,7 @@ public class Server : MonoBehaviour {
             www = new WWW(MasterData.game.appConfig.actual_domain_api + "Shop/buyItemKey.php?ssid=" + ssid, form);
             yield return www;
             Dev.Log(www.url);
-            if (www.text != "Error") {
+            if (www.error == null && www.text != "Error") {
                 Master.player.AddFishNEWUSER(MasterData.randomName(), details.species_id);
                 GamePlay.world.GenerateUserFish(Player.Data.fishes[Player.Data.fishes.Count - 1]);
                 UIGamePlayOther.instance.CheckAquariumCapity();

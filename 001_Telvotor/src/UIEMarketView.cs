@@ -62,9 +62,9 @@ public class UIEMarketView : MonoBehaviour
             cellsOnScreenCount = 15;
             productsGrid.constraintCount = 5;
             var cellWidth = (width - 4 * spacing.x) / 5;
-            // Three rows share the height, e.g. height 600 with spacing.y 20 gives cells 193.3
-            // high.
-            var cellHeight = (height - spacing.y) / 3;
+            // Three rows and their two gaps share the height, e.g. height 600 with spacing.y 20
+            // gives cells 186.7 high.
+            var cellHeight = (height - 2 * spacing.y) / 3;
             productsGrid.cellSize = new Vector2(cellWidth, cellHeight);
         }
         else

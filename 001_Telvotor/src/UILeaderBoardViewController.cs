@@ -128,7 +128,7 @@ public class UILeaderBoardViewController : UIViewController
             }
             else
             {
-                leftArrow.SetActive(false);
+                leftArrow.SetActive(true);
                 StartCoroutine(RefreshLeaderboard(offset, filter));
             }
 
@@ -143,6 +143,7 @@ public class UILeaderBoardViewController : UIViewController
         WWW www = new WWW(Master.data.gameData.appConfig.domain_api + "leaderboard.php?uid=" + Master.player.data.user_id + "&page=" + page + "," + (page + cellsOnScreen) + "&f=" + filter);
         Dev.Log(www.url);
         yield return www;
+        waitingBox.Complete();
         if (www.error == null)
         {
             Dev.Log(www.text);
@@ -216,7 +217,8 @@ public class UILeaderBoardViewController : UIViewController
         for (int i = 0; i < cells.Length; i++)
         {
             cells[i] = Instantiate(cellPrefab.gameObject, cellPrefab.transform.parent).GetComponent<UILeaderBoardCell>();
-            cells[i].gameObject.SetActive(true);
+            // A cell shows once a leaderboard entry fills it (RefreshCells).
+            cells[i].gameObject.SetActive(false);
         }
     }
 
@@ -254,7 +256,11 @@ public class UILeaderBoardViewController : UIViewController
 
     public override void Show()
     {
-        // Cells have to exist before the first refresh fills them.
+        // Cells have to exist before the first refresh fills them; those of an earlier showing go.
+        if (cells != null)
+        {
+            ClearCells();
+        }
         GenerateRankCells();
         base.Show();
         StartCoroutine(RefreshLeaderboard(0, "Global"));

@@ -208,7 +208,7 @@ public class UISettingsViewCotroller : UIViewController
 	public void Contact()
 	{
 		Master.device.ShowMailComposer
-		("support@studio.example","Support Question: "+Master.player.data.user_name, "\n\nRegards, "+Master.player.data.user_name+"\u000Bersion: a"+Application.version.ToString()+"\nid:"+Master.player.data.user_id);
+		("support@studio.example","Support Question: "+Master.player.data.user_name, "\n\nRegards, "+Master.player.data.user_name+"\nversion: a"+Application.version.ToString()+"\nid:"+Master.player.data.user_id);
 	}
 
 	public void ReportBug()

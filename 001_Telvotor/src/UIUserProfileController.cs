@@ -246,9 +246,9 @@ public class UIUserProfileController : UIViewController
         
         yield return www;
 
-        Texture2D texture = www.texture;
+        Texture2D texture = new Texture2D(2, 2);
 
-        if (texture == null)
+        if (!string.IsNullOrEmpty(www.error) || !texture.LoadImage(www.bytes))
         {
             Dev.LogError("Failed to load texture url:" + url);
             yield break;
