@@ -29,6 +29,22 @@ public class ReefTest : GameSceneTest
         RunUntil(() => UIShopController.instance.generatedList);
         return UIShopController.instance;
     }
+
+    // The rush sale of a fish, from its details' sell button.
+    protected void RushSell(UserData.FishData fish)
+    {
+        play.FollowFish(Fish(fish.id));
+        details.SellFishMenu();
+        UISellFishViewController.instance.OnClick(0);
+        UISellFishViewController.instance.SellOnRush();
+        Run(2);
+    }
+
+    // The names of the clips playing.
+    protected string[] Sounds()
+    {
+        return Audio.instance.sounds.Select(s => s.source.clip.name).ToArray();
+    }
 }
 
 public class ReefTests : ReefTest
@@ -49,10 +65,11 @@ public class ReefTests : ReefTest
         Assert.Equal(200 - 80, data.heartsCount);
         Assert.Equal(40f, data.experience);
         Assert.Same(Fish(fish.id), play.followedFish);
+        Assert.Contains("sfx-hearts-spend", Sounds());
     }
 
-    // The shop's filter keeps the fish the player's hearts and level allow; the stock comes from
-    // the server.
+    // The shop's filter keeps the fish the player's hearts or pearls (the fish's currency) and level
+    // allow; the stock comes from the server.
     [Fact]
     public void ShopFilterAndStock()
     {
@@ -64,14 +81,23 @@ public class ReefTests : ReefTest
 
         Assert.Equal(new[] { 0 }, shop.productCells.Where(c => c.gameObject.activeSelf).Select(c => c.id));
         Assert.Equal(new[] { -1, -1, 5, 2 }, Master.data.gameData.animals.Select(a => a.shop.quantify));
+
+        ((UserDataValues)data).level = 3;
+        data.heartsCount = 50; // the first fish's price exactly; the seahorse's 15 are pearls
+        shop.Filter(true);
+        Assert.Equal(new[] { 0 }, shop.productCells.Where(c => c.gameObject.activeSelf).Select(c => c.id));
+        data.pearlsCount = 15;
+        shop.Filter(true);
+        Assert.Equal(new[] { 0, 3 }, shop.productCells.Where(c => c.gameObject.activeSelf).Select(c => c.id));
     }
 
-    // A fish priced in pearls is charged in pearls, also the player's last ones.
+    // A fish priced in pearls is charged in pearls, also the player's last ones, whatever the hearts.
     [Fact]
     public void PearlFishCostsItsPearls()
     {
         ((UserDataValues)data).level = 3;
         data.pearlsCount = 15;
+        data.heartsCount = 10;
         UIShopController shop = OpenShop();
 
         shop.productCells.First(c => c.id == 3).BuyActualFish();
@@ -79,7 +105,8 @@ public class ReefTests : ReefTest
         RunUntil(() => data.fishes.Count == 3);
 
         Assert.Equal(0, data.pearlsCount);
-        Assert.Equal(200, data.heartsCount);
+        Assert.Equal(10, data.heartsCount);
+        Assert.Contains("sfx-pearls-spend", Sounds());
     }
 
     // The shop refuses a fish the player's hearts don't cover, one the reef has no room for, and
@@ -210,6 +237,19 @@ public class ReefTests : ReefTest
         Assert.Equal(1.2f, Fish(baby.id).targetSize.x, 3);
     }
 
+    // A young fish swims behind its mother, also once a fish before her in the reef is sold.
+    [Fact]
+    public void YoungFishFollowsItsMotherAfterASale()
+    {
+        Master.player.AddFish("Baby", 1, data.fishes[1].id);
+        world.GenerateUserFish(data.fishes[2]);
+        GameFish mother = Fish(data.fishes[1].id), baby = Fish(data.fishes[2].id);
+        RushSell(data.fishes[0]);
+        Run(2);
+
+        Assert.Equal(0.5f, Vector3.Distance(mother.AI.transform.position, baby.AI.transform.position), 2); // half its babyDistance
+    }
+
     // Speeding growth up costs pearl_value_time_hr pearls an hour left (1 within the last hour);
     // without them nothing changes. A grown fish clears its mother's child link.
     [Fact]
@@ -284,6 +324,8 @@ public class ReefTests : ReefTest
         details.BreedButton_Click();
         UIGameBreedingViewController.instance.BreedWithFish();
 
+        Transform m = Fish(mother.id).AI.transform, f = Fish(father.id).AI.transform;
+        Assert.True(Vector3.Distance((m.position + f.position) / 2, Fish(mother.id).AI.steps[0].targetPosition) < 0.01f); // they meet halfway
         Assert.True(mother.isPregnant);
         Assert.Equal(200 - 50, data.heartsCount);
         Breeding breeding = data.breeding.Single();
@@ -319,6 +361,37 @@ public class ReefTests : ReefTest
         Assert.Equal(10 - 1, data.pearlsCount);
         Assert.Equal(3, data.fishes.Count);
         Assert.False(mother.isPregnant);
+    }
+
+    // The baby is born into the reef also when its father was sold meanwhile.
+    [Fact]
+    public void BirthAfterTheFatherIsSold()
+    {
+        UserData.FishData mother = data.fishes[0], father = data.fishes[1];
+        play.FollowFish(Fish(mother.id));
+        details.BreedButton_Click();
+        UIGameBreedingViewController.instance.BreedWithFish();
+        RushSell(father);
+
+        data.breeding.Single().birthDate = DateTime.UtcNow.AddSeconds(-1);
+        Run(11);
+        Assert.Equal(2, data.fishes.Count);
+        Assert.NotNull(Fish(data.fishes.Last().id));
+    }
+
+    // The breeding view lists only the fish that can breed now, not one listed before that can't.
+    [Fact]
+    public void BreedingListsOnlyPartnersAbleNow()
+    {
+        play.FollowFish(Fish(data.fishes[0].id));
+        details.BreedButton_Click();
+        Assert.Single(UIGameBreedingViewController.instance.cells);
+        UIGameBreedingViewController.instance.BackToReef();
+
+        data.fishes[1].isGrown = false;
+        play.FollowFish(Fish(data.fishes[0].id));
+        details.BreedButton_Click();
+        Assert.True(UIGameBreedingViewController.instance.transform.Find("noBreedmatesBox").gameObject.activeSelf);
     }
 
     // No breeding for a young or pregnant fish, nor in a full reef or without the hearts.
@@ -387,6 +460,32 @@ public class ReefTests : ReefTest
         Assert.Same(box.boxWithoutImage, box.messageBoxPops.Single());
         Assert.Equal(2, data.fishes.Count);
         Assert.Equal(200, data.heartsCount);
+    }
+
+    // A fish on the market sold at once pays the hearts its box shows (a pearl species' rush price
+    // times the pearls' value) for its pearl cost; the fish removed is named by its id.
+    [Fact]
+    public void InstantSaleOfAFishOnTheMarket()
+    {
+        Master.player.AddFish("Sea", 3);
+        UserData.FishData fish = data.fishes[2];
+        fish.birthDate = DateTime.UtcNow.AddDays(-1);
+        world.GenerateUserFish(fish);
+        Master.player.AddFishToMarket(fish, 30);
+        RunUntil(() => fish.stockedProductID != -1);
+        int removed = -1;
+        GamePlay.Events.OnFishRemoved += id => removed = id;
+
+        details.onSaleMenu.GetComponent<UIFishOnSale>().SellFishLocaly();
+        Assert.Equal("<sprite=0> 200", box.boxWithImage.foundsLabel.text); // hearts
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        Run(2);
+
+        Assert.Equal(200 + 100 * 2, data.heartsCount);
+        Assert.Equal(10 - 3, data.pearlsCount);
+        Assert.Equal(fish.id, removed);
+        Assert.Null(UserData.FishByID(fish.id));
     }
 
     // Job 23: on the market the slider starts at the fish's rush price, between a quarter and four
@@ -492,6 +591,18 @@ public class ReefTests : ReefTest
         other.cameraControll.ChangeCamera(0);
         Assert.Equal(WorldCamera.Modes.Free, cam.actualMode);
         Assert.True(cam.freeCamera.enabled);
+    }
+
+    // A followed fish of a star species shows the star mark.
+    [Fact]
+    public void FollowedFishShowsItsStarMark()
+    {
+        Master.player.AddFish("Star", 2);
+        world.GenerateUserFish(data.fishes[2]);
+        play.FollowFish(Fish(data.fishes[2].id));
+
+        Assert.True(details.rareInfoImage.gameObject.activeSelf);
+        Assert.Same(details.starRareSprite, details.rareInfoImage.sprite);
     }
 
     // A screen shown the game's way runs its own show: the screenshot view, once the photo is

@@ -392,10 +392,12 @@ public class GameFish : MonoBehaviour
     /// <summary>
     /// This collects every other player fish that can breed and is not already listed, keeping only
     /// pairs whose reproduce data has a price other than -1. The partners list accumulates across
-    /// calls and is returned as a copy.
+    /// calls, less the fish that were sold or can no longer breed, and is returned as a copy.
     /// </summary>
     public BreedPartner[] breedingPartners()
     {
+        partners.RemoveAll(listed => !Player.Data.fishes.Contains(listed.fishData) || !listed.fishData.canBreed());
+
         foreach (var fish in Player.Data.fishes)
         {
             bool canSkip = false;
@@ -549,9 +551,9 @@ public class GameFish : MonoBehaviour
             Debug.Log("AI Positions");
 
             // The fish is sent to the point halfway to its partner. regPos points from the partner
-            // to this fish, and half of it is added to this fish's position.
+            // to this fish, and half of it is taken off this fish's position.
             var regPos = AI.transform.position - partner.gameFish.AI.transform.position;
-            AI.steps[0].targetPosition = AI.transform.position + regPos/2;
+            AI.steps[0].targetPosition = AI.transform.position - regPos/2;
 
             Debug.Log("Getting world parnert");
 

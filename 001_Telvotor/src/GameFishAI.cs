@@ -99,8 +99,11 @@ public class GameFishAI : MonoBehaviour
         {
             Dev.Log("Nowe bobo");
             motherWorldID = GamePlay.world.fishWorldIDByID(fishMaster.data.motherID);
-            transform.position = GamePlay.world.fishes[motherWorldID].AI.transform.position + new Vector3(0f, 0f, 0f);
-            transform.rotation = GamePlay.world.fishes[motherWorldID].AI.transform.rotation;
+            if (motherWorldID != -1)
+            {
+                transform.position = GamePlay.world.fishes[motherWorldID].AI.transform.position + new Vector3(0f, 0f, 0f);
+                transform.rotation = GamePlay.world.fishes[motherWorldID].AI.transform.rotation;
+            }
         }
         // The controller is disabled while its shape is changed and enabled again afterwards, so
         // the new height, radius and center take effect together.
@@ -139,12 +142,14 @@ public class GameFishAI : MonoBehaviour
             {
                 UpdateSpeed();
                 characterPivot.transform.position = transform.position;
-                // The count check guards only LookAt; the lines below still index
-                // fishes[motherWorldID] and throw if the id is out of range.
-                if(GamePlay.world.fishes.Count>motherWorldID) {
+                // The mother's place in the world list is looked up each frame, since the list
+                // shrinks when a fish is sold; without her the fish stays where it is.
+                motherWorldID = GamePlay.world.fishWorldIDByID(fishMaster.data.motherID);
+                if(motherWorldID != -1) {
                     characterPivot.transform.LookAt(GamePlay.world.fishes[motherWorldID].AI.transform.position);
                 } else {
                     Dev.LogError("Mother ID is bad");
+                    return;
                 }
                 // Target sits behind the mother by half of (babyDistance + bodySize * precentage);
                 // e.g. 1 + 2 * 0.5 gives 1 unit back. actualSpeed is used directly as the lerp

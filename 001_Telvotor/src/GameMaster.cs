@@ -209,7 +209,7 @@ public class GameMaster : MonoBehaviour
     public void UserMarketUpdate()
     {
         // Applies sales recorded on the player: each sold fish is removed from the world if
-        // present, paid out and deleted from user data.
+        // present, paid out and deleted from user data, and the record is then emptied.
         if (Master.player.soldFishes.Count > 0)
         {
             string name = "unknown";
@@ -246,6 +246,7 @@ public class GameMaster : MonoBehaviour
 
                 UIGamePlayOther.instance.CheckAquariumCapity();
             }
+            Master.player.soldFishes.Clear();
 
             // A single notification covers the whole batch and names only the last fish handled.
             UIAppNotificationViewController.instance.ShowNotify(new UIAppNotificationViewController.Details("Fish Sold", "Fish " + name + " has been sold!"));
@@ -318,8 +319,7 @@ public class GameMaster : MonoBehaviour
         GameFish gameFish = GamePlay.world.gameFishByID(fishData.id);
         gameplay.particles.RiseHearts(gameFish.AI.transform.position, price);
 
-        // This passes the species ID, while the sale path in UserMarketUpdate passes the fish ID.
-        GamePlay.Events.FishWasRemoved(fishData.speciesID);
+        GamePlay.Events.FishWasRemoved(fishData.id);
         UserData.DeleteFishByID(fishData.id);
         Master.player.data.stats.total_fish_sold++;
 

@@ -277,8 +277,8 @@ public class GameResources {
         SoundsResources.tapRippleClick = SoundsResources.LoadClip("sfx-tap-ripple");
      
         SoundsResources.levelUpSound = SoundsResources.LoadClip ("sfx-user-levelup");
-        SoundsResources.spendHeartsSound = SoundsResources.LoadClip("sfx-pearls-spend");
-        SoundsResources.spendPearlsSound = SoundsResources.LoadClip("sfx-hearts-spend");
+        SoundsResources.spendHeartsSound = SoundsResources.LoadClip("sfx-hearts-spend");
+        SoundsResources.spendPearlsSound = SoundsResources.LoadClip("sfx-pearls-spend");
         SoundsResources.appNotificationSound = SoundsResources.LoadClip ("sfx-app-notification");
 		SoundsResources.fishLevelUpSound = SoundsResources.LoadClip ("sfx-fish-levelup");
         SoundsResources.addPearlsSound = SoundsResources.LoadClip("sfx-pearls-add");

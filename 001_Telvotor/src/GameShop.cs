@@ -23,16 +23,17 @@ public class GameShop : Shop
 
 
     /// <summary>
-    /// Checks hearts before space, so a player short of both sees only the hearts message. Either
-    /// failure shows an Ok box and returns without charging.
+    /// Checks the species' currency (hearts or pearls) before space, so a player short of both sees
+    /// only the currency message. Either failure shows an Ok box and returns without charging.
     /// </summary>
     public override void BuyFish(string name, int speciesId)
     {
 
-        if (!AffordableInValute(game.animals[speciesId].shop.price, Player.Data.heartsCount))
+        bool inHearts = game.animals[speciesId].shop.currency == GameMaster.GameCurrencies.hearts;
+        if (!AffordableInValute(game.animals[speciesId].shop.price, inHearts ? Player.Data.heartsCount : Player.Data.pearlsCount))
         {
 
-            UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText("message_box_not_enough_hearts"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(game.animals[speciesId].shop.price, Master.game.currency[0]) }, 0, false, string.Empty));
+            UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText(inHearts ? "message_box_not_enough_hearts" : "message_box_not_enough_pearls"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(game.animals[speciesId].shop.price, Master.game.currency[inHearts ? 0 : 1]) }, 0, false, string.Empty));
             return;
         }
         if (!AffordableInSpace())
@@ -47,7 +48,7 @@ public class GameShop : Shop
         Action callBackAfterPayment = () =>
         {
             base.BuyFish(name, speciesId);
-            Audio.instance.PlayClip(SoundsResources.spendHeartsSound);
+            Audio.instance.PlayClip(inHearts ? SoundsResources.spendHeartsSound : SoundsResources.spendPearlsSound);
             // The fish just added by base.BuyFish is the last entry in Player.Data.fishes.
             GamePlay.world.GenerateUserFish(Player.Data.fishes[Player.Data.fishes.Count - 1]);
 

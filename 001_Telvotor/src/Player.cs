@@ -193,7 +193,8 @@ public class Player : User
         Master.player.data.experience = Master.player.data.experience + MasterData.game.animals[data.breeding[breedingID].babySpeciesID].shop.price * Master.data.gameData.appConfig.newfish_xp_hearts_ratio;
         GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Source, "xp", MasterData.game.animals[data.breeding[breedingID].babySpeciesID].shop.price * Master.data.gameData.appConfig.newfish_xp_hearts_ratio, "fishborn", "0");
         UserData.FishByID(data.breeding[breedingID].parentID).isPregnant = false;
-        UserData.FishByID(data.breeding[breedingID].secondParentID).isPregnant = false;
+        if (UserData.FishByID(data.breeding[breedingID].secondParentID) != null)
+            UserData.FishByID(data.breeding[breedingID].secondParentID).isPregnant = false;
         // A null result means the second parent is no longer in the world, for example after being
         // sold.
         GameFish tatato = GamePlay.world.gameFishByID(data.breeding[breedingID].secondParentID);

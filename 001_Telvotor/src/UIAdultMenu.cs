@@ -127,6 +127,7 @@ public class UIAdultMenu : MonoBehaviour
 
             heartMark.gameObject.transform.eulerAngles = Vector3.zero;
             heartMark.sprite = checkMark;
+            heartMark.color = Color.white;
 
             if (Audio.instance.loopedSound == null)
                 Audio.instance.PlayClip(GameResources.SoundsResources.heartsBeat, true);

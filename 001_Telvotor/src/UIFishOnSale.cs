@@ -26,8 +26,8 @@ public class UIFishOnSale : MonoBehaviour
 
     void Update()
     {
-        // Uses local time, so the countdown depends on the device clock.
-        TimeSpan timeSpanLeft = end_time - DateTime.Now;
+        // end_time is in UTC, so the countdown reads the device clock in UTC too.
+        TimeSpan timeSpanLeft = end_time - DateTime.UtcNow;
 
 
         // Once the sale time has passed, "Loading..." is shown until the sale state changes.
@@ -81,14 +81,14 @@ public class UIFishOnSale : MonoBehaviour
                 Action arqQ = () =>
                 {
 
-                    // The fee is charged before the fish is removed from stock and sold. The sale
-                    // uses the shop rush_sell_price, not the price that was displayed.
+                    // The fee is charged before the fish is removed from stock and sold for the
+                    // price that was displayed.
                     Master.player.data.pearlsCount -= MasterData.game.animals[UIGameFishDetailsViewController.instance.fish.data.speciesID].game.rush_sell_pearls_cost;
 
                     GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, "pearls", MasterData.game.animals[UIGameFishDetailsViewController.instance.fish.data.speciesID].game.rush_sell_pearls_cost, "sell", speciesID.ToString());
 
                     Master.server.Server_FishRemoveFromStock(UIGameFishDetailsViewController.instance.fish, true);
-                    Master.game.SellFishLocaly(UIGameFishDetailsViewController.instance.fish.data, Master.data.gameData.animals[UIGameFishDetailsViewController.instance.fish.data.speciesID].shop.rush_sell_price);
+                    Master.game.SellFishLocaly(UIGameFishDetailsViewController.instance.fish.data, price);
                     UIMasterGamePlay.showingGame = true;
                     UIGamePlayOther.instance.BackCamera();
 
@@ -124,7 +124,8 @@ public class UIFishOnSale : MonoBehaviour
 
 
 
-        int costIndex = (int)Master.data.gameData.animals[speciesID].shop.currency;
+        // The sale pays hearts, whatever the species' shop currency.
+        int costIndex = (int)GameMaster.GameCurrencies.hearts;
         UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_sell_instant"),
             new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[costIndex]) }, speciesID, true), arq, ars);
     }

@@ -104,7 +104,7 @@ public class UIGameFishDetailsViewController  :  UIViewController
                 rareInfoImage.sprite = diamondRareSprite;
                 break;
             case SpecialMark.star:
-                rareInfoImage.gameObject.SetActive(false);
+                rareInfoImage.gameObject.SetActive(true);
                 rareInfoImage.sprite = starRareSprite;
                 break;
         }

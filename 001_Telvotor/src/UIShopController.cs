@@ -165,9 +165,9 @@ public class UIShopController : UIViewController
 
 			if(filterOn)
 			{
-				// Affordable means strictly more hearts than the price and a level at or below the
-				// player's.
-				if(Player.Data.heartsCount > cell.fishPrice && MasterData.game.animals[cell.id].level <= Player.Data.level)
+				// Affordable means at least the price in the species' currency and a level at or
+				// below the player's.
+				if((MasterData.game.animals[cell.id].shop.currency == GameMaster.GameCurrencies.hearts ? Player.Data.heartsCount : Player.Data.pearlsCount) >= cell.fishPrice && MasterData.game.animals[cell.id].level <= Player.Data.level)
 				{
 					productsAfterFilter.Add(cell.id);
 				}

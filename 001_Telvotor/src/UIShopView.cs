@@ -70,14 +70,14 @@ public class UIShopView : MonoBehaviour
 		productsGrid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
 
 		// Narrow areas get 5 columns by 3 rows, 15 cells, sized to fill the parent with four
-		// column gaps.
+		// column gaps and two row gaps.
 		if(parentRectAspect < rectComparer)
 		{
 			cellsOnScreenCount = 15;
 			productsGrid.constraintCount = 5; 
 			
 			float cellWidth = (cellsParentWidth - 4 * constantSpacing.x) / 5;
-			float cellHeight = (cellsParentHeight - constantSpacing.y) / 3;
+			float cellHeight = (cellsParentHeight - 2 * constantSpacing.y) / 3;
 			productsGrid.cellSize = new Vector2(cellWidth, cellHeight);
 		}
 		else
