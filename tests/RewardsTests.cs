@@ -289,6 +289,38 @@ public class NotificationsTests : RewardsTest
         Assert.True(NotificationsManager.everAsked);
         Assert.False(NotificationsManager.shouldASK);
     }
+
+    // The in-game reminder is the earliest one still pending, also when it is the only one, and it
+    // stays so when picked again.
+    [Fact]
+    public void TheEarliestPendingReminderIsPickedAndKept()
+    {
+        Notifications reminders = Master.notifications;
+        data.lastReward = DateTime.UtcNow.AddHours(-23);
+        reminders.RewardNotification();
+        reminders.NextLocalNotification();
+        Assert.Equal("Your daily reward is ready!", reminders.localGameNotificationToShow.alertBody);
+        reminders.NextLocalNotification();
+        Assert.Equal("Your daily reward is ready!", reminders.localGameNotificationToShow.alertBody);
+    }
+
+    // Tapping the in-app notice follows its fish, found by id: a new fish once the first is sold.
+    [Fact]
+    public void TappingTheNoticeFollowsItsFish()
+    {
+        play.FollowFish(Fish(data.fishes[0].id));
+        details.SellFishMenu();
+        UISellFishViewController.instance.OnClick(0);
+        UISellFishViewController.instance.SellOnRush();
+        Run(2);
+        Master.player.AddFish("Nemo", 0); // id 2, the second fish in the world
+        world.GenerateUserFish(data.fishes[1]);
+        Next.fireDate = DateTime.UtcNow.AddSeconds(-1);
+        StandIn.Step(0.1f);
+
+        UIAppNotificationViewController.instance.OnClick((int)UIAppNotificationViewController.ClickActionType.click);
+        Assert.Equal("Nemo", play.followedFish.data.name);
+    }
 }
 
 public class StoreTests : RewardsTest
@@ -400,6 +432,20 @@ public class RewardedAdsTests : RewardsTest
         Assert.False(AdLauncher.actualReward.showTimer);
         Assert.Equal(new[] { 0, 3 }, new[] { data.viewdAdverts, AdLauncher.actualReward.countLeft });
     }
+
+    // A waterfall zone that is not ready (one the AppOnboard SDK was not given at start) passes the
+    // ad on to Unity Ads and does not bring up the tutorial.
+    [Fact]
+    public void AnUnreadyZonePassesTheAdOnWithoutTheTutorial()
+    {
+        MasterData.appConfig.ad_waterfall = "apponboard,unity";
+        MasterData.appConfig.aob_reeftop_zone_id = "reeftop_new";
+        data.stats.tutorial_completed = 0;
+        WatchAd();
+        Run(1);
+        Assert.Equal(new[] { 200, 12 }, Wallet.Take(2));
+        Assert.Equal(0, data.stats.tutorial_completed);
+    }
 }
 
 public class SettingsTests : RewardsTest
@@ -462,5 +508,18 @@ public class SettingsTests : RewardsTest
         Assert.False(NotificationsManager.enabled);
         Assert.False(settings.pushAlerts.Enabled);
         Assert.True(settings.pushAlerts.offGraphic.activeSelf);
+    }
+
+    // An ad mutes the sound while it plays and then gives back the player's own setting: music
+    // muted in the settings stays muted.
+    [Fact]
+    public void MutedMusicStaysMutedAfterAnAd()
+    {
+        Open();
+        settings.BackgroundMusic();
+        ui.gameObject.GetComponentInChildren<UIGamePlayAdCounter>().PlayDailyDemo();
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        Assert.Equal(12, data.pearlsCount);
+        Assert.True(Audio.instance.currentBackgroundMusic.source.mute);
     }
 }

@@ -19,7 +19,7 @@ public class AdLauncher : MonoBehaviour
     }
     private void Update()
     {
-        // While a zone was not ready, this polls it every 0.25 s and gives up once
+        // While the tutorial zone was not ready, this polls it every 0.25 s and gives up once
         // checkshowTutorial has been on for 100 s in total; absoluteTimer is never reset, so later
         // retries share that budget.
         if (checkshowTutorial)
@@ -121,8 +121,8 @@ public class AdLauncher : MonoBehaviour
                                     Debug.Log("The ad failed to be shown.");
                                     break;
                             }
-                            // Runs for every result, so audio ends unmuted even where a case above
-                            // muted it.
+                            // Runs for every result, so audio ends as the player set it even where
+                            // a case above muted it.
                             Audio.instance.MuteSounds(false);
                         }
                     };
@@ -247,10 +247,6 @@ public class AdLauncher : MonoBehaviour
         }
 
     }
-    /// <summary>
-    /// ShowAppOnboard has already called ShowPresentationForZoneId, so a ready zone has it called a
-    /// second time here.
-    /// </summary>
     public void ShowAOB(string zoneId)
     {
         if (ShowAppOnboard(zoneId))
@@ -268,7 +264,6 @@ public class AdLauncher : MonoBehaviour
                 {
                 }
             };
-            AppOnboard.Instance.ShowPresentationForZoneId(zoneId);
         }
     }
     /// <summary>
@@ -313,8 +308,8 @@ public class AdLauncher : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the zone if it is ready, returning true. Otherwise it arms the Update polling loop and
-    /// returns false.
+    /// Shows the zone if it is ready, returning true. Otherwise it returns false, and for the tutorial
+    /// zone arms the Update polling loop.
     /// </summary>
     bool ShowAppOnboard(string zoneId)
     {
@@ -330,7 +325,8 @@ public class AdLauncher : MonoBehaviour
         else
         {
             Debug.Log("AppOnBoard returned FALSE");
-            checkshowTutorial = true;
+            if (zoneId == Master.data.gameData.appConfig.aob_tutorial_zone_id)
+                checkshowTutorial = true;
         }
         return false;
     }

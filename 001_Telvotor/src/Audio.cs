@@ -61,13 +61,14 @@ public class Audio : MonoBehaviour
         sound.source.Play();
     }
     /// <summary>
-    /// The flag is used as "muted" and applied without saving it to the stored preferences.
+    /// The flag is used as "muted" and applied without saving it to the stored preferences; what
+    /// the player muted stays muted.
     /// </summary>
     public void MuteSounds(bool muted)
     {
         Debug.LogWarning("mute sound" + muted);
-        FxEnabled(muted, false);
-        BackgroundEnabled(muted, false);
+        FxEnabled(muted || fxMuted, false);
+        BackgroundEnabled(muted || backgroundMuted, false);
     }
     void Start()
     {
@@ -90,9 +91,7 @@ public class Audio : MonoBehaviour
         }
         if (loopedSound != null)
         {
-            // The looped sound can only be muted here, never unmuted.
-            if (enabled == true)
-                loopedSound.source.mute = enabled;
+            loopedSound.source.mute = enabled;
         }
     }
     public void BackgroundEnabled(bool enabled, bool set = true)

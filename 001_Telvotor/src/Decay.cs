@@ -55,7 +55,7 @@ public class Decay : MonoBehaviour {
 
         Debug.Log(DateTime.Now.Millisecond);
 
-        return dt;
+        return dt - limit;
     }
 
 

@@ -292,13 +292,11 @@ public class GamePlay : MonoBehaviour {
                 link = targetNotification.deepLink;
                 targetNotification.deepLink = new DeepLink(link.action, link.detailsID);
                
-                // The action reads the link field when it is tapped, so it opens whatever link was
-                // stored most recently, not necessarily this notification's.
                 Action action = new Action(() =>
                 {
                     print("Notification Clicked");
                  
-                    GoToDeepLink(link);
+                    GoToDeepLink(targetNotification.deepLink);
                 });
                 UIAppNotificationViewController.instance.ShowNotify(new UIAppNotificationViewController.Details("ReefLife", targetNotification.alertBody), action);
                 Master.notificationsManager.schedule.NotificationWatched(targetNotification);
@@ -341,7 +339,7 @@ public class GamePlay : MonoBehaviour {
             }
             else
             {
-                Player.Data.breeding.RemoveAt(i);
+                Player.Data.breeding.RemoveAt(i--);
                 refresh = true;
             }
         }
@@ -512,7 +510,10 @@ public class GamePlay : MonoBehaviour {
         yield return new WaitForSeconds(10);
         for (int i = 0; i < world.fishes.Count; i++)
         {
-            world.fishes[i].AI.GenerateFoods();
+            if (world.fishes[i].AI != null)
+            {
+                world.fishes[i].AI.GenerateFoods();
+            }
         }
     }
 
@@ -585,14 +586,11 @@ public class GamePlay : MonoBehaviour {
             switch (link.action)
             {
                 case DeepLink.Actions.ShowFish:
-                    // detailsID is used as a position in world.fishes, not as a fish id.
-                    FollowFish(world.fishes[link.detailsID]);
+                    FollowFish(world.gameFishByID(link.detailsID));
                     break;
                 case DeepLink.Actions.ShowFishChild:
-                    // The child is found through the parent's id, then childID is used as a
-                    // position in world.fishes.
-                    int index = UserData.FishByID(link.detailsID).childID;
-                    FollowFish(world.fishes[index]);
+                    // The child is found through the parent's id.
+                    FollowFish(world.gameFishByID(UserData.FishByID(link.detailsID).childID));
                     break;
                 default:
                     break;

@@ -197,7 +197,7 @@ public class InputData : MonoBehaviour {
 		if(Input.touchCount==2)
 		{
 			
-			touchControllers.Double.position=Input.mousePosition;
+			touchControllers.Double.position=Input.GetTouch(1).position;
 
 			touchControllers.Double.Update();
 			if(Input.GetTouch(1).phase==TouchPhase.Began)

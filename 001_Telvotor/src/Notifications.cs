@@ -190,24 +190,15 @@ public class Notifications
             allNotificaions.Add(heartsFullNotification);
         }
 
-        // With a single candidate nothing is chosen, because the check below also needs more than
-        // one entry.
         if(allNotificaions.Count > 1)
         {
             allNotificaions.Sort((ps1, ps2) => compareme(ps1, ps2));
         }
         
 
-        if(allNotificaions.Count > 1)
+        if(allNotificaions.Count > 0)
         {
-            // Choosing the same earliest reminder twice in a row clears it, so calling this
-            // repeatedly alternates between showing it and showing nothing.
-            if (localGameNotificationToShow != allNotificaions[0])
-            {
-                localGameNotificationToShow = allNotificaions[0];
-            }
-            else
-                localGameNotificationToShow = null;
+            localGameNotificationToShow = allNotificaions[0];
         }
         else
             localGameNotificationToShow = null;
@@ -275,9 +266,7 @@ public class Notifications
         GameData.Notification[] allFrequently = Master.data.gameData.notifications.FindAll(obj => obj.type == GameData.Notification.Type.Frequently).ToArray();
         foreach (GameData.Notification frequently in allFrequently)
         {
-            // Recurring entries use local time plus value hours, while the other fire dates in
-            // this file come from UtcNow.
-            Notification noti = new Notification(frequently.text, DateTime.Now.AddHours(frequently.value), null);
+            Notification noti = new Notification(frequently.text, DateTime.UtcNow.AddHours(frequently.value), null);
             allNotificaions.Add(noti);
         }
 

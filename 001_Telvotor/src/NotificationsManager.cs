@@ -483,7 +483,7 @@ public class NotificationsManager  {
 		}
 		
 		public void Breeding() {
-			if(NotificationsManager.config.fish_grown != null) {
+			if(NotificationsManager.config.fish_born != null) {
 				RemoveFromSchedule(obj => obj.type == GameData.Notification.Type.Fish_born,_otherschedule);
 
 				foreach(Breeding breed in Player.Data.breeding) {
@@ -514,9 +514,7 @@ public class NotificationsManager  {
 		public void frequentNotifications() {
 			RemoveFromSchedule(obj=>obj.type == GameData.Notification.Type.Frequently,_otherschedule);
 			foreach(GameData.Notification note in NotificationsManager.config.frequent) {
-				// Frequent prompts use local time, while AddNotificationToSchedule compares
-				// against UTC.
-				Notification frequently = new Notification(note.text,DateTime.Now.AddHours(note.value), new DeepLink(DeepLink.Actions.None, -1), GameData.Notification.Type.Frequently);
+				Notification frequently = new Notification(note.text,DateTime.UtcNow.AddHours(note.value), new DeepLink(DeepLink.Actions.None, -1), GameData.Notification.Type.Frequently);
 				AddNotificationToSchedule(frequently,_otherschedule);
 			}
 		}

@@ -48,6 +48,7 @@ public class UIAppNotificationViewController : UIViewController
 		{
 			return;
 		}
+		title.text = details.Title;
 		description.text = details.Description;
 		onClick = OnClick;
 		Show();
