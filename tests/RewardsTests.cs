@@ -74,6 +74,24 @@ public class GoalsTests : RewardsTest
         Assert.Equal(new[] { 2 }, popUp.goals.Select(g => g.id));
         Assert.Contains(box.messageBoxPops, p => p == box.goalReward);
     }
+
+    // A claim on the goals screen lays its grid out again: grown wide enough since it opened for
+    // 12 buttons (6 columns) instead of 10, it gets 12, the remaining goals on the first.
+    [Fact]
+    public void ClaimOnAGridGrownWiderMakesAButtonPerCell()
+    {
+        data.stats.total_fish_count = 4;
+        Menu().ShowGoals();
+        StandIn.Step(0.1f);
+        UIChallengesController goals = UIChallengesController.instance;
+        Assert.Equal(10, goals.challengeButton.Length);
+        goals.view.cellsGrid.GetComponent<RectTransform>().sizeDelta = new Vector2(400, 100);
+
+        goals.challengeButton.Single(c => c.GoalID == 2 && c.gameObject.activeSelf).Click();
+
+        Assert.Equal(12, goals.challengeButton.Length);
+        Assert.Equal(new[] { 0, 1 }, goals.challengeButton.Where(c => c.gameObject.activeSelf).Select(c => c.GoalID));
+    }
 }
 
 public class DailyRewardTests : RewardsTest
@@ -138,6 +156,28 @@ public class DailyRewardTests : RewardsTest
         Run(0.5f);
         Assert.Equal(new[] { 3, 4 }, new[] { data.pearlsCount, data.rewardPrice });
         Assert.Same(box.notEnough, Shown);
+    }
+
+    // A spin bought while waiting is used first once the free spin has come too: the free spin
+    // stays, at the doubled price, and the next spin takes it.
+    [Fact]
+    public void ABoughtSpinLeavesTheFreeSpinThatHasCome()
+    {
+        data.lastReward = DateTime.UtcNow;
+        Open();
+        wheel.BuySpinButton();
+        box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
+        data.lastReward = DateTime.UtcNow.AddHours(-24);
+        StandIn.Step(0.1f);
+
+        wheel.SpinButton(); // the bought spin
+        RunUntil(() => !wheel.isSpinning);
+        Assert.True(play.DailyRewardTime().TotalSeconds <= 0);
+        Assert.Equal(2, data.rewardPrice);
+        wheel.SpinButton(); // the free spin
+        RunUntil(() => !wheel.isSpinning);
+        Assert.InRange(play.DailyRewardTime().TotalHours, 23.9, 24);
+        Assert.Equal(1, data.rewardPrice);
     }
 }
 
@@ -231,6 +271,20 @@ public class FishCollectionTests : RewardsTest
         Assert.Equal("2/9", collection.view.ratio.text);
         Assert.Equal(new[] { "Clownfish", "Blue Tang", "?", "?", "?", "?", "?", "?", "?" }, Cards());
         Assert.False(collection.view.rightButton.activeSelf);
+    }
+
+    // The genus filter shows each undiscovered species of the genus, wherever it stands in the
+    // genus's list: FISH holds the Seahorse third, with 2 species undiscovered in all.
+    [Fact]
+    public void GenusFilterShowsItsUndiscoveredSpecies()
+    {
+        Menu().ShowCollections();
+        StandIn.Step(0.1f);
+        collection.ShowGenusFilter();
+        collection.genusFilter.CellClick(collection.genusFilter.genusListTransform.GetComponentsInChildren<UIGenusCell>().Single(c => c.genusName.text == "FISH"));
+        collection.genusFilter.Hide();
+        Assert.Equal("2/3", collection.view.ratio.text);
+        Assert.Equal(new[] { "Clownfish", "Blue Tang", "?" }, Cards());
     }
 }
 

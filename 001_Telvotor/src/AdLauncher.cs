@@ -119,6 +119,8 @@ public class AdLauncher : MonoBehaviour
                                 case ShowResult.Failed:
                                     Audio.instance.MuteSounds(false);
                                     Debug.Log("The ad failed to be shown.");
+                                    if (OnCompleted != null)
+                                        OnCompleted();
                                     break;
                             }
                             // Runs for every result, so audio ends unmuted even where a case above

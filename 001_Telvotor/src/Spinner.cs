@@ -110,7 +110,7 @@ public class Spinner : MonoBehaviour, IPointerDownHandler
         part.gameObject.SetActive(true);
 
         part.fill.color = reward.partColor;
-        part.text.text = reward.name + spinnerParts;
+        part.text.text = reward.name;
         part.rewardID = reward.id;
         part.transform.SetAsFirstSibling();
         // A random insert index shuffles slice order; index Count is allowed, meaning an append.

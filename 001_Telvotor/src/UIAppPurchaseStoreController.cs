@@ -218,7 +218,9 @@ public class UIAppPurchaseStoreController : UIViewController
                                      {
                                          UIGamePlayViewController.instance.canvasGroup.interactable = true;
                                          UIGamePlayViewController.instance.canvasGroup.blocksRaycasts = true;
-
+                                     },
+                                     () =>
+                                     {
                                          UIMessageBox.instance.CurrencyChange((c.currency == GameMaster.GameCurrencies.pearls) ? GameDictionary.GetText("adreward_pearls_earned_message") : GameDictionary.GetText("adreward_hearts_earned_message"), rewards, null, false);
                                          if (c.currency == GameMaster.GameCurrencies.pearls)
                                          {
@@ -234,12 +236,12 @@ public class UIAppPurchaseStoreController : UIViewController
                                          // current state.
                                          view.RefreshTutorialCell();
                                      },
-                                     null,
                                      () =>
                                      {
                                          // This callback turns off input and raycasts on the
-                                         // gameplay view. Only the first callback turns them back
-                                         // on.
+                                         // gameplay view. Only the first callback, run however the
+                                         // ad ends, turns them back on; the second shows the reward
+                                         // of an ad watched to the end.
                                          UIGamePlayViewController.instance.canvasGroup.interactable = false;
                                          UIGamePlayViewController.instance.canvasGroup.blocksRaycasts = false;
                                      },

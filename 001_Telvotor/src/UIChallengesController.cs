@@ -243,8 +243,8 @@ public class UIChallengesController : UIViewController
                     // A claim changes the available list and can change the grid, so cells are
                     // rebuilt and the view resets to page 0.
                     DeleteOldStuff();
-                    GenerateCells();
                     view.SetUp(avilableGoals.Length, ref cellsOnScreen);
+                    GenerateCells();
                     pageNumber = 0;
                     RefreshCells();
                     leftScrollButton.SetActive(false);

@@ -68,6 +68,7 @@ public class UIChallengesView : MonoBehaviour
     {
         achivedButtonBCG.color = new Color(1, 0.5f, 0, 0);
         avilableButtonBCG.color = new Color(1, 0.5f, 0, 1); 
+        allGoalsCompletedText.gameObject.SetActive(avilableGoalsAmmount == 0);
     }
 
     /// <summary>
@@ -91,7 +92,7 @@ public class UIChallengesView : MonoBehaviour
             // Five columns share four gaps. Example: width 1000, spacing 10 gives (1000 - 40) / 5
             // = 192.
             float cellWidth = (width - 4 * spacing.x) / 5;
-            float cellHeight = (height - 1 * spacing.y) / 3;
+            float cellHeight = (height - 2 * spacing.y) / 3;
             cellsGrid.cellSize = new Vector2(cellWidth, cellHeight);
         }
         else

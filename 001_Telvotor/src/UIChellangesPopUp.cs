@@ -56,6 +56,12 @@ public class UIChellangesPopUp : UIViewController
 		GoalsController.OnGoalCollected += GoalsController_OnGoalCollected;
 		GoalsController.OnGoalChanged += GoalsController_OnGoalChanged;
 	}
+
+	void OnDestroy ()
+	{
+		GoalsController.OnGoalCollected -= GoalsController_OnGoalCollected;
+		GoalsController.OnGoalChanged -= GoalsController_OnGoalChanged;
+	}
 	
 
 

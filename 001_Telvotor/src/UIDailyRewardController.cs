@@ -174,7 +174,7 @@ public class UIDailyRewardController : UIViewController
             SpinAvailable(GameMaster.gameplay.DailyRewardTime().TotalMinutes <= 0 ? true : false);
             canSpin = GameMaster.gameplay.DailyRewardTime().TotalMinutes <= 0 ? false : true;
         }
-        if (GameMaster.gameplay.DailyRewardTime().TotalMinutes <= 0)
+        else if (GameMaster.gameplay.DailyRewardTime().TotalMinutes <= 0)
         {
             // Claiming the free spin resets the paid price to 1 pearl.
             Master.player.data.rewardPrice = 1;
@@ -271,7 +271,7 @@ public class UIDailyRewardController : UIViewController
 
     /// <summary>
     /// Shows the ad reward offer; the game screen's input is blocked while the ad runs and given
-    /// back on success.
+    /// back when it ends.
     /// </summary>
     public void TutorialClicked()
     {
@@ -282,9 +282,11 @@ public class UIDailyRewardController : UIViewController
         Action call = new Action(() => {
             AdLauncher.ShowWaterfall(Master.data.gameData.appConfig.aob_reeftop_zone_id, () =>
             {
-                // Successful view
                 UIGamePlayViewController.instance.canvasGroup.interactable = true;
                 UIGamePlayViewController.instance.canvasGroup.blocksRaycasts = true;
+            }, () =>
+            {
+                // Successful view
                 UIMessageBox.instance.CurrencyChange(currency.currency == GameMaster.GameCurrencies.pearls ? GameDictionary.GetText("adreward_pearls_earned_message") : GameDictionary.GetText("adreward_hearts_earned_message"), currencyData);
 
                 if (currency.currency == GameMaster.GameCurrencies.pearls)
@@ -300,7 +302,7 @@ public class UIDailyRewardController : UIViewController
                     UIMasterGamePlay.instance.particles.GenerateParticle(UIMasterGamePlay.instance.particles.heartsParticle, AdLauncher.actualReward.amount, UIGamePlayViewController.instance.rectTransform.position);
                 }
                 view.RefreshTutorialCell();
-            }, null, () =>
+            }, () =>
             {
                 UIGamePlayViewController.instance.canvasGroup.interactable = false;
                 UIGamePlayViewController.instance.canvasGroup.blocksRaycasts = false;

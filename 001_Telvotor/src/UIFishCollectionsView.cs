@@ -64,7 +64,7 @@ public class UIFishCollectionsView : MonoBehaviour
             cellsOnScreenCount = 15;
             cellsGrid.constraintCount = 5;
             var cellWidth = (width - 4 * spacing.x) / 5;
-            var cellHeight = (height - spacing.y) / 3;
+            var cellHeight = (height - 2 * spacing.y) / 3;
             cellsGrid.cellSize = new Vector2(cellWidth, cellHeight);
         }
         else

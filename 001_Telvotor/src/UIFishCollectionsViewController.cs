@@ -177,15 +177,16 @@ public class UIFishCollectionsViewController : UIViewController {
                 toDiscover[i - generatedObj.Count].SetActive(false);
         }
 
+        int placeholder = 0;
         for (int i = first; i <= last; i++)
         {
             if (genusFilter.filteredByGenus)
             {
-                // When filtered, undiscovered species fall back to a placeholder picked by their
-                // position in the filtered list.
+                // When filtered, each undiscovered species on the page takes the next free
+                // placeholder.
                 var index = generatedObj.FindIndex(x => x.id == genusFilter.genusFilteredList[i]);
                 if (index == -1)
-                    toDiscover[i].SetActive(true);
+                    toDiscover[placeholder++].SetActive(true);
                 else
                     generatedObj[index].gameObject.SetActive(true);
             }

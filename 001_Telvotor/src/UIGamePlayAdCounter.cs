@@ -134,13 +134,14 @@ public class UIGamePlayAdCounter : MonoBehaviour
             Action yesAction = () =>
             {
 
-                // While the ad shows, the gameplay canvas ignores input. Success turns input back
-                // on and plays the matching currency effect.
+                // While the ad shows, the gameplay canvas ignores input. Its end turns input back
+                // on; an ad watched to the end plays the matching currency effect.
                 AdLauncher.ShowWaterfall(Master.data.gameData.appConfig.aob_reeftop_zone_id, () =>
                 {
                 UIGamePlayViewController.instance.canvasGroup.interactable = true;
                 UIGamePlayViewController.instance.canvasGroup.blocksRaycasts = true;
-
+                }, () =>
+                {
                 UIMessageBox.instance.CurrencyChange(currency.currency == GameMaster.GameCurrencies.pearls ? GameDictionary.GetText("adreward_pearls_earned_message") : GameDictionary.GetText("adreward_hearts_earned_message"), currencyData);
 
 
@@ -158,7 +159,7 @@ public class UIGamePlayAdCounter : MonoBehaviour
                 }
 
                 }
-                , null, () =>
+                , () =>
                 {
                     UIGamePlayViewController.instance.canvasGroup.interactable = false;
                     UIGamePlayViewController.instance.canvasGroup.blocksRaycasts = false;

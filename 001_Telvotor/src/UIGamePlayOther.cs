@@ -58,8 +58,8 @@ public class UIGamePlayOther : UIViewController
     {
         instance = this;
         SetGoalsPopUp(goalsPopUpContainerRect);
-        // The lambda cannot be removed later, so this handler stays attached to the health object.
-        Master.player.data.health.OnUpdatedReefHealth += (float health) => SetReefHealth(health);
+        // Removed in OnDestroy, so a destroyed view is not left on the health object.
+        Master.player.data.health.OnUpdatedReefHealth += SetReefHealth;
         // Triggers the handler once, so the health display fills in at startup.
         Master.player.data.health.UpdateReefHealth();
 
@@ -72,6 +72,11 @@ public class UIGamePlayOther : UIViewController
 
         // The screenshot button stays hidden from the start.
         screenShootButton.SetActive(false);
+    }
+
+    void OnDestroy()
+    {
+        Master.player.data.health.OnUpdatedReefHealth -= SetReefHealth;
     }
 
     public override void AlphaAnimationShow()

@@ -59,14 +59,13 @@ public class UIGamePlayShortcuts : MonoBehaviour
     public void ShotrcutsToggle()
     {
         shortcutsShown = !shortcutsShown;
-        // shortcutsCoroutine is never assigned, so this check always fails and a running animation
-        // is not stopped here.
+        // A running animation is stopped, so only the latest toggle moves the container.
         if (shortcutsCoroutine != null)
             StopCoroutine(animationCoroutineName);
         // The container is turned on before animating in or out, because a hidden object cannot
         // run its coroutine. Animate hides it again at the end when animating out.
         shortcutsContainerRect.gameObject.SetActive(true);
-        StartCoroutine(animationCoroutineName, shortcutsShown);
+        shortcutsCoroutine = StartCoroutine(animationCoroutineName, shortcutsShown);
     }
     public void SetChellangesCount()
     {
@@ -141,5 +140,9 @@ public class UIGamePlayShortcuts : MonoBehaviour
         Master.player.OnFishAdded -= SetShopBadge;
         Master.player.data.OnLevelUpdated -= SetShopBadge;
         GoalsController.OnGoalCollected -= SetChellangesCount;
+    }
+    void OnDestroy()
+    {
+        Dealloc();
     }
 }

@@ -406,8 +406,8 @@ public class UIMessageBox : UIViewController
 
         void Align()
         {
-            // The ad button is only set up while the player has views left; otherwise it keeps
-            // whatever state it was last given.
+            // The ad button is only set up while the player has views left; otherwise it is hidden
+            // and cannot be tapped.
             if (MasterData.appConfig.ad_freereward_time_count - Master.player.data.viewdAdverts > 0)
             {
                 videoButton.interactable = true;
@@ -422,6 +422,11 @@ public class UIMessageBox : UIViewController
                     buttonCurrencyImage.sprite = Master.game.currency[0].icon;
                     playAdLabel.text = GameDictionary.GetText("not_enough_pop_hearts");
                 }
+            }
+            else
+            {
+                videoButton.interactable = false;
+                videoButton.alpha = 0;
             }
         }
     }
@@ -758,13 +763,15 @@ public class UIMessageBox : UIViewController
 
 
 
-        // The last callback blocks input on the gameplay view while the ad runs, and the first
-        // callback restores it and queues a reward pop with only an Ok button.
+        // The last callback blocks input on the gameplay view while the ad runs, the first
+        // restores it however the ad ends, and the second, for an ad watched to the end, queues a
+        // reward pop with only an Ok button.
         AdLauncher.ShowWaterfall(Master.data.gameData.appConfig.aob_reeftop_zone_id, () =>
         {
             UIGamePlayViewController.instance.canvasGroup.interactable = true;
             UIGamePlayViewController.instance.canvasGroup.blocksRaycasts = true;
-
+        }, () =>
+        {
             instance.CurrencyChange(currency.currency == GameMaster.GameCurrencies.pearls ? GameDictionary.GetText("adreward_pearls_earned_message") : GameDictionary.GetText("adreward_hearts_earned_message"), currencyData, null, false);
 
             if (currency.currency == GameMaster.GameCurrencies.pearls)
@@ -787,7 +794,7 @@ public class UIMessageBox : UIViewController
             {
                 UIDailyRewardController.instance.RefreshTutorialCell();
             }
-        }, null, () =>
+        }, () =>
         {
             UIGamePlayViewController.instance.canvasGroup.interactable = false;
             UIGamePlayViewController.instance.canvasGroup.blocksRaycasts = false;
@@ -903,9 +910,8 @@ public class UIMessageBox : UIViewController
     {
         notEnough.SetUp(currency, ammount);
         Action tempOnNo = _onNo;
-        // The buy action is passed as onGoToMenu, so confirming clears the whole queue; _onNo is
-        // also passed as the ad callback, and the _onAd parameter is not used.
-        ShowPop(notEnough, NotEnoughButtons, null, tempOnNo, _onYes, _onNo);
+        // The buy action is passed as onGoToMenu, so confirming clears the whole queue.
+        ShowPop(notEnough, NotEnoughButtons, null, tempOnNo, _onYes, _onAd);
     }
     #endregion
 
