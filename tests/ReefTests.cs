@@ -475,12 +475,18 @@ public class ReefTests : ReefTest
         RunUntil(() => fish.stockedProductID != -1);
         int removed = -1;
         GamePlay.Events.OnFishRemoved += id => removed = id;
+        string exception = null;
+        Application.LogCallback handler = (condition, trace, type) => { if (type == LogType.Exception) exception = condition; };
+        Application.logMessageReceived += handler;
 
         details.onSaleMenu.GetComponent<UIFishOnSale>().SellFishLocaly();
         Assert.Equal("<sprite=0> 200", box.boxWithImage.foundsLabel.text); // hearts
         box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
         box.OnClick((int)UIMessageBox.ClickActionType.yesbutton);
-        Run(2);
+        RunUntil(() => fish.stockedProductID == -1); // the server took it off the market
+        Application.logMessageReceived -= handler;
+
+        Assert.Null(exception); // the sold fish is not followed then
 
         Assert.Equal(200 + 100 * 2, data.heartsCount);
         Assert.Equal(10 - 3, data.pearlsCount);

@@ -87,7 +87,7 @@ public class UIFishOnSale : MonoBehaviour
 
                     GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, "pearls", MasterData.game.animals[UIGameFishDetailsViewController.instance.fish.data.speciesID].game.rush_sell_pearls_cost, "sell", speciesID.ToString());
 
-                    Master.server.Server_FishRemoveFromStock(UIGameFishDetailsViewController.instance.fish, true);
+                    Master.server.Server_FishRemoveFromStock(UIGameFishDetailsViewController.instance.fish, false);
                     Master.game.SellFishLocaly(UIGameFishDetailsViewController.instance.fish.data, price);
                     UIMasterGamePlay.showingGame = true;
                     UIGamePlayOther.instance.BackCamera();
