@@ -84,7 +84,7 @@ public class UILeaderBoardView : MonoBehaviour
 
             // Five columns have four gaps between them, so four spacings are taken off the width.
             float imageWidth = (width - space.x * 4) / 5;
-            float imageHeight = (height - space.y) / 3;
+            float imageHeight = (height - 2 * space.y) / 3;
 
             gridLayoutGroup.cellSize = new Vector2(imageWidth, imageHeight);
         }
