@@ -34,6 +34,16 @@ public class GameSceneTest : GameTest
         return world.gameFishByID(id);
     }
 
+    // The rush sale of a fish, from its details' sell button.
+    protected void RushSell(UserData.FishData fish)
+    {
+        play.FollowFish(Fish(fish.id));
+        details.SellFishMenu();
+        UISellFishViewController.instance.OnClick(0);
+        UISellFishViewController.instance.SellOnRush();
+        Run(2);
+    }
+
     // Runs frames of the fixture's frame length for the given time.
     protected void Run(float seconds)
     {

@@ -30,14 +30,12 @@ public class ReefTest : GameSceneTest
         return UIShopController.instance;
     }
 
-    // The rush sale of a fish, from its details' sell button.
-    protected void RushSell(UserData.FishData fish)
+    // The fish bred with the partner its breeding view lists, from its details' breed button.
+    protected void Breed(UserData.FishData fish)
     {
         play.FollowFish(Fish(fish.id));
-        details.SellFishMenu();
-        UISellFishViewController.instance.OnClick(0);
-        UISellFishViewController.instance.SellOnRush();
-        Run(2);
+        details.BreedButton_Click();
+        UIGameBreedingViewController.instance.BreedWithFish();
     }
 
     // The names of the clips playing.
@@ -320,9 +318,7 @@ public class ReefTests : ReefTest
     public void BreedAndBirth()
     {
         UserData.FishData mother = data.fishes[0], father = data.fishes[1];
-        play.FollowFish(Fish(mother.id));
-        details.BreedButton_Click();
-        UIGameBreedingViewController.instance.BreedWithFish();
+        Breed(mother);
 
         Transform m = Fish(mother.id).AI.transform, f = Fish(father.id).AI.transform;
         Assert.True(Vector3.Distance((m.position + f.position) / 2, Fish(mother.id).AI.steps[0].targetPosition) < 0.01f); // they meet halfway
@@ -348,9 +344,7 @@ public class ReefTests : ReefTest
     public void PregnancyHeartsAndBirthSpeedUp()
     {
         UserData.FishData mother = data.fishes[0];
-        play.FollowFish(Fish(mother.id));
-        details.BreedButton_Click();
-        UIGameBreedingViewController.instance.BreedWithFish();
+        Breed(mother);
         Run(1);
         Assert.Equal(200 - 50 + 10, data.heartsCount);
         Assert.Equal(0f, data.experience);
@@ -368,9 +362,7 @@ public class ReefTests : ReefTest
     public void BirthAfterTheFatherIsSold()
     {
         UserData.FishData mother = data.fishes[0], father = data.fishes[1];
-        play.FollowFish(Fish(mother.id));
-        details.BreedButton_Click();
-        UIGameBreedingViewController.instance.BreedWithFish();
+        Breed(mother);
         RushSell(father);
 
         data.breeding.Single().birthDate = DateTime.UtcNow.AddSeconds(-1);
@@ -429,11 +421,7 @@ public class ReefTests : ReefTest
     public void RushSale()
     {
         UserData.FishData fish = data.fishes[0];
-        play.FollowFish(Fish(fish.id));
-        details.SellFishMenu();
-        UISellFishViewController.instance.OnClick(0);
-        UISellFishViewController.instance.SellOnRush();
-        Run(2);
+        RushSell(fish);
 
         Assert.Equal(200 + 25, data.heartsCount);
         Assert.Equal(10 - 1, data.pearlsCount);

@@ -362,11 +362,7 @@ public class NotificationsTests : RewardsTest
     [Fact]
     public void TappingTheNoticeFollowsItsFish()
     {
-        play.FollowFish(Fish(data.fishes[0].id));
-        details.SellFishMenu();
-        UISellFishViewController.instance.OnClick(0);
-        UISellFishViewController.instance.SellOnRush();
-        Run(2);
+        RushSell(data.fishes[0]);
         Master.player.AddFish("Nemo", 0); // id 2, the second fish in the world
         world.GenerateUserFish(data.fishes[1]);
         Next.fireDate = DateTime.UtcNow.AddSeconds(-1);
