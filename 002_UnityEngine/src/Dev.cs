@@ -46,12 +46,12 @@ namespace UnityEngine {
 					if(data == null) data = new Data();
 				}
 
-				string[] p = StackTraceUtility.ExtractStackTrace().Split(new string[] {"\n"}, StringSplitOptions.None);
+				string[] stackLines = StackTraceUtility.ExtractStackTrace().Split(new string[] {"\n"}, StringSplitOptions.None);
 				// The file name is the segment before the line number. For example, "(at
 				// Assets/Scripts/Player.cs:12)" splits into [..., "Player.cs", "12)"], giving
 				// "PLAYER.CS" after upper-casing.
-				string[] fn = p[p.Length-2].Split(new char[] {'/', ':'});
-				string filename = fn[fn.Length-2];
+				string[] frameParts = stackLines[stackLines.Length-2].Split(new char[] {'/', ':'});
+				string filename = frameParts[frameParts.Length-2];
 				filename = filename.ToUpper();
 
 				int index = data.keys.FindIndex(x => x.name == filename);
