@@ -333,7 +333,7 @@ public class GameFish : MonoBehaviour
                 fish.AI.transform.localScale = Vector3.zero;
 
 
-                AI = fish.AI as GameFishAI;
+                AI = fish.AI;
                 this.cameraPivot = fish.cameraPivot;
                 this.cameraPosition = fish.cameraPosition;
                 this.animator = fish.animator;
