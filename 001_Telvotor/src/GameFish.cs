@@ -640,7 +640,7 @@ public class GameFish : MonoBehaviour
             // Size interpolates linearly from minimum to maximum by age. For example, with minimum
             // 0.4, maximum 1.0 and 0.5 of the mature time passed, the size is 0.4 + 0.6 * 0.5 =
             // 0.7 on every axis.
-            float diff = (float)(prefs.scale.maximum - prefs.scale.minimum) * precentage;
+            float diff = (prefs.scale.maximum - prefs.scale.minimum) * precentage;
 
             targetSize = new Vector3(prefs.scale.minimum + diff, prefs.scale.minimum + diff, prefs.scale.minimum + diff);
 
