@@ -425,8 +425,7 @@ public class GameFish : MonoBehaviour
         }
 
 
-        BreedPartner[] p = partners.ToArray();
-        return p;
+        return partners.ToArray();
     }
 
    public BreedPartner partner;
