@@ -58,14 +58,14 @@ public class GameFish : MonoBehaviour
         {
             Debug.Log("Szukam " + data.speciesID);
 
-            var v = Master.data.gameData.animals[data.speciesID];
+            var species = Master.data.gameData.animals[data.speciesID];
 
-            if (v == null)
+            if (species == null)
             {
                 Debug.LogError("Problems with finding id" + data.speciesID);
             }
 
-            return v.game;
+            return species.game;
 
         }
     }
