@@ -524,7 +524,7 @@ public class GameFish : MonoBehaviour
             Master.player.data.stats.DiscoverBreeding(partner.breedingData.id);
 
             // This keeps one breeding counter per child species, creating it on the first breed.
-            int index = Master.player.data.stats.speciesBreeding.FindIndex(obj => obj.speciesID == partner.breedingData.childSpecies);
+            int index = Master.player.data.stats.speciesBreeding.FindIndex(speciesBreed => speciesBreed.speciesID == partner.breedingData.childSpecies);
 
             if (index == -1)
             {
