@@ -23,10 +23,8 @@ public class CameraView : MonoBehaviour
     {
         // Clones the shared collider prefab held by the world camera; each view gets its own
         // target, so the prefab must exist before any view's Start runs.
-        CameraCollider collider = GameObject.Instantiate(GameMaster.gameplay.gameCamera.cameraCollider.gameObject, transform.position, Quaternion.identity).GetComponent<CameraCollider>();
+        targetCollider = GameObject.Instantiate(GameMaster.gameplay.gameCamera.cameraCollider.gameObject, transform.position, Quaternion.identity).GetComponent<CameraCollider>();
      
-
-        targetCollider = collider;
 
         targetCollider.transform.position = transform.position;
         targetCollider.transform.rotation = transform.rotation;
