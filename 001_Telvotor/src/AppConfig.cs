@@ -55,8 +55,7 @@ public class AppConfig {
                 ad_freereward_data_array = new int[_rew.Length];
 
                 for (int i = 0; i < _rew.Length; i++) {
-                    int itemData = int.Parse(_rew[i]);
-                    ad_freereward_data_array[i] = itemData;
+                    ad_freereward_data_array[i] = int.Parse(_rew[i]);
                 }   
                 return ad_freereward_data_array;
             }
