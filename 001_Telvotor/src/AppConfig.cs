@@ -80,9 +80,9 @@ public class AppConfig {
     /// </summary>
     [XmlIgnore]
     public string[] aob_zones {
-        get { string[] _rew = aob_other_zones.Split(char.Parse(","));
-            string[] ret = new string[_rew.Length + 6];
-            int i = 0; for(i = 0; i < _rew.Length; i++) ret[i] = _rew[i];
+        get { string[] otherZones = aob_other_zones.Split(char.Parse(","));
+            string[] ret = new string[otherZones.Length + 6];
+            int i = 0; for(i = 0; i < otherZones.Length; i++) ret[i] = otherZones[i];
             ret[i++] = Master.data.gameData.appConfig.aob_bonus_zone_id;
             ret[i++] = Master.data.gameData.appConfig.aob_store_zone_id;
             ret[i++] = Master.data.gameData.appConfig.aob_reeftop_zone_id;
