@@ -79,28 +79,28 @@ public class Audio : MonoBehaviour
         currentBackgroundMusic.source.mute = backgroundMuted;
 
     }
-    public void FxEnabled(bool enabled, bool set = true)
+    public void FxEnabled(bool muted, bool set = true)
     {
         if (set)
         {
-            fxMuted = enabled;
+            fxMuted = muted;
         }
         foreach (AudioSourceManager s in sounds)
         {
-            s.source.mute = enabled;
+            s.source.mute = muted;
         }
         if (loopedSound != null)
         {
-            loopedSound.source.mute = enabled;
+            loopedSound.source.mute = muted;
         }
     }
-    public void BackgroundEnabled(bool enabled, bool set = true)
+    public void BackgroundEnabled(bool muted, bool set = true)
     {
         if (set)
         {
-            backgroundMuted = enabled;
+            backgroundMuted = muted;
         }
-        currentBackgroundMusic.source.mute = enabled;
+        currentBackgroundMusic.source.mute = muted;
     }
     void Update()
     {
