@@ -90,8 +90,8 @@ public class AdLauncher : MonoBehaviour
                         OnBegan();
                     // The result callback runs after Show returns, once the ad has ended.
                     var options = new ShowOptions {
-                        resultCallback = delegate (ShowResult obj) {
-                            switch (obj)
+                        resultCallback = delegate (ShowResult result) {
+                            switch (result)
                             {
                                 case ShowResult.Finished:
                                     Dev.Log("The ad was successfully shown.");
