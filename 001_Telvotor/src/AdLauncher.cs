@@ -73,10 +73,10 @@ public class AdLauncher : MonoBehaviour
     {
         int id = 0;
         string[] platforms = MasterData.appConfig.ad_waterfall.Split(',');
-        Dictionary<string, string> purchaseEvent = new Dictionary<string, string>();
+        Dictionary<string, string> waterfallEvent = new Dictionary<string, string>();
         // One event dictionary is shared by both callbacks. Dictionary.Add throws on a duplicate
         // key, so each key may be added only once per call.
-        purchaseEvent.Add("user", Master.player.data.user_id.ToString());
+        waterfallEvent.Add("user", Master.player.data.user_id.ToString());
         while (id < platforms.Length)
         {
             // Platform names are compared exactly, so spaces after the commas in the config make
@@ -85,7 +85,7 @@ public class AdLauncher : MonoBehaviour
             {
                 if (Advertisement.IsReady("rewardedVideo"))
                 {
-                    purchaseEvent.Add("platform", "unity");
+                    waterfallEvent.Add("platform", "unity");
                     if (OnBegan != null)
                         OnBegan();
                     // The result callback runs after Show returns, once the ad has ended.
@@ -112,7 +112,7 @@ public class AdLauncher : MonoBehaviour
                                         OnCompleted();
                                         // "viewed" is recorded here only when OnCompleted was
                                         // given.
-                                        purchaseEvent.Add("viewed", "true");
+                                        waterfallEvent.Add("viewed", "true");
                                         Audio.instance.MuteSounds(false);
                                     }
                                     break;
@@ -156,7 +156,7 @@ public class AdLauncher : MonoBehaviour
                         if (OnBegan != null)
                         {
                             OnBegan();
-                            purchaseEvent.Add("platform", "aob");
+                            waterfallEvent.Add("platform", "aob");
                         }
 
                     };
@@ -170,7 +170,7 @@ public class AdLauncher : MonoBehaviour
                             if (OnRechedEnd != null)
                             {
                                 OnRechedEnd();
-                                purchaseEvent.Add("viewed", "true");
+                                waterfallEvent.Add("viewed", "true");
                             }
 
                         }
@@ -195,7 +195,7 @@ public class AdLauncher : MonoBehaviour
         }
         // Sent once per call whether or not an ad was shown. An empty config string splits into
         // one unknown entry.
-        AppsFlyer.trackRichEvent("ad_waterfall", purchaseEvent);
+        AppsFlyer.trackRichEvent("ad_waterfall", waterfallEvent);
     }
     /// <summary>
     /// Called every 0.25 s from Update while polling. A success sets tutorial_completed only when
