@@ -449,17 +449,17 @@ public class GameFishAI : MonoBehaviour
     /// </summary>
     void FindSolution()
     {
-        Obstacle onto = solutedObstacle.GetComponent<Obstacle>();
+        Obstacle obstacle = solutedObstacle.GetComponent<Obstacle>();
         // Read before CleanSteps, which destroys steps[0].
         float x = steps[0].targetPosition.x, y = steps[0].targetPosition.y, z = steps[0].targetPosition.z;
-        if (onto != null)
+        if (obstacle != null)
         {
-            if (onto.xSolution)
-                x = onto.solutionPosition.x;
-            if (onto.ySolution)
-                y = onto.solutionPosition.y;
-            if (onto.zSolution)
-                z = onto.solutionPosition.z;
+            if (obstacle.xSolution)
+                x = obstacle.solutionPosition.x;
+            if (obstacle.ySolution)
+                y = obstacle.solutionPosition.y;
+            if (obstacle.zSolution)
+                z = obstacle.solutionPosition.z;
         }
         CleanSteps();
         Step step = newStep();
