@@ -114,10 +114,10 @@ public class GameDictionary  {
     {
         public string key;
         public string value;
-        public Text(string a, string b)
+        public Text(string key, string value)
         {
-            key = a;
-            value = b;
+            this.key = key;
+            this.value = value;
         }
         public Text()
         {
