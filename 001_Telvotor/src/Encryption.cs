@@ -47,8 +47,8 @@ public static class Encryption {
 		byte[] xBuff = null;
 		using (var ms = new MemoryStream ()) {
 			using (var cs = new CryptoStream (ms, encrypt, CryptoStreamMode.Write)) {
-				byte[] xXml = Encoding.UTF8.GetBytes (Input);
-				cs.Write (xXml, 0, xXml.Length);
+				byte[] inputBytes = Encoding.UTF8.GetBytes (Input);
+				cs.Write (inputBytes, 0, inputBytes.Length);
 			}
 			xBuff = ms.ToArray ();
 		}
