@@ -44,15 +44,15 @@ public static class Encryption {
 		aes.IV = Convert.FromBase64String(iv);
 
 		var encrypt = aes.CreateEncryptor (aes.Key, aes.IV);
-		byte[] xBuff = null;
+		byte[] encryptedBytes = null;
 		using (var ms = new MemoryStream ()) {
 			using (var cs = new CryptoStream (ms, encrypt, CryptoStreamMode.Write)) {
 				byte[] inputBytes = Encoding.UTF8.GetBytes (Input);
 				cs.Write (inputBytes, 0, inputBytes.Length);
 			}
-			xBuff = ms.ToArray ();
+			encryptedBytes = ms.ToArray ();
 		}
-		string Output = Convert.ToBase64String (xBuff);
+		string Output = Convert.ToBase64String (encryptedBytes);
 		return(Output);
 	}
 }
