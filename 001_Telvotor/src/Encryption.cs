@@ -52,7 +52,6 @@ public static class Encryption {
 			}
 			encryptedBytes = ms.ToArray ();
 		}
-		string Output = Convert.ToBase64String (encryptedBytes);
-		return(Output);
+		return Convert.ToBase64String (encryptedBytes);
 	}
 }
