@@ -36,7 +36,7 @@ public class AssetsUpdater : MonoBehaviour
     private AssetBundleCreateRequest requested;
     object lockObject = new object();
 
-    public IEnumerator LoadScenePrefab(int sceneID, Action<AssetData> assetData)
+    public IEnumerator LoadScenePrefab(int sceneID, Action<AssetData> onLoaded)
     {
             if(sceneID==0)
             {
@@ -53,7 +53,7 @@ public class AssetsUpdater : MonoBehaviour
                     Dev.Log("Loading from resources");
                     asset.prefab = Resources.Load("Prefabs/demo_world", typeof(UnityEngine.Object));
                     GamePlay.world.demoScene = true;
-                    assetData(asset);
+                    onLoaded(asset);
                     yield break;
                 }
 
@@ -84,7 +84,7 @@ public class AssetsUpdater : MonoBehaviour
                             Dev.Log("wow");
                             if (asset != null)
                             {
-                                assetData(asset);
+                                onLoaded(asset);
                             }
                         }
                 }
@@ -95,7 +95,7 @@ public class AssetsUpdater : MonoBehaviour
                         {
                             Dev.Log("Loading from resources");
                             asset.prefab = Resources.Load("world_part_0", typeof(UnityEngine.Object));
-                            assetData(asset);                 
+                            onLoaded(asset);                 
 
                         }
                     }
@@ -111,7 +111,7 @@ public class AssetsUpdater : MonoBehaviour
             AssetData temp = new AssetData();
             Dev.Log("Loading from resources");
             temp.prefab = Resources.Load("world_part_0", typeof(UnityEngine.Object));
-            assetData(temp);
+            onLoaded(temp);
 
         }
         
