@@ -108,10 +108,10 @@ public class AssetsUpdater : MonoBehaviour
         else
         {
 
-            AssetData temp = new AssetData();
+            AssetData asset = new AssetData();
             Dev.Log("Loading from resources");
-            temp.prefab = Resources.Load("world_part_0", typeof(UnityEngine.Object));
-            onLoaded(temp);
+            asset.prefab = Resources.Load("world_part_0", typeof(UnityEngine.Object));
+            onLoaded(asset);
 
         }
         
