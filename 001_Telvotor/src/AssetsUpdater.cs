@@ -170,13 +170,13 @@ public class AssetsUpdater : MonoBehaviour
 
             if (id == -1)
             {
-                AssetData d = newAssets.assetsArray[i];
-                d.UpdateToVersion(newAssets.assetsArray[i].version);
-                d.ready = false;
-                Master.data.assets.assetsList.Add(d);
-                if (d.required ==true)
+                AssetData newAsset = newAssets.assetsArray[i];
+                newAsset.UpdateToVersion(newAssets.assetsArray[i].version);
+                newAsset.ready = false;
+                Master.data.assets.assetsList.Add(newAsset);
+                if (newAsset.required ==true)
                 {
-                    if(d.top==1)
+                    if(newAsset.top==1)
                     {
                         assetsToUpdate.Insert(0, Master.data.assets.assetsList.Count - 1);
                         startFrom++;
@@ -188,7 +188,7 @@ public class AssetsUpdater : MonoBehaviour
                 }
                 else
                 {
-                    if(d.top==1)
+                    if(newAsset.top==1)
                     {
                         assetsToUpdate.Insert(startFrom, Master.data.assets.assetsList.Count - 1);
                         startFrom++;
