@@ -36,7 +36,7 @@ public class AssetsUpdater : MonoBehaviour
     private AssetBundleCreateRequest requested;
     object lockObject = new object();
 
-    public IEnumerator LoadScenePrefab(int sceneID, Action<AssetData> assetData)
+    public IEnumerator LoadScenePrefab(int sceneID, Action<AssetData> onLoaded)
     {
             if(sceneID==0)
             {
@@ -53,7 +53,7 @@ public class AssetsUpdater : MonoBehaviour
                     Dev.Log("Loading from resources");
                     asset.prefab = Resources.Load("Prefabs/demo_world", typeof(UnityEngine.Object));
                     GamePlay.world.demoScene = true;
-                    assetData(asset);
+                    onLoaded(asset);
                     yield break;
                 }
 
@@ -84,7 +84,7 @@ public class AssetsUpdater : MonoBehaviour
                             Dev.Log("wow");
                             if (asset != null)
                             {
-                                assetData(asset);
+                                onLoaded(asset);
                             }
                         }
                 }
@@ -95,7 +95,7 @@ public class AssetsUpdater : MonoBehaviour
                         {
                             Dev.Log("Loading from resources");
                             asset.prefab = Resources.Load("world_part_0", typeof(UnityEngine.Object));
-                            assetData(asset);                 
+                            onLoaded(asset);                 
 
                         }
                     }
@@ -108,10 +108,10 @@ public class AssetsUpdater : MonoBehaviour
         else
         {
 
-            AssetData temp = new AssetData();
+            AssetData asset = new AssetData();
             Dev.Log("Loading from resources");
-            temp.prefab = Resources.Load("world_part_0", typeof(UnityEngine.Object));
-            assetData(temp);
+            asset.prefab = Resources.Load("world_part_0", typeof(UnityEngine.Object));
+            onLoaded(asset);
 
         }
         
@@ -170,13 +170,13 @@ public class AssetsUpdater : MonoBehaviour
 
             if (id == -1)
             {
-                AssetData d = newAssets.assetsArray[i];
-                d.UpdateToVersion(newAssets.assetsArray[i].version);
-                d.ready = false;
-                Master.data.assets.assetsList.Add(d);
-                if (d.required ==true)
+                AssetData newAsset = newAssets.assetsArray[i];
+                newAsset.UpdateToVersion(newAssets.assetsArray[i].version);
+                newAsset.ready = false;
+                Master.data.assets.assetsList.Add(newAsset);
+                if (newAsset.required ==true)
                 {
-                    if(d.top==1)
+                    if(newAsset.top==1)
                     {
                         assetsToUpdate.Insert(0, Master.data.assets.assetsList.Count - 1);
                         startFrom++;
@@ -188,7 +188,7 @@ public class AssetsUpdater : MonoBehaviour
                 }
                 else
                 {
-                    if(d.top==1)
+                    if(newAsset.top==1)
                     {
                         assetsToUpdate.Insert(startFrom, Master.data.assets.assetsList.Count - 1);
                         startFrom++;

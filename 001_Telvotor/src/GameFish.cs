@@ -58,14 +58,14 @@ public class GameFish : MonoBehaviour
         {
             Debug.Log("Szukam " + data.speciesID);
 
-            var v = Master.data.gameData.animals[data.speciesID];
+            var species = Master.data.gameData.animals[data.speciesID];
 
-            if (v == null)
+            if (species == null)
             {
                 Debug.LogError("Problems with finding id" + data.speciesID);
             }
 
-            return v.game;
+            return species.game;
 
         }
     }
@@ -333,7 +333,7 @@ public class GameFish : MonoBehaviour
                 fish.AI.transform.localScale = Vector3.zero;
 
 
-                AI = fish.AI as GameFishAI;
+                AI = fish.AI;
                 this.cameraPivot = fish.cameraPivot;
                 this.cameraPosition = fish.cameraPosition;
                 this.animator = fish.animator;
@@ -425,8 +425,7 @@ public class GameFish : MonoBehaviour
         }
 
 
-        BreedPartner[] p = partners.ToArray();
-        return p;
+        return partners.ToArray();
     }
 
    public BreedPartner partner;
@@ -525,7 +524,7 @@ public class GameFish : MonoBehaviour
             Master.player.data.stats.DiscoverBreeding(partner.breedingData.id);
 
             // This keeps one breeding counter per child species, creating it on the first breed.
-            int index = Master.player.data.stats.speciesBreeding.FindIndex(obj => obj.speciesID == partner.breedingData.childSpecies);
+            int index = Master.player.data.stats.speciesBreeding.FindIndex(speciesBreed => speciesBreed.speciesID == partner.breedingData.childSpecies);
 
             if (index == -1)
             {
@@ -640,7 +639,7 @@ public class GameFish : MonoBehaviour
             // Size interpolates linearly from minimum to maximum by age. For example, with minimum
             // 0.4, maximum 1.0 and 0.5 of the mature time passed, the size is 0.4 + 0.6 * 0.5 =
             // 0.7 on every axis.
-            float diff = (float)(prefs.scale.maximum - prefs.scale.minimum) * precentage;
+            float diff = (prefs.scale.maximum - prefs.scale.minimum) * precentage;
 
             targetSize = new Vector3(prefs.scale.minimum + diff, prefs.scale.minimum + diff, prefs.scale.minimum + diff);
 
