@@ -42,8 +42,8 @@ public class GameFood : MonoBehaviour {
             transform.LookAt(GameMaster.gameplay.gameCamera.camera.transform.position);
             // The factor starts at 0 and grows by only a millionth per second, so the food barely
             // drifts toward the fish; it mostly follows step.targetPosition.
-            step.targetPosition = Vector3.Lerp(step.targetPosition, fish.AI.transform.position,x);
-            x += Time.deltaTime * 0.000001f;
+            step.targetPosition = Vector3.Lerp(step.targetPosition, fish.AI.transform.position,driftFactor);
+            driftFactor += Time.deltaTime * 0.000001f;
             transform.position = step.targetPosition;
         }
         else
@@ -51,7 +51,7 @@ public class GameFood : MonoBehaviour {
             Debug.LogError("niby nas zjodł a jednak nii.");
         }
     }
-    float x;
+    float driftFactor;
     /// <summary>
     /// Feeding fully restores happiness and multiplies the fish's scale by feed_grow_size each
     /// time, so repeated feeds compound the growth.
