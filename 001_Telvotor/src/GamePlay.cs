@@ -138,11 +138,7 @@ public class GamePlay : MonoBehaviour {
             UIScreenShotViewController.instance.LoadImage(path);
         }
 
-        yield return new WaitUntil(() =>
-        {
-            bool flag = true;
-            return UIScreenShotViewController.imageLoaded == flag;
-        });
+        yield return new WaitUntil(() => UIScreenShotViewController.imageLoaded);
         UIGamePlayViewController.instance.IdleSwitcher(true);
 
         UIMasterGamePlay.instance.badge.gameObject.SetActive(false);
