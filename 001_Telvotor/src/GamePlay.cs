@@ -206,7 +206,7 @@ public class GamePlay : MonoBehaviour {
                     // the finger lifts.
                     RaycastHit hit; 
                     Ray ray = GameMaster.gameplay.gameCamera.camera.ScreenPointToRay(Master.input.actualControllers.Single.position); 
-                    if (Physics.Raycast(ray, out hit, 100, (int)world.fishMask)) //DETEKCIA KLIKU NA MASKU RYBY
+                    if (Physics.Raycast(ray, out hit, 100, world.fishMask)) //DETEKCIA KLIKU NA MASKU RYBY
                     {
                         click = hit.transform.gameObject;
                     }
@@ -224,7 +224,7 @@ public class GamePlay : MonoBehaviour {
                         UIGamePlayViewController.instance.ShowTouchPointer(Master.input.actualControllers.Single.position, true);
                     }
                     
-                    if (Physics.Raycast(ray, out hit, 100, (int)world.fishMask)) //DETEKCIA KLIKU NA MASKU RYBY
+                    if (Physics.Raycast(ray, out hit, 100, world.fishMask)) //DETEKCIA KLIKU NA MASKU RYBY
                     {
                         // The tap counts only if it lifts on the same collider it pressed, so
                         // dragging from one fish onto another selects nothing.
@@ -235,7 +235,7 @@ public class GamePlay : MonoBehaviour {
                                 // The hit collider sits two levels below the object that carries
                                 // GameFish.
                                 GameFish targetFish = hit.transform.parent.parent.gameObject.GetComponent<GameFish>();
-                                GameMaster.gameplay.gameCamera.moveEffect.Emit(new Vector2((float)Master.input.actualControllers.Single.position.x / Screen.width, (float)Master.input.actualControllers.Single.position.y / Screen.height), false, 0.2f);
+                                GameMaster.gameplay.gameCamera.moveEffect.Emit(new Vector2(Master.input.actualControllers.Single.position.x / Screen.width, Master.input.actualControllers.Single.position.y / Screen.height), false, 0.2f);
                                 FishClicked(targetFish);
                                 doubleClicked = true;
                                 // Invoke finds Undouble by name, so renaming that method silently
