@@ -531,8 +531,7 @@ public class GamePlay : MonoBehaviour {
             // value changes.
             if (Master.data.gameData.appConfig.annoucements_auto == 0)
             {
-                int actualDay = Master.player.data.annoucment_last;
-                if (actualDay < Master.data.gameData.appConfig.annoucements_period)
+                if (Master.player.data.annoucment_last < Master.data.gameData.appConfig.annoucements_period)
                 {
                     Master.player.data.annoucment_last = Master.data.gameData.appConfig.annoucements_period;
                     UIWikiDotViewController.ShowWebWithID(UIWikiDotViewController.Pages.annoucments, string.Empty, true);
@@ -570,8 +569,7 @@ public class GamePlay : MonoBehaviour {
     public TimeSpan DailyRewardTime()
     {
         DateTime claimDate = Master.player.data.lastReward.AddHours(MasterData.appConfig.reward_time_break);
-        TimeSpan campareDate = (claimDate - DateTime.UtcNow);
-        return campareDate;
+        return claimDate - DateTime.UtcNow;
     }
 
     public void GoToDeepLink(DeepLink link)
