@@ -126,8 +126,8 @@ public class GamePlay : MonoBehaviour {
 
         string path = string.Empty;
 
-        yield return StartCoroutine(Master.device.TakeScreenShot(obj => {
-            path = obj;
+        yield return StartCoroutine(Master.device.TakeScreenShot(savedPath => {
+            path = savedPath;
             Audio.instance.PlayClip(GameResources.SoundsResources.screenshotSound, false, false);
             UIScreenShotViewController.instance.AlphaAnimationShow();
         }));
