@@ -38,8 +38,7 @@ public class GameResources {
 		/// </summary>
 		public static AudioClip LoadClip (string name) {
 
-			AudioClip resource = Resources.Load ("Sounds/"+name) as AudioClip;
-			return resource;
+			return Resources.Load ("Sounds/"+name) as AudioClip;
 		}
 	}
 
@@ -52,20 +51,17 @@ public class GameResources {
 		public static Dictionary<string, Texture2D> loadedTextures = new Dictionary<string, Texture2D> ();
 
 		public static Texture2D GetFlagByName (string flagName) {
-			Texture2D resource = Resources.Load ("UI/Flags/" + flagName) as Texture2D;
-			return resource;
+			return Resources.Load ("UI/Flags/" + flagName) as Texture2D;
 		}
 
 		public static Texture2D GetInstruction (int id) {
-			Texture2D resource = Resources.Load ("UI/Instruction/" + id.ToString()) as Texture2D;
-			return resource;
+			return Resources.Load ("UI/Instruction/" + id.ToString()) as Texture2D;
 		}
 
 		public static Texture2D RewardIcon (string name) {
 
 			Dev.Log (name);
-			Texture2D resource = Resources.Load ("UI/RewardIcons/" + name) as Texture2D;
-			return resource;
+			return Resources.Load ("UI/RewardIcons/" + name) as Texture2D;
 		}
 
 		/// <summary>
