@@ -215,7 +215,7 @@ public class GameShop : Shop
         get
         {
 
-            int restoredBy = 100 - (int)(Mathf.RoundToInt(Player.Data.health.reefHealth * 100));
+            int restoredBy = 100 - Mathf.RoundToInt(Player.Data.health.reefHealth * 100);
             int result = Mathf.RoundToInt(Master.data.gameData.appConfig.health_restore_price * restoredBy);
             
             return result;
