@@ -216,9 +216,7 @@ public class GameShop : Shop
         {
 
             int restoredBy = 100 - Mathf.RoundToInt(Player.Data.health.reefHealth * 100);
-            int result = Mathf.RoundToInt(Master.data.gameData.appConfig.health_restore_price * restoredBy);
-            
-            return result;
+            return Mathf.RoundToInt(Master.data.gameData.appConfig.health_restore_price * restoredBy);
         }
     }
 
