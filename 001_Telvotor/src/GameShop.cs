@@ -331,9 +331,9 @@ public class GameShop : Shop
             if (fish.happiness < 1)
             {
                
-                List<GameData.Food> foodInRerunOrder = fish.food;
+                List<GameData.Food> foodsByEfficiency = fish.food;
                 // Foods are tried in ascending efficiency.
-                foodInRerunOrder = foodInRerunOrder.OrderBy(arg => arg.efficiency).ToList();
+                foodsByEfficiency = foodsByEfficiency.OrderBy(arg => arg.efficiency).ToList();
 
                 var neededHappiness = 1 - fish.happiness;
 
@@ -346,19 +346,19 @@ public class GameShop : Shop
                 while (neededHappiness > 0)
                 {
             
-                    if (foodInRerunOrder[i].happiness < neededHappiness)
+                    if (foodsByEfficiency[i].happiness < neededHappiness)
                     {
-                        neededHappiness -= foodInRerunOrder[i].happiness;
-                        result.IncreaseFood(foodInRerunOrder[i]);
-                        fish.food_quantifiess[foodInRerunOrder[i].id]++;
+                        neededHappiness -= foodsByEfficiency[i].happiness;
+                        result.IncreaseFood(foodsByEfficiency[i]);
+                        fish.food_quantifiess[foodsByEfficiency[i].id]++;
                     }
                     else
                     {
                         i++;
-                        if (i == foodInRerunOrder.Count)
+                        if (i == foodsByEfficiency.Count)
                         {
-                            result.IncreaseFood(foodInRerunOrder[i-1]);
-                            fish.food_quantifiess[foodInRerunOrder[i - 1].id]++;
+                            result.IncreaseFood(foodsByEfficiency[i-1]);
+                            fish.food_quantifiess[foodsByEfficiency[i - 1].id]++;
                             break;
                         }
                     }
