@@ -131,12 +131,12 @@ public class GameShop : Shop
                     GameMaster.gameplay.particles.SpeedUp(GamePlay.world.gameFishByID(fish.id).AI.gameObject.transform.position);
                 };
                 // Passed as the second YesOrNo callback. It turns the speed-up button back on.
-                Action callBackBeforePayment = () =>
+                Action callBackOnDecline = () =>
                 {
                     UIGameFishDetailsViewController.instance.SpeedUpBreedButtonInteractable(true);
                 };
 
-                UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_speed_breed"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[1]) }, 0, false, string.Empty), callBackAfterPayment, callBackBeforePayment);
+                UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_speed_breed"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[1]) }, 0, false, string.Empty), callBackAfterPayment, callBackOnDecline);
             }
             else
             {
@@ -184,12 +184,12 @@ public class GameShop : Shop
                 Audio.instance.PlayClip(SoundsResources.speedUpGrowth);
             };
 
-            Action callBackBeforePayment = () =>
+            Action callBackOnDecline = () =>
             {
                 UIGameFishDetailsViewController.instance.SpeedUpInfantButtonInteractable(true);
             };
 
-            UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_speed_growth"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[1]) }, 0, false, string.Empty), callBackAfterPayment, callBackBeforePayment);
+            UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_speed_growth"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[1]) }, 0, false, string.Empty), callBackAfterPayment, callBackOnDecline);
         }
         else
         {
