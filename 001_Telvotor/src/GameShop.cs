@@ -33,7 +33,7 @@ public class GameShop : Shop
         if (!AffordableInValute(game.animals[speciesId].shop.price, inHearts ? Player.Data.heartsCount : Player.Data.pearlsCount))
         {
 
-            UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText(inHearts ? "message_box_not_enough_hearts" : "message_box_not_enough_pearls"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(game.animals[speciesId].shop.price, Master.game.currency[inHearts ? 0 : 1]) }, 0, false, string.Empty));
+            UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText(inHearts ? "message_box_not_enough_hearts" : "message_box_not_enough_pearls"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(game.animals[speciesId].shop.price, Master.game.currency[inHearts ? (int)GameMaster.GameCurrencies.hearts : (int)GameMaster.GameCurrencies.pearls]) }, 0, false, string.Empty));
             return;
         }
         if (!AffordableInSpace())
@@ -136,12 +136,12 @@ public class GameShop : Shop
                     UIGameFishDetailsViewController.instance.SpeedUpBreedButtonInteractable(true);
                 };
 
-                UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_speed_breed"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[1]) }, 0, false, string.Empty), callBackAfterPayment, callBackOnDecline);
+                UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_speed_breed"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[(int)GameMaster.GameCurrencies.pearls]) }, 0, false, string.Empty), callBackAfterPayment, callBackOnDecline);
             }
             else
             {
 
-                UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText("message_box_not_enough_pearls"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[1]) }, 0, false, string.Empty));
+                UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText("message_box_not_enough_pearls"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[(int)GameMaster.GameCurrencies.pearls]) }, 0, false, string.Empty));
             }
         }
 
@@ -189,7 +189,7 @@ public class GameShop : Shop
                 UIGameFishDetailsViewController.instance.SpeedUpInfantButtonInteractable(true);
             };
 
-            UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_speed_growth"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[1]) }, 0, false, string.Empty), callBackAfterPayment, callBackOnDecline);
+            UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_speed_growth"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[(int)GameMaster.GameCurrencies.pearls]) }, 0, false, string.Empty), callBackAfterPayment, callBackOnDecline);
         }
         else
         {
@@ -201,7 +201,7 @@ public class GameShop : Shop
                 UIMasterGamePlay.instance.LaunchAppPurchaseViewController();
             };
 
-            UIMessageBox.instance.NotEnough(Master.game.currency[1], price, callBackAfterPayment);
+            UIMessageBox.instance.NotEnough(Master.game.currency[(int)GameMaster.GameCurrencies.pearls], price, callBackAfterPayment);
 
         }
     }
@@ -271,7 +271,7 @@ public class GameShop : Shop
 
         if (!AffordableInValute(ammount, Player.Data.heartsCount))
         {
-            UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText("message_box_not_enough_hearts"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(ammount, Master.game.currency[0]) }, 0, false, string.Empty));
+            UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText("message_box_not_enough_hearts"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(ammount, Master.game.currency[(int)GameMaster.GameCurrencies.hearts]) }, 0, false, string.Empty));
             return;
         }
         if (!AffordableInSpace())
