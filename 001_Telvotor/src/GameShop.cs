@@ -382,7 +382,7 @@ public class GameShop : Shop
 
             
 
-            Product product = products.Find(obj => obj.food.id == food.id);
+            Product product = products.Find(entry => entry.food.id == food.id);
             if (product == null)
             {
                 product = new Product();
