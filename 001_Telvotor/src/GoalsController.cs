@@ -203,7 +203,7 @@ public class GoalsController
         }
         if (collected > 0)
         {
-            _availableGoals.RemoveAll(obj => obj.collected == true);
+            _availableGoals.RemoveAll(goal => goal.collected == true);
             RefreshAvailabeGoals();
 
             if (OnGoalCollected != null)
