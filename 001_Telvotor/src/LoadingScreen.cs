@@ -138,7 +138,7 @@ public class LoadingScreen : MonoBehaviour
     public float visiblity = 1f;
     public float factorTest = -0.1f;
 
-    private int a = 0;
+    private int helpPresses = 0;
 	// Update is called once per frame
 	void Update ()
 	{
@@ -175,7 +175,7 @@ public class LoadingScreen : MonoBehaviour
     {
         // Counts help presses. A count of exactly 3 lets the hidden console button open the
         // console on a registered device.
-        a++;
+        helpPresses++;
         Master.LogError(helpMessage, true, new string[] { "HELP", "Log off", "Try Again", "Wait" }, "Connection");
     }
 
@@ -334,14 +334,14 @@ public class LoadingScreen : MonoBehaviour
 					
 				}
 				
-				if (a == 3 && Master.data.gameData.devDevices.Contains(SystemInfo.deviceUniqueIdentifier))
+				if (helpPresses == 3 && Master.data.gameData.devDevices.Contains(SystemInfo.deviceUniqueIdentifier))
 				{
 					showDebug = true;
 					Dev.devMode = true;
 					Behind.devMode = true;
 					Master.server.StreamDebug(false,false);
 				}
-				if(a == 3 && Master.data.gameData.devDevices.Contains(SystemInfo.deviceUniqueIdentifier))
+				if(helpPresses == 3 && Master.data.gameData.devDevices.Contains(SystemInfo.deviceUniqueIdentifier))
 				{
 					showDebug = true;
 					Dev.devMode = true;
