@@ -196,13 +196,13 @@ public class LoadingScreen : MonoBehaviour
 	}
 
 	float y;
-	float yy;
+	float bubbleOffset;
 
 	void OnGUI()
 	{
 		// The shared bubble offset grows 50 pixels per second. Each bubble wraps to just below the
 		// screen once it is more than 100 pixels above the top.
-		yy += Time.deltaTime * 50f;
+		bubbleOffset += Time.deltaTime * 50f;
 
 		GUI.contentColor = Color.white;
 
@@ -214,7 +214,7 @@ public class LoadingScreen : MonoBehaviour
 				GUI.DrawTexture (new Rect (0, 0 , Screen.width, Screen.height), loadingBackground);
 				for(int i =0; i < bubbleCount; i ++)
 				{
-					float y = bubbles[i].y - yy;
+					float y = bubbles[i].y - bubbleOffset;
 					GUI.DrawTexture(new Rect(bubbles[i].x,y,64,64),bubble);
 
 					if (y < -100)
