@@ -131,8 +131,7 @@ public class LoadingScreen : MonoBehaviour
 			user = Master.instance.initalizer.userReady;
 			assets = Master.instance.initalizer.assetsReady;
 
-            var json2 = JsonUtility.ToJson(Master.instance.initalizer.log);
-            Dev.Log(JsonUtility.ToJson(this) + json2);
+            Dev.Log(JsonUtility.ToJson(this) + JsonUtility.ToJson(Master.instance.initalizer.log));
 		}
 	}
     public float visiblity = 1f;
