@@ -87,8 +87,8 @@ public class Master : MonoBehaviour {
         Debug.Log("[LogError]" + error);
         if (firstPriority)
         {
-            string[] but = button != null ? button : new string[] { "HELP", "OK" };
-            device.ShowAlertWithTitleMessageAndButtons(title, error, but);
+            string[] buttons = button != null ? button : new string[] { "HELP", "OK" };
+            device.ShowAlertWithTitleMessageAndButtons(title, error, buttons);
         }
 	}
 
