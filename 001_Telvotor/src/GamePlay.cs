@@ -620,8 +620,8 @@ public class GamePlay : MonoBehaviour {
 		public void SpeedUp(Vector3? position)
 		{
 			Vector3 spawnPosition = position ?? new Vector3(0, 0, 2) + GameMaster.gameplay.gameCamera.camera.transform.position;
-			GameObject ob = Instantiate(speedUpEffect, spawnPosition, Quaternion.identity) as GameObject;
-			Destroy(ob, 2f);
+			GameObject effect = Instantiate(speedUpEffect, spawnPosition, Quaternion.identity) as GameObject;
+			Destroy(effect, 2f);
 		}
 		public void RiseHearts(Vector3? position, int heartsCount)
 		{
