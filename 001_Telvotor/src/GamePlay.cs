@@ -686,14 +686,14 @@ public class GamePlay : MonoBehaviour {
 			int power = 4;
 			while (rest >= 1)
 			{
-				int bias = (int)Mathf.Pow(10, power);
-				if (rest >= bias)
+				int placeValue = (int)Mathf.Pow(10, power);
+				if (rest >= placeValue)
 				{
 					Dev.Log(power);
-					// Place 0 has bias 1, which always takes the remaining rest, so power never
+					// Place 0 has placeValue 1, which always takes the remaining rest, so power never
 					// drops below zero.
-					int cut = (int)Mathf.Floor((float)rest / bias);
-					numbers[power] += cut; sum += cut; rest -= cut * bias;
+					int cut = (int)Mathf.Floor((float)rest / placeValue);
+					numbers[power] += cut; sum += cut; rest -= cut * placeValue;
 					power -= 1;
 				}
 				else
