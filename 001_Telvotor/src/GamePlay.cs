@@ -126,8 +126,8 @@ public class GamePlay : MonoBehaviour {
 
         string path = string.Empty;
 
-        yield return StartCoroutine(Master.device.TakeScreenShot(obj => {
-            path = obj;
+        yield return StartCoroutine(Master.device.TakeScreenShot(savedPath => {
+            path = savedPath;
             Audio.instance.PlayClip(GameResources.SoundsResources.screenshotSound, false, false);
             UIScreenShotViewController.instance.AlphaAnimationShow();
         }));
@@ -138,11 +138,7 @@ public class GamePlay : MonoBehaviour {
             UIScreenShotViewController.instance.LoadImage(path);
         }
 
-        yield return new WaitUntil(() =>
-        {
-            bool flag = true;
-            return UIScreenShotViewController.imageLoaded == flag;
-        });
+        yield return new WaitUntil(() => UIScreenShotViewController.imageLoaded);
         UIGamePlayViewController.instance.IdleSwitcher(true);
 
         UIMasterGamePlay.instance.badge.gameObject.SetActive(false);
@@ -210,7 +206,7 @@ public class GamePlay : MonoBehaviour {
                     // the finger lifts.
                     RaycastHit hit; 
                     Ray ray = GameMaster.gameplay.gameCamera.camera.ScreenPointToRay(Master.input.actualControllers.Single.position); 
-                    if (Physics.Raycast(ray, out hit, 100, (int)world.fishMask)) //DETEKCIA KLIKU NA MASKU RYBY
+                    if (Physics.Raycast(ray, out hit, 100, world.fishMask)) //DETEKCIA KLIKU NA MASKU RYBY
                     {
                         click = hit.transform.gameObject;
                     }
@@ -228,7 +224,7 @@ public class GamePlay : MonoBehaviour {
                         UIGamePlayViewController.instance.ShowTouchPointer(Master.input.actualControllers.Single.position, true);
                     }
                     
-                    if (Physics.Raycast(ray, out hit, 100, (int)world.fishMask)) //DETEKCIA KLIKU NA MASKU RYBY
+                    if (Physics.Raycast(ray, out hit, 100, world.fishMask)) //DETEKCIA KLIKU NA MASKU RYBY
                     {
                         // The tap counts only if it lifts on the same collider it pressed, so
                         // dragging from one fish onto another selects nothing.
@@ -239,7 +235,7 @@ public class GamePlay : MonoBehaviour {
                                 // The hit collider sits two levels below the object that carries
                                 // GameFish.
                                 GameFish targetFish = hit.transform.parent.parent.gameObject.GetComponent<GameFish>();
-                                GameMaster.gameplay.gameCamera.moveEffect.Emit(new Vector2((float)Master.input.actualControllers.Single.position.x / Screen.width, (float)Master.input.actualControllers.Single.position.y / Screen.height), false, 0.2f);
+                                GameMaster.gameplay.gameCamera.moveEffect.Emit(new Vector2(Master.input.actualControllers.Single.position.x / Screen.width, Master.input.actualControllers.Single.position.y / Screen.height), false, 0.2f);
                                 FishClicked(targetFish);
                                 doubleClicked = true;
                                 // Invoke finds Undouble by name, so renaming that method silently
@@ -535,8 +531,7 @@ public class GamePlay : MonoBehaviour {
             // value changes.
             if (Master.data.gameData.appConfig.annoucements_auto == 0)
             {
-                int actualDay = Master.player.data.annoucment_last;
-                if (actualDay < Master.data.gameData.appConfig.annoucements_period)
+                if (Master.player.data.annoucment_last < Master.data.gameData.appConfig.annoucements_period)
                 {
                     Master.player.data.annoucment_last = Master.data.gameData.appConfig.annoucements_period;
                     UIWikiDotViewController.ShowWebWithID(UIWikiDotViewController.Pages.annoucments, string.Empty, true);
@@ -574,8 +569,7 @@ public class GamePlay : MonoBehaviour {
     public TimeSpan DailyRewardTime()
     {
         DateTime claimDate = Master.player.data.lastReward.AddHours(MasterData.appConfig.reward_time_break);
-        TimeSpan campareDate = (claimDate - DateTime.UtcNow);
-        return campareDate;
+        return claimDate - DateTime.UtcNow;
     }
 
     public void GoToDeepLink(DeepLink link)
@@ -626,8 +620,8 @@ public class GamePlay : MonoBehaviour {
 		public void SpeedUp(Vector3? position)
 		{
 			Vector3 spawnPosition = position ?? new Vector3(0, 0, 2) + GameMaster.gameplay.gameCamera.camera.transform.position;
-			GameObject ob = Instantiate(speedUpEffect, spawnPosition, Quaternion.identity) as GameObject;
-			Destroy(ob, 2f);
+			GameObject effect = Instantiate(speedUpEffect, spawnPosition, Quaternion.identity) as GameObject;
+			Destroy(effect, 2f);
 		}
 		public void RiseHearts(Vector3? position, int heartsCount)
 		{
@@ -692,14 +686,14 @@ public class GamePlay : MonoBehaviour {
 			int power = 4;
 			while (rest >= 1)
 			{
-				int bias = (int)Mathf.Pow(10, power);
-				if (rest >= bias)
+				int placeValue = (int)Mathf.Pow(10, power);
+				if (rest >= placeValue)
 				{
 					Dev.Log(power);
-					// Place 0 has bias 1, which always takes the remaining rest, so power never
+					// Place 0 has placeValue 1, which always takes the remaining rest, so power never
 					// drops below zero.
-					int cut = (int)Mathf.Floor((float)rest / bias);
-					numbers[power] += cut; sum += cut; rest -= cut * bias;
+					int cut = (int)Mathf.Floor((float)rest / placeValue);
+					numbers[power] += cut; sum += cut; rest -= cut * placeValue;
 					power -= 1;
 				}
 				else

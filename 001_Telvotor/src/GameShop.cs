@@ -33,7 +33,7 @@ public class GameShop : Shop
         if (!AffordableInValute(game.animals[speciesId].shop.price, inHearts ? Player.Data.heartsCount : Player.Data.pearlsCount))
         {
 
-            UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText(inHearts ? "message_box_not_enough_hearts" : "message_box_not_enough_pearls"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(game.animals[speciesId].shop.price, Master.game.currency[inHearts ? 0 : 1]) }, 0, false, string.Empty));
+            UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText(inHearts ? "message_box_not_enough_hearts" : "message_box_not_enough_pearls"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(game.animals[speciesId].shop.price, Master.game.currency[inHearts ? (int)GameMaster.GameCurrencies.hearts : (int)GameMaster.GameCurrencies.pearls]) }, 0, false, string.Empty));
             return;
         }
         if (!AffordableInSpace())
@@ -131,17 +131,17 @@ public class GameShop : Shop
                     GameMaster.gameplay.particles.SpeedUp(GamePlay.world.gameFishByID(fish.id).AI.gameObject.transform.position);
                 };
                 // Passed as the second YesOrNo callback. It turns the speed-up button back on.
-                Action callBackBeforePayment = () =>
+                Action callBackOnDecline = () =>
                 {
                     UIGameFishDetailsViewController.instance.SpeedUpBreedButtonInteractable(true);
                 };
 
-                UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_speed_breed"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[1]) }, 0, false, string.Empty), callBackAfterPayment, callBackBeforePayment);
+                UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_speed_breed"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[(int)GameMaster.GameCurrencies.pearls]) }, 0, false, string.Empty), callBackAfterPayment, callBackOnDecline);
             }
             else
             {
 
-                UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText("message_box_not_enough_pearls"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[1]) }, 0, false, string.Empty));
+                UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText("message_box_not_enough_pearls"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[(int)GameMaster.GameCurrencies.pearls]) }, 0, false, string.Empty));
             }
         }
 
@@ -184,12 +184,12 @@ public class GameShop : Shop
                 Audio.instance.PlayClip(SoundsResources.speedUpGrowth);
             };
 
-            Action callBackBeforePayment = () =>
+            Action callBackOnDecline = () =>
             {
                 UIGameFishDetailsViewController.instance.SpeedUpInfantButtonInteractable(true);
             };
 
-            UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_speed_growth"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[1]) }, 0, false, string.Empty), callBackAfterPayment, callBackBeforePayment);
+            UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_speed_growth"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[(int)GameMaster.GameCurrencies.pearls]) }, 0, false, string.Empty), callBackAfterPayment, callBackOnDecline);
         }
         else
         {
@@ -201,7 +201,7 @@ public class GameShop : Shop
                 UIMasterGamePlay.instance.LaunchAppPurchaseViewController();
             };
 
-            UIMessageBox.instance.NotEnough(Master.game.currency[1], price, callBackAfterPayment);
+            UIMessageBox.instance.NotEnough(Master.game.currency[(int)GameMaster.GameCurrencies.pearls], price, callBackAfterPayment);
 
         }
     }
@@ -215,10 +215,8 @@ public class GameShop : Shop
         get
         {
 
-            int restoredBy = 100 - (int)(Mathf.RoundToInt(Player.Data.health.reefHealth * 100));
-            int result = Mathf.RoundToInt(Master.data.gameData.appConfig.health_restore_price * restoredBy);
-            
-            return result;
+            int restoredBy = 100 - Mathf.RoundToInt(Player.Data.health.reefHealth * 100);
+            return Mathf.RoundToInt(Master.data.gameData.appConfig.health_restore_price * restoredBy);
         }
     }
 
@@ -273,7 +271,7 @@ public class GameShop : Shop
 
         if (!AffordableInValute(ammount, Player.Data.heartsCount))
         {
-            UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText("message_box_not_enough_hearts"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(ammount, Master.game.currency[0]) }, 0, false, string.Empty));
+            UIMessageBox.instance.Ok(new UIMessageBox.Details(GameDictionary.GetText("message_box_not_enough_hearts"), new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(ammount, Master.game.currency[(int)GameMaster.GameCurrencies.hearts]) }, 0, false, string.Empty));
             return;
         }
         if (!AffordableInSpace())
@@ -333,9 +331,9 @@ public class GameShop : Shop
             if (fish.happiness < 1)
             {
                
-                List<GameData.Food> foodInRerunOrder = fish.food;
+                List<GameData.Food> foodsByEfficiency = fish.food;
                 // Foods are tried in ascending efficiency.
-                foodInRerunOrder = foodInRerunOrder.OrderBy(arg => arg.efficiency).ToList();
+                foodsByEfficiency = foodsByEfficiency.OrderBy(arg => arg.efficiency).ToList();
 
                 var neededHappiness = 1 - fish.happiness;
 
@@ -348,19 +346,19 @@ public class GameShop : Shop
                 while (neededHappiness > 0)
                 {
             
-                    if (foodInRerunOrder[i].happiness < neededHappiness)
+                    if (foodsByEfficiency[i].happiness < neededHappiness)
                     {
-                        neededHappiness -= foodInRerunOrder[i].happiness;
-                        result.IncreaseFood(foodInRerunOrder[i]);
-                        fish.food_quantifiess[foodInRerunOrder[i].id]++;
+                        neededHappiness -= foodsByEfficiency[i].happiness;
+                        result.IncreaseFood(foodsByEfficiency[i]);
+                        fish.food_quantifiess[foodsByEfficiency[i].id]++;
                     }
                     else
                     {
                         i++;
-                        if (i == foodInRerunOrder.Count)
+                        if (i == foodsByEfficiency.Count)
                         {
-                            result.IncreaseFood(foodInRerunOrder[i-1]);
-                            fish.food_quantifiess[foodInRerunOrder[i - 1].id]++;
+                            result.IncreaseFood(foodsByEfficiency[i-1]);
+                            fish.food_quantifiess[foodsByEfficiency[i - 1].id]++;
                             break;
                         }
                     }
@@ -384,7 +382,7 @@ public class GameShop : Shop
 
             
 
-            Product product = products.Find(obj => obj.food.id == food.id);
+            Product product = products.Find(entry => entry.food.id == food.id);
             if (product == null)
             {
                 product = new Product();

@@ -131,14 +131,13 @@ public class LoadingScreen : MonoBehaviour
 			user = Master.instance.initalizer.userReady;
 			assets = Master.instance.initalizer.assetsReady;
 
-            var json2 = JsonUtility.ToJson(Master.instance.initalizer.log);
-            Dev.Log(JsonUtility.ToJson(this) + json2);
+            Dev.Log(JsonUtility.ToJson(this) + JsonUtility.ToJson(Master.instance.initalizer.log));
 		}
 	}
     public float visiblity = 1f;
     public float factorTest = -0.1f;
 
-    private int a = 0;
+    private int helpPresses = 0;
 	// Update is called once per frame
 	void Update ()
 	{
@@ -175,7 +174,7 @@ public class LoadingScreen : MonoBehaviour
     {
         // Counts help presses. A count of exactly 3 lets the hidden console button open the
         // console on a registered device.
-        a++;
+        helpPresses++;
         Master.LogError(helpMessage, true, new string[] { "HELP", "Log off", "Try Again", "Wait" }, "Connection");
     }
 
@@ -196,13 +195,13 @@ public class LoadingScreen : MonoBehaviour
 	}
 
 	float y;
-	float yy;
+	float bubbleOffset;
 
 	void OnGUI()
 	{
 		// The shared bubble offset grows 50 pixels per second. Each bubble wraps to just below the
 		// screen once it is more than 100 pixels above the top.
-		yy += Time.deltaTime * 50f;
+		bubbleOffset += Time.deltaTime * 50f;
 
 		GUI.contentColor = Color.white;
 
@@ -214,7 +213,7 @@ public class LoadingScreen : MonoBehaviour
 				GUI.DrawTexture (new Rect (0, 0 , Screen.width, Screen.height), loadingBackground);
 				for(int i =0; i < bubbleCount; i ++)
 				{
-					float y = bubbles[i].y - yy;
+					float y = bubbles[i].y - bubbleOffset;
 					GUI.DrawTexture(new Rect(bubbles[i].x,y,64,64),bubble);
 
 					if (y < -100)
@@ -334,14 +333,14 @@ public class LoadingScreen : MonoBehaviour
 					
 				}
 				
-				if (a == 3 && Master.data.gameData.devDevices.Contains(SystemInfo.deviceUniqueIdentifier))
+				if (helpPresses == 3 && Master.data.gameData.devDevices.Contains(SystemInfo.deviceUniqueIdentifier))
 				{
 					showDebug = true;
 					Dev.devMode = true;
 					Behind.devMode = true;
 					Master.server.StreamDebug(false,false);
 				}
-				if(a == 3 && Master.data.gameData.devDevices.Contains(SystemInfo.deviceUniqueIdentifier))
+				if(helpPresses == 3 && Master.data.gameData.devDevices.Contains(SystemInfo.deviceUniqueIdentifier))
 				{
 					showDebug = true;
 					Dev.devMode = true;
