@@ -492,10 +492,10 @@ public class Notifications
     /// </summary>
     public string DeepLinkFromUserInfo(string text)
     {
-        string[] text1 = text.Split(new char[] { '{', '}' });
-        string text2 = text1[2];
-        text2 = text2.Replace("\\", string.Empty);// Remove \\
-        string pusuwActionString = "{" + text2 + "}";
+        string[] parts = text.Split(new char[] { '{', '}' });
+        string body = parts[2];
+        body = body.Replace("\\", string.Empty);// Remove \\
+        string pusuwActionString = "{" + body + "}";
         return pusuwActionString;
     }
 
