@@ -367,8 +367,7 @@ public class Notifications
         GameData.Notification nData = Master.data.gameData.notifications.Find(obj => obj.identiefer == "all_hearts_full");
         if (nData != null)
         {
-            Notification notification = new Notification(nData.text, time, deeplink);
-        heartsFullNotification = notification;
+            heartsFullNotification = new Notification(nData.text, time, deeplink);
         }
     }
 
@@ -446,8 +445,7 @@ public class Notifications
             if (nData != null)
             {
                 string strNotification = GameDictionary.replaceHashes(nData.text, new string[] { Master.player.data.fishes[0].name, Master.player.data.fishes[0].speciesData.name });
-                Notification notification = new Notification(strNotification, Master.player.data.fishes[0].heartFullData, deeplink);
-                heartsFullNotification = notification;
+                heartsFullNotification = new Notification(strNotification, Master.player.data.fishes[0].heartFullData, deeplink);
             }
         }
 
@@ -495,8 +493,7 @@ public class Notifications
         string[] parts = text.Split(new char[] { '{', '}' });
         string body = parts[2];
         body = body.Replace("\\", string.Empty);// Remove \\
-        string pusuwActionString = "{" + body + "}";
-        return pusuwActionString;
+        return "{" + body + "}";
     }
 
     #endregion Helpers
