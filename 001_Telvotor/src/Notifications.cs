@@ -417,7 +417,7 @@ public class Notifications
             DeepLink deeplink = new DeepLink(DeepLink.Actions.Reward, 666);
             // Fires reward_time_break hours after the last reward, e.g. last reward at 08:00 with
             // a break of 4 fires at 12:00.
-            Notification notification = new Notification(nData.text, Player.Data.lastReward.AddHours((double)MasterData.appConfig.reward_time_break), deeplink);
+            Notification notification = new Notification(nData.text, Player.Data.lastReward.AddHours(MasterData.appConfig.reward_time_break), deeplink);
             AddNotificationToList(notification, otherNotifications, true);
         }
     }
