@@ -371,9 +371,9 @@ public class NotificationsManager  {
 			Breeding();
 		}
 		private void RemoveFromSchedule(Predicate<Notification> filter, List<Notification> _schedule) {
-			List<Notification> notification = _schedule.FindAll(filter);
+			List<Notification> matches = _schedule.FindAll(filter);
 			
-			foreach(Notification not in notification) {
+			foreach(Notification not in matches) {
 				schedule.Remove(not);
 				_schedule.Remove(not);
 			}
