@@ -307,9 +307,9 @@ public class NotificationsManager  {
 		
 		public void NotificationWatched(Notification not) {
 			// Removes one other entry with the same text, then the given instance itself.
-			Notification not2 = schedule.Find(obj => obj.alertBody == not.alertBody);
-			if(not2 != null) {
-				schedule.Remove(not2);
+			Notification sameText = schedule.Find(obj => obj.alertBody == not.alertBody);
+			if(sameText != null) {
+				schedule.Remove(sameText);
 			}
 			schedule.Remove(not);
 			Sort();
