@@ -185,8 +185,7 @@ public class NotificationsManager  {
 				string text = notification.text;
 				// The first hash gets the fish name, the second its species name.
 				text = GameDictionary.replaceHashes(text,new string[]{fish.name,MasterData.game.animals[fish.speciesID].name});
-				Notification n = new Notification(text, fish.heartFullData, link, GameData.Notification.Type.Fish_hearts_full);
-				return n;
+				return new Notification(text, fish.heartFullData, link, GameData.Notification.Type.Fish_hearts_full);
 			}
 			else {
 				Debug.LogError("No notification in config");
@@ -203,8 +202,7 @@ public class NotificationsManager  {
 				if(fish != null) {
 					text = GameDictionary.replaceHashes(text,new string[]{fish.name,fish.speciesData.name});
 				}
-				Notification n = new Notification(text, breed.birthDate, link, GameData.Notification.Type.Fish_born);
-				return n;
+				return new Notification(text, breed.birthDate, link, GameData.Notification.Type.Fish_born);
 			}
 			else {
 				Debug.LogError("No notification in config");
@@ -218,8 +216,7 @@ public class NotificationsManager  {
 				DeepLink link = new DeepLink(DeepLink.Actions.ShowFish, fish.id);
 				string text = notification.text;
 				text = GameDictionary.replaceHashes(text,new string[]{fish.name});
-				Notification n = new Notification(text, fish.birthDate.AddMinutes(fish.speciesData.game.matureTime), link, GameData.Notification.Type.Fish_grown);
-				return n;
+				return new Notification(text, fish.birthDate.AddMinutes(fish.speciesData.game.matureTime), link, GameData.Notification.Type.Fish_grown);
 			}
 			else {
 				Debug.LogError("No notification in config");
