@@ -269,8 +269,7 @@ public class Player : User
 
     public string SerializeUserData()
     {
-        string result =  SerializationUtil.Serialize(typeof(UserData), data, false);
-        return result;
+        return SerializationUtil.Serialize(typeof(UserData), data, false);
     }
 
     /// <summary>
