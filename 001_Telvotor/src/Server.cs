@@ -134,9 +134,9 @@ public class Server : MonoBehaviour {
     public IEnumerator GetPasscode(Action<string> passcode) {
         WWW www = new WWW(MasterData.game.appConfig.domain_api + "generatePasscode.php?ssid=" + this.ssid);
         yield return www;
-        var dataa = SerializationUtil.Deserialize(typeof(Dictionary<string, object>), www.text) as Dictionary<string, object>;
-        if (dataa["callback"].ToString() == "Success") {
-            passcode(dataa["passcode"].ToString());
+        var response = SerializationUtil.Deserialize(typeof(Dictionary<string, object>), www.text) as Dictionary<string, object>;
+        if (response["callback"].ToString() == "Success") {
+            passcode(response["passcode"].ToString());
         }
     }
 
