@@ -932,12 +932,12 @@ public class Server : MonoBehaviour {
         WWW www = new WWW(MasterData.game.appConfig.actual_domain_api+ "Shop/gameShopFishQuantify.php?p=" + DeviceMaster.PlatformID);
         yield return www;
         if (www.text != "error") {
-            string[] t1 = www.text.Split(',');
-            for (int i = 0; i < t1.Length-1; i++) {
-                MonoBehaviour.print(t1[i]);
-                string[] t2 = t1[i].Split(':');
-                int speciesID = int.Parse(t2[0]);
-                int quantify = int.Parse(t2[1]);
+            string[] entries = www.text.Split(',');
+            for (int i = 0; i < entries.Length-1; i++) {
+                MonoBehaviour.print(entries[i]);
+                string[] pair = entries[i].Split(':');
+                int speciesID = int.Parse(pair[0]);
+                int quantify = int.Parse(pair[1]);
                 Master.data.gameData.animals[speciesID].shop.quantify = quantify;
             }
         }
