@@ -23,13 +23,13 @@ public class Test : MonoBehaviour {
     /// and later failures are only logged.
     /// </summary>
     IEnumerator LoadFiele(string path) {
-        AssetBundleCreateRequest www = AssetBundle.LoadFromMemoryAsync(System.IO.File.ReadAllBytes(path));
-        yield return www;
+        AssetBundleCreateRequest request = AssetBundle.LoadFromMemoryAsync(System.IO.File.ReadAllBytes(path));
+        yield return request;
 
-        AssetBundle bundle = www.assetBundle;
+        AssetBundle bundle = request.assetBundle;
 
         // if the bundle loaded, proceed further
-        if (www.assetBundle != null) {
+        if (request.assetBundle != null) {
 
             // An empty bundle makes names[0] throw, which the catch below logs.
             try {
