@@ -118,8 +118,8 @@ public class Spinner : MonoBehaviour, IPointerDownHandler
     }
     void ClearSpinner()
     {
-        foreach (SpinnerPart i in spinnerParts)
-            Destroy(i);
+        foreach (SpinnerPart part in spinnerParts)
+            Destroy(part);
         spinnerParts.Clear();
     }
     void GetResult()
