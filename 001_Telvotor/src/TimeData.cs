@@ -82,7 +82,7 @@ public class TimeData : MonoBehaviour
 
             if (nextDecay != null)
             {
-                if (nextDecay.whenn > fish._nextDecay)
+                if (nextDecay.timestamp > fish._nextDecay)
                     nextDecay = new NextDecay(fish);
             }
             else
@@ -106,7 +106,7 @@ public class TimeData : MonoBehaviour
             {
                 long now = Date.TimeStamp(DateTime.UtcNow);
 
-				if (nextDecay.whenn < now)
+				if (nextDecay.timestamp < now)
                 {
                     nextDecay.fish.DecayHappinesNow();
                     ScheduleDecay();
@@ -128,11 +128,11 @@ public class TimeData : MonoBehaviour
     public class NextDecay
     {
         public TimeData when;
-        public long whenn;
+        public long timestamp;
         public UserData.FishData fish;
         public NextDecay(UserData.FishData fish)
         {
-            this.whenn = fish._nextDecay;
+            this.timestamp = fish._nextDecay;
             this.fish = fish;
         }
     }
