@@ -367,8 +367,7 @@ public class Notifications
         GameData.Notification nData = Master.data.gameData.notifications.Find(obj => obj.identiefer == "all_hearts_full");
         if (nData != null)
         {
-            Notification notification = new Notification(nData.text, time, deeplink);
-        heartsFullNotification = notification;
+            heartsFullNotification = new Notification(nData.text, time, deeplink);
         }
     }
 
@@ -418,7 +417,7 @@ public class Notifications
             DeepLink deeplink = new DeepLink(DeepLink.Actions.Reward, 666);
             // Fires reward_time_break hours after the last reward, e.g. last reward at 08:00 with
             // a break of 4 fires at 12:00.
-            Notification notification = new Notification(nData.text, Player.Data.lastReward.AddHours((double)MasterData.appConfig.reward_time_break), deeplink);
+            Notification notification = new Notification(nData.text, Player.Data.lastReward.AddHours(MasterData.appConfig.reward_time_break), deeplink);
             AddNotificationToList(notification, otherNotifications, true);
         }
     }
@@ -446,8 +445,7 @@ public class Notifications
             if (nData != null)
             {
                 string strNotification = GameDictionary.replaceHashes(nData.text, new string[] { Master.player.data.fishes[0].name, Master.player.data.fishes[0].speciesData.name });
-                Notification notification = new Notification(strNotification, Master.player.data.fishes[0].heartFullData, deeplink);
-                heartsFullNotification = notification;
+                heartsFullNotification = new Notification(strNotification, Master.player.data.fishes[0].heartFullData, deeplink);
             }
         }
 
@@ -492,11 +490,10 @@ public class Notifications
     /// </summary>
     public string DeepLinkFromUserInfo(string text)
     {
-        string[] text1 = text.Split(new char[] { '{', '}' });
-        string text2 = text1[2];
-        text2 = text2.Replace("\\", string.Empty);// Remove \\
-        string pusuwActionString = "{" + text2 + "}";
-        return pusuwActionString;
+        string[] parts = text.Split(new char[] { '{', '}' });
+        string body = parts[2];
+        body = body.Replace("\\", string.Empty);// Remove \\
+        return "{" + body + "}";
     }
 
     #endregion Helpers

@@ -134,9 +134,9 @@ public class Server : MonoBehaviour {
     public IEnumerator GetPasscode(Action<string> passcode) {
         WWW www = new WWW(MasterData.game.appConfig.domain_api + "generatePasscode.php?ssid=" + this.ssid);
         yield return www;
-        var dataa = SerializationUtil.Deserialize(typeof(Dictionary<string, object>), www.text) as Dictionary<string, object>;
-        if (dataa["callback"].ToString() == "Success") {
-            passcode(dataa["passcode"].ToString());
+        var response = SerializationUtil.Deserialize(typeof(Dictionary<string, object>), www.text) as Dictionary<string, object>;
+        if (response["callback"].ToString() == "Success") {
+            passcode(response["passcode"].ToString());
         }
     }
 
@@ -932,12 +932,12 @@ public class Server : MonoBehaviour {
         WWW www = new WWW(MasterData.game.appConfig.actual_domain_api+ "Shop/gameShopFishQuantify.php?p=" + DeviceMaster.PlatformID);
         yield return www;
         if (www.text != "error") {
-            string[] t1 = www.text.Split(',');
-            for (int i = 0; i < t1.Length-1; i++) {
-                MonoBehaviour.print(t1[i]);
-                string[] t2 = t1[i].Split(':');
-                int speciesID = int.Parse(t2[0]);
-                int quantify = int.Parse(t2[1]);
+            string[] entries = www.text.Split(',');
+            for (int i = 0; i < entries.Length-1; i++) {
+                MonoBehaviour.print(entries[i]);
+                string[] pair = entries[i].Split(':');
+                int speciesID = int.Parse(pair[0]);
+                int quantify = int.Parse(pair[1]);
                 Master.data.gameData.animals[speciesID].shop.quantify = quantify;
             }
         }
