@@ -45,8 +45,8 @@ public class UIChallengesController : UIViewController
         {
             if (_instance == null)
             {
-                UIChallengesController prefabType = Resources.Load<UIChallengesController> (UIMasterGamePlay.uiPrefabsPath + prefabName);
-                _instance = Instantiate<UIChallengesController> (prefabType, UIMasterGamePlay.instance.menusLoadedParentTransform);
+                UIChallengesController prefab = Resources.Load<UIChallengesController> (UIMasterGamePlay.uiPrefabsPath + prefabName);
+                _instance = Instantiate<UIChallengesController> (prefab, UIMasterGamePlay.instance.menusLoadedParentTransform);
                 _instance.master = FindObjectOfType<UIMaster>();
             }
             return _instance;
