@@ -37,8 +37,8 @@ public class UIDailyRewardController : UIViewController
         {
             if (_instance == null)
             {
-                UIDailyRewardController prefabType = Resources.Load<UIDailyRewardController> (UIMasterGamePlay.uiPrefabsPath + prefabName);
-                _instance = Instantiate<UIDailyRewardController> (prefabType, UIMasterGamePlay.instance.menusLoadedParentTransform);
+                UIDailyRewardController prefab = Resources.Load<UIDailyRewardController> (UIMasterGamePlay.uiPrefabsPath + prefabName);
+                _instance = Instantiate<UIDailyRewardController> (prefab, UIMasterGamePlay.instance.menusLoadedParentTransform);
                 _instance.master = FindObjectOfType<UIMaster>();
             }
             return _instance;
