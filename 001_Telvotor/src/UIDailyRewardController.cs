@@ -98,11 +98,11 @@ public class UIDailyRewardController : UIViewController
         // offsets.
         if (spinner == null)
         {
-            GameObject spinner2 = Instantiate(spinerPrefab, rectTransform.position, rectTransform.rotation, rectTransform) as GameObject;
-            spinner = spinner2.GetComponentInChildren<Spinner>();
-            spinner2.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-            spinner2.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-            spinnerCanvas = spinner2.GetComponent<CanvasGroup>();
+            GameObject spinnerObject = Instantiate(spinerPrefab, rectTransform.position, rectTransform.rotation, rectTransform) as GameObject;
+            spinner = spinnerObject.GetComponentInChildren<Spinner>();
+            spinnerObject.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            spinnerObject.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            spinnerCanvas = spinnerObject.GetComponent<CanvasGroup>();
         }
         view.OnShow();
         UpdateSpinInfo();
