@@ -82,9 +82,9 @@ public class UIEMarketView : MonoBehaviour
     private void SetMidMenu()
     {
         // Fraction of the screen width inside the safe area; 1 when there is no notch or inset.
-        var screenSize = Screen.safeArea.width / Screen.width;
+        var safeAreaRatio = Screen.safeArea.width / Screen.width;
         var midWidth = midMenuTransform.rect.width;
-        var width = midWidth * screenSize;
+        var width = midWidth * safeAreaRatio;
         // The pivot sits on the edge away from the inset for LandscapeLeft and on the other edge
         // otherwise, so the size change trims the side that needs it.
         midMenuTransform.pivot = new Vector2((Screen.orientation == ScreenOrientation.LandscapeLeft ? 1f : 0f), 0.5f);
