@@ -82,9 +82,9 @@ public class UIFishCollectionsView : MonoBehaviour
     private void SetMidMenu()
     {
         // Safe area width over full width, 1 with no inset.
-        var screenSize = Screen.safeArea.width / Screen.width;
+        var safeAreaRatio = Screen.safeArea.width / Screen.width;
         var midWidth = midMenuRect.rect.width;
-        var width = midWidth * screenSize;
+        var width = midWidth * safeAreaRatio;
         // The pivot edge flips with LandscapeLeft so shrinking the menu trims the inset side.
         midMenuRect.pivot = new Vector2((Screen.orientation == ScreenOrientation.LandscapeLeft ? 1f : 0f), 0.5f);
         midMenuRect.sizeDelta = new Vector2((width - midWidth) / 2, 0f);
