@@ -274,9 +274,9 @@ public class UIGamePlayOther : UIViewController
     {
         // Keeps the pivot at the right edge and sets sizeDelta to half the width lost outside the
         // safe area. The value is 0 or negative.
-        float tempRatio = Screen.safeArea.width / Screen.width;
+        float safeAreaRatio = Screen.safeArea.width / Screen.width;
         float width = goalsPopUp.rect.width;
-        float rectWidthWithSafeArea = width * tempRatio;
+        float rectWidthWithSafeArea = width * safeAreaRatio;
         goalsPopUp.pivot = new Vector2(1f, 0.5f);
         goalsPopUp.sizeDelta = new Vector2((rectWidthWithSafeArea - width) / 2, 0);
     }
