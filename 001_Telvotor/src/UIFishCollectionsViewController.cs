@@ -15,7 +15,7 @@ public class UIFishCollectionsViewController : UIViewController {
     public UIGenusFilter genusFilter;
     public UIFishesCollectiotnsCell cellPrefab;
     public GameObject toDiscoverPrefab;
-    private List<UIFishesCollectiotnsCell> generatedObj = new List<UIFishesCollectiotnsCell>();
+    private List<UIFishesCollectiotnsCell> discoveredCells = new List<UIFishesCollectiotnsCell>();
     private List<GameObject> toDiscover = new List<GameObject>();
     
     private int page;
@@ -105,12 +105,12 @@ public class UIFishCollectionsViewController : UIViewController {
         {
             Destroy(item.gameObject);
         }
-        foreach (var item in generatedObj)
+        foreach (var item in discoveredCells)
         {
             Destroy(item.gameObject);
         }
         toDiscover.Clear();
-        generatedObj.Clear();
+        discoveredCells.Clear();
     }
 
     public override void AlphaAnimationHide()
@@ -141,7 +141,7 @@ public class UIFishCollectionsViewController : UIViewController {
             var speciesDataRef = Master.data.gameData.animals[speciesID];
             cell.SetUp(speciesID, speciesDataRef.name, GameResources.UIResources.fishSpeciesIcon(MasterData.game.animals[speciesID].shop.icon), speciesDataRef.game.happyDecay * health_decay_sec,
                 Mathf.RoundToInt (60f/speciesDataRef.game.heartTime), speciesDataRef.game.heartMaxCount, Mathf.RoundToInt (speciesDataRef.game.breedTime), Mathf.RoundToInt (speciesDataRef.game.matureTime), speciesDataRef.level);
-            generatedObj.Add(cell);
+            discoveredCells.Add(cell);
         }
     }
 
@@ -171,10 +171,10 @@ public class UIFishCollectionsViewController : UIViewController {
         // Everything is hidden first so only the current page ends up shown.
         for (int i = 0; i < MasterData.game.animals.Length; i++)
         {
-            if (i<generatedObj.Count)
-                generatedObj[i].gameObject.SetActive(false);
+            if (i<discoveredCells.Count)
+                discoveredCells[i].gameObject.SetActive(false);
             else
-                toDiscover[i - generatedObj.Count].SetActive(false);
+                toDiscover[i - discoveredCells.Count].SetActive(false);
         }
 
         int placeholder = 0;
@@ -184,19 +184,19 @@ public class UIFishCollectionsViewController : UIViewController {
             {
                 // When filtered, each undiscovered species on the page takes the next free
                 // placeholder.
-                var index = generatedObj.FindIndex(x => x.id == genusFilter.genusFilteredList[i]);
+                var index = discoveredCells.FindIndex(x => x.id == genusFilter.genusFilteredList[i]);
                 if (index == -1)
                     toDiscover[placeholder++].SetActive(true);
                 else
-                    generatedObj[index].gameObject.SetActive(true);
+                    discoveredCells[index].gameObject.SetActive(true);
             }
             else
             {
                 // Without a filter the order is discovered cards first, then placeholders.
-                if (i < generatedObj.Count)
-                    generatedObj[i].gameObject.SetActive(true);
+                if (i < discoveredCells.Count)
+                    discoveredCells[i].gameObject.SetActive(true);
                 else
-                    toDiscover[i - generatedObj.Count].SetActive(true);
+                    toDiscover[i - discoveredCells.Count].SetActive(true);
             }
         }
         // The right button is hidden once the page reaches the last item.
