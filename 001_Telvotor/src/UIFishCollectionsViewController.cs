@@ -32,7 +32,7 @@ public class UIFishCollectionsViewController : UIViewController {
 		get {
 			if (_instance == null) {
 				var prefab = Resources.Load<UIFishCollectionsViewController> (UIMasterGamePlay.uiPrefabsPath + prefabName);
-				_instance = Instantiate (prefab, UIMasterGamePlay.instance.menusLoadedParentTransform) as UIFishCollectionsViewController;
+				_instance = Instantiate (prefab, UIMasterGamePlay.instance.menusLoadedParentTransform);
 				_instance.master = FindObjectOfType<UIMaster> ();
 			}
 			return _instance;
