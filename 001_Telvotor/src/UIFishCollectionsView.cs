@@ -31,7 +31,7 @@ public class UIFishCollectionsView : MonoBehaviour
     {
         // Integer division happens before rounding, so the percentage is truncated: 2 of 3 shows
         // 66%. An empty set shows 100% instead of dividing by zero.
-        percentage.text = all > 0 ? (Mathf.RoundToInt((float)(discovered * 100 / all)) + "%") : "100%";
+        percentage.text = all > 0 ? (Mathf.RoundToInt(discovered * 100 / all) + "%") : "100%";
         ratio.text = discovered + "/" + all;
     }
 
