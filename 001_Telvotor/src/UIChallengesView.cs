@@ -47,7 +47,7 @@ public class UIChallengesView : MonoBehaviour
             achivedleLabel.text = GameDictionary.GetText("goals_complete", Master.player.data.achievedGoalsID.Count.ToString());
             ratioLabel.text = Master.player.data.achievedGoalsID.Count.ToString() + " / " + Master.data.gameData.goals.Length.ToString();
             // Rounded share of all goals. Example: 7 of 40 gives 17.5, rounded to 18%.
-            percentageLabel.text = Master.player.data.achievedGoalsID.Count == 0 ? "0" : Mathf.RoundToInt((float)Master.player.data.achievedGoalsID.Count * 100 / (float)Master.data.gameData.goals.Length).ToString() + "%";
+            percentageLabel.text = Master.player.data.achievedGoalsID.Count == 0 ? "0" : Mathf.RoundToInt((float)Master.player.data.achievedGoalsID.Count * 100 / Master.data.gameData.goals.Length).ToString() + "%";
         }
         else
         {
