@@ -219,7 +219,7 @@ public class UIFishesInSelectionCell : MonoBehaviour
                 heartCountText.text = fishData.generatedHeartsCount().ToString() + "/" + MasterData.game.animals[fishData.speciesID].game.heartMaxCount.ToString();
 
                 // Float division so the bar fills fractionally, e.g. 3 of 12 hearts gives 0.25.
-                heartPercentageImage.fillAmount = (float)fishData.generatedHeartsCount() / (float) MasterData.game.animals[fishData.speciesID].game.heartMaxCount;
+                heartPercentageImage.fillAmount = (float)fishData.generatedHeartsCount() / MasterData.game.animals[fishData.speciesID].game.heartMaxCount;
 
                 // Happiness is passed scaled by 100.
                 happyImage.sprite = UIFishesInSelectionViewController.instance.GetHappinessImage(fishData.happiness*100.0f);
