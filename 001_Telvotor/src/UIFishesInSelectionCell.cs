@@ -255,8 +255,7 @@ public class UIFishesInSelectionCell : MonoBehaviour
                 }
                 else
                 {
-                    string sellTimeSpan = string.Format("{0:D2}:{1:D2}:{2:D2}", timeToSellFinish.Hours, timeToSellFinish.Minutes, timeToSellFinish.Seconds);
-                    tillSellEndTime.text = sellTimeSpan;
+                    tillSellEndTime.text = string.Format("{0:D2}:{1:D2}:{2:D2}", timeToSellFinish.Hours, timeToSellFinish.Minutes, timeToSellFinish.Seconds);
 
 
                     // Remaining hours are divided by stock_time, which is read as hours, so a
