@@ -38,8 +38,7 @@ public class UIFishOnSale : MonoBehaviour
         }
         else
         {
-            string textTimer = string.Format("{0:D2}:{1:D2}:{2:D2}", timeSpanLeft.Hours, timeSpanLeft.Minutes, timeSpanLeft.Seconds);
-            timeOnMarketLeftText.text = textTimer;
+            timeOnMarketLeftText.text = string.Format("{0:D2}:{1:D2}:{2:D2}", timeSpanLeft.Hours, timeSpanLeft.Minutes, timeSpanLeft.Seconds);
             // The fill is the hours left divided by stock_time. For example, 6 h left of 24 gives
             // 0.25.
             timeOnMarketBar.fillAmount = (float)timeSpanLeft.TotalHours / Master.data.gameData.appConfig.stock_time;
