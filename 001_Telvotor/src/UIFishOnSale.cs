@@ -19,8 +19,8 @@ public class UIFishOnSale : MonoBehaviour
     public static int fish_price;
     public static DateTime end_time;
 
-    static Action arq;
-    static Action ars;
+    static Action onSellYes;
+    static Action onSellNo;
 
 
 
@@ -71,13 +71,13 @@ public class UIFishOnSale : MonoBehaviour
 
         // First confirmation. The player must then hold enough pearls for the rush-sell fee, which
         // is confirmed in a second dialog.
-        Action arq = () =>
+        Action onSellYes = () =>
         {
             if (Master.player.data.pearlsCount >= MasterData.game.animals[speciesID].game.rush_sell_pearls_cost)
             {
 
 
-                Action arqQ = () =>
+                Action onFeeYes = () =>
                 {
 
                     // The fee is charged before the fish is removed from stock and sold for the
@@ -93,13 +93,13 @@ public class UIFishOnSale : MonoBehaviour
 
                 };
 
-                Action arsQ = () =>
+                Action onFeeNo = () =>
                 {
                     UIMasterGamePlay.showingGame = true;
                 };
 
                 UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_sell_instant"),
-                    new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(MasterData.game.animals[speciesID].game.rush_sell_pearls_cost, Master.game.currency[(int)GameMaster.GameCurrencies.pearls]) }, speciesID, true), arqQ, arsQ);
+                    new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(MasterData.game.animals[speciesID].game.rush_sell_pearls_cost, Master.game.currency[(int)GameMaster.GameCurrencies.pearls]) }, speciesID, true), onFeeYes, onFeeNo);
 
 
 
@@ -116,7 +116,7 @@ public class UIFishOnSale : MonoBehaviour
 
         };
 
-        Action ars = ()=>
+        Action onSellNo = ()=>
         {
             UIMasterGamePlay.showingGame = true;
         };
@@ -126,7 +126,7 @@ public class UIFishOnSale : MonoBehaviour
         // The sale pays hearts, whatever the species' shop currency.
         int costIndex = (int)GameMaster.GameCurrencies.hearts;
         UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_sell_instant"),
-            new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[costIndex]) }, speciesID, true), arq, ars);
+            new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[costIndex]) }, speciesID, true), onSellYes, onSellNo);
     }
 
 
