@@ -109,7 +109,7 @@ public class UIFishOnSale : MonoBehaviour
                 // that popup restore showingGame.
                 UIMessageBox.instance.YesOrNoParent.SetActive(false);
                 UIMessageBox.instance.boxWithImage.Hide();
-    UIMessageBox.instance.NotEnough(Master.game.currency[1], MasterData.game.animals[speciesID].game.rush_sell_pearls_cost,()=> { UIGamePlayViewController.instance.GoToMenu(); UIMasterGamePlay.instance.LaunchAppPurchaseViewController(); }, ()=> { UIMasterGamePlay.showingGame = true; }, ()=> { UIMasterGamePlay.showingGame = true; });
+    UIMessageBox.instance.NotEnough(Master.game.currency[(int)GameMaster.GameCurrencies.pearls], MasterData.game.animals[speciesID].game.rush_sell_pearls_cost,()=> { UIGamePlayViewController.instance.GoToMenu(); UIMasterGamePlay.instance.LaunchAppPurchaseViewController(); }, ()=> { UIMasterGamePlay.showingGame = true; }, ()=> { UIMasterGamePlay.showingGame = true; });
             }
 
 
