@@ -125,10 +125,10 @@ public class UIFishesCollectiotnsCell : MonoBehaviour
         }
         else
         {
-            int catalystoSolo = minutes_ammount % 60;
-            int horase = (minutes_ammount -catalystoSolo) /60;
+            int leftoverMinutes = minutes_ammount % 60;
+            int hours = (minutes_ammount -leftoverMinutes) /60;
 
-            return (catalystoSolo == 0) ? horase.ToString() + "H" : horase.ToString() + "H " + catalystoSolo.ToString() + "M";
+            return (leftoverMinutes == 0) ? hours.ToString() + "H" : hours.ToString() + "H " + leftoverMinutes.ToString() + "M";
 
         }
     }
