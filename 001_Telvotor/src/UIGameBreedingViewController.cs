@@ -154,9 +154,9 @@ public class UIGameBreedingViewController : UIViewController {
     }
 
 	private void GenerateCell(int cellId, GameFish.BreedPartner partner){
-		var cell_c = Instantiate (cell.gameObject, cell.transform.position, Quaternion.identity).GetComponent<UIGameBreedingCell>();
-		cells.Add (cell_c);
-		cell_c.SetUp(cellId, cell.rectTransform, partner, partner.fishData);
+		var newCell = Instantiate (cell.gameObject, cell.transform.position, Quaternion.identity).GetComponent<UIGameBreedingCell>();
+		cells.Add (newCell);
+		newCell.SetUp(cellId, cell.rectTransform, partner, partner.fishData);
     }
 
     bool CheckIfAffordable(int price)
