@@ -137,9 +137,9 @@ public class UIGameBreedingViewController : UIViewController {
     /// <summary>
     /// Pregnancy is the only reason a partner is left out.
     /// </summary>
-    bool CheckIfCanBreed (UserData.FishData fishh)
+    bool CheckIfCanBreed (UserData.FishData fishData)
     {
-        if (fishh.isPregnant)
+        if (fishData.isPregnant)
             return false;
         else
             return true;
