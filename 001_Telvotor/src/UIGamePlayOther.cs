@@ -232,8 +232,7 @@ public class UIGamePlayOther : UIViewController
         }
         // Progress since the last reward compared with reward_time_break hours, e.g. 180 minutes
         // over a 6 h break gives 0.5.
-        float fillAmount = (float)(DateTime.UtcNow - Master.player.data.lastReward).TotalMinutes / (MasterData.appConfig.reward_time_break * 60);
-        nextDailyRewardImage.fillAmount = fillAmount;
+        nextDailyRewardImage.fillAmount = (float)(DateTime.UtcNow - Master.player.data.lastReward).TotalMinutes / (MasterData.appConfig.reward_time_break * 60);
     }
 
     /// <summary>
