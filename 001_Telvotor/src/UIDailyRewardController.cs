@@ -37,8 +37,8 @@ public class UIDailyRewardController : UIViewController
         {
             if (_instance == null)
             {
-                UIDailyRewardController prefabType = Resources.Load<UIDailyRewardController> (UIMasterGamePlay.uiPrefabsPath + prefabName);
-                _instance = Instantiate<UIDailyRewardController> (prefabType, UIMasterGamePlay.instance.menusLoadedParentTransform);
+                UIDailyRewardController prefab = Resources.Load<UIDailyRewardController> (UIMasterGamePlay.uiPrefabsPath + prefabName);
+                _instance = Instantiate<UIDailyRewardController> (prefab, UIMasterGamePlay.instance.menusLoadedParentTransform);
                 _instance.master = FindObjectOfType<UIMaster>();
             }
             return _instance;
@@ -98,11 +98,11 @@ public class UIDailyRewardController : UIViewController
         // offsets.
         if (spinner == null)
         {
-            GameObject spinner2 = Instantiate(spinerPrefab, rectTransform.position, rectTransform.rotation, rectTransform) as GameObject;
-            spinner = spinner2.GetComponentInChildren<Spinner>();
-            spinner2.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-            spinner2.GetComponent<RectTransform>().offsetMin = Vector2.zero;
-            spinnerCanvas = spinner2.GetComponent<CanvasGroup>();
+            GameObject spinnerObject = Instantiate(spinerPrefab, rectTransform.position, rectTransform.rotation, rectTransform) as GameObject;
+            spinner = spinnerObject.GetComponentInChildren<Spinner>();
+            spinnerObject.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+            spinnerObject.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+            spinnerCanvas = spinnerObject.GetComponent<CanvasGroup>();
         }
         view.OnShow();
         UpdateSpinInfo();

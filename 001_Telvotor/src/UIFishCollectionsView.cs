@@ -31,7 +31,7 @@ public class UIFishCollectionsView : MonoBehaviour
     {
         // Integer division happens before rounding, so the percentage is truncated: 2 of 3 shows
         // 66%. An empty set shows 100% instead of dividing by zero.
-        percentage.text = all > 0 ? (Mathf.RoundToInt((float)(discovered * 100 / all)) + "%") : "100%";
+        percentage.text = all > 0 ? (Mathf.RoundToInt(discovered * 100 / all) + "%") : "100%";
         ratio.text = discovered + "/" + all;
     }
 
@@ -82,9 +82,9 @@ public class UIFishCollectionsView : MonoBehaviour
     private void SetMidMenu()
     {
         // Safe area width over full width, 1 with no inset.
-        var screenSize = Screen.safeArea.width / Screen.width;
+        var safeAreaRatio = Screen.safeArea.width / Screen.width;
         var midWidth = midMenuRect.rect.width;
-        var width = midWidth * screenSize;
+        var width = midWidth * safeAreaRatio;
         // The pivot edge flips with LandscapeLeft so shrinking the menu trims the inset side.
         midMenuRect.pivot = new Vector2((Screen.orientation == ScreenOrientation.LandscapeLeft ? 1f : 0f), 0.5f);
         midMenuRect.sizeDelta = new Vector2((width - midWidth) / 2, 0f);

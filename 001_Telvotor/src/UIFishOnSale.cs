@@ -19,8 +19,8 @@ public class UIFishOnSale : MonoBehaviour
     public static int fish_price;
     public static DateTime end_time;
 
-    static Action arq;
-    static Action ars;
+    static Action onSellYes;
+    static Action onSellNo;
 
 
 
@@ -38,8 +38,7 @@ public class UIFishOnSale : MonoBehaviour
         }
         else
         {
-            string textTimer = string.Format("{0:D2}:{1:D2}:{2:D2}", timeSpanLeft.Hours, timeSpanLeft.Minutes, timeSpanLeft.Seconds);
-            timeOnMarketLeftText.text = textTimer;
+            timeOnMarketLeftText.text = string.Format("{0:D2}:{1:D2}:{2:D2}", timeSpanLeft.Hours, timeSpanLeft.Minutes, timeSpanLeft.Seconds);
             // The fill is the hours left divided by stock_time. For example, 6 h left of 24 gives
             // 0.25.
             timeOnMarketBar.fillAmount = (float)timeSpanLeft.TotalHours / Master.data.gameData.appConfig.stock_time;
@@ -72,13 +71,13 @@ public class UIFishOnSale : MonoBehaviour
 
         // First confirmation. The player must then hold enough pearls for the rush-sell fee, which
         // is confirmed in a second dialog.
-        Action arq = () =>
+        Action onSellYes = () =>
         {
             if (Master.player.data.pearlsCount >= MasterData.game.animals[speciesID].game.rush_sell_pearls_cost)
             {
 
 
-                Action arqQ = () =>
+                Action onFeeYes = () =>
                 {
 
                     // The fee is charged before the fish is removed from stock and sold for the
@@ -94,13 +93,13 @@ public class UIFishOnSale : MonoBehaviour
 
                 };
 
-                Action arsQ = () =>
+                Action onFeeNo = () =>
                 {
                     UIMasterGamePlay.showingGame = true;
                 };
 
                 UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_sell_instant"),
-                    new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(MasterData.game.animals[speciesID].game.rush_sell_pearls_cost, Master.game.currency[(int)GameMaster.GameCurrencies.pearls]) }, speciesID, true), arqQ, arsQ);
+                    new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(MasterData.game.animals[speciesID].game.rush_sell_pearls_cost, Master.game.currency[(int)GameMaster.GameCurrencies.pearls]) }, speciesID, true), onFeeYes, onFeeNo);
 
 
 
@@ -110,14 +109,14 @@ public class UIFishOnSale : MonoBehaviour
                 // that popup restore showingGame.
                 UIMessageBox.instance.YesOrNoParent.SetActive(false);
                 UIMessageBox.instance.boxWithImage.Hide();
-    UIMessageBox.instance.NotEnough(Master.game.currency[1], MasterData.game.animals[speciesID].game.rush_sell_pearls_cost,()=> { UIGamePlayViewController.instance.GoToMenu(); UIMasterGamePlay.instance.LaunchAppPurchaseViewController(); }, ()=> { UIMasterGamePlay.showingGame = true; }, ()=> { UIMasterGamePlay.showingGame = true; });
+    UIMessageBox.instance.NotEnough(Master.game.currency[(int)GameMaster.GameCurrencies.pearls], MasterData.game.animals[speciesID].game.rush_sell_pearls_cost,()=> { UIGamePlayViewController.instance.GoToMenu(); UIMasterGamePlay.instance.LaunchAppPurchaseViewController(); }, ()=> { UIMasterGamePlay.showingGame = true; }, ()=> { UIMasterGamePlay.showingGame = true; });
             }
 
 
 
         };
 
-        Action ars = ()=>
+        Action onSellNo = ()=>
         {
             UIMasterGamePlay.showingGame = true;
         };
@@ -127,7 +126,7 @@ public class UIFishOnSale : MonoBehaviour
         // The sale pays hearts, whatever the species' shop currency.
         int costIndex = (int)GameMaster.GameCurrencies.hearts;
         UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_sell_instant"),
-            new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[costIndex]) }, speciesID, true), arq, ars);
+            new UIMessageBox.Details.CurrencyData[] { new UIMessageBox.Details.CurrencyData(price, Master.game.currency[costIndex]) }, speciesID, true), onSellYes, onSellNo);
     }
 
 

@@ -232,8 +232,7 @@ public class UIGamePlayOther : UIViewController
         }
         // Progress since the last reward compared with reward_time_break hours, e.g. 180 minutes
         // over a 6 h break gives 0.5.
-        float fillAmount = (float)(DateTime.UtcNow - Master.player.data.lastReward).TotalMinutes / (MasterData.appConfig.reward_time_break * 60);
-        nextDailyRewardImage.fillAmount = fillAmount;
+        nextDailyRewardImage.fillAmount = (float)(DateTime.UtcNow - Master.player.data.lastReward).TotalMinutes / (MasterData.appConfig.reward_time_break * 60);
     }
 
     /// <summary>
@@ -274,9 +273,9 @@ public class UIGamePlayOther : UIViewController
     {
         // Keeps the pivot at the right edge and sets sizeDelta to half the width lost outside the
         // safe area. The value is 0 or negative.
-        float tempRatio = Screen.safeArea.width / Screen.width;
+        float safeAreaRatio = Screen.safeArea.width / Screen.width;
         float width = goalsPopUp.rect.width;
-        float rectWidthWithSafeArea = width * tempRatio;
+        float rectWidthWithSafeArea = width * safeAreaRatio;
         goalsPopUp.pivot = new Vector2(1f, 0.5f);
         goalsPopUp.sizeDelta = new Vector2((rectWidthWithSafeArea - width) / 2, 0);
     }
