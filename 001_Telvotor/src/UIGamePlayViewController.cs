@@ -67,8 +67,8 @@ public class UIGamePlayViewController : UIViewController
     #region user Information
     public void RefreshUserInfo()
     {
-        RefreshXP((float)Player.Data.experience);
-        RefreshHearts((float)Player.Data.heartsCount);
+        RefreshXP(Player.Data.experience);
+        RefreshHearts(Player.Data.heartsCount);
         RefreshPearls(Player.Data.pearlsCount);
         UIGamePlayOther.instance.CheckAquariumCapity();
         usernameText.text = Player.Data.user_name;
