@@ -106,9 +106,9 @@ public class UILeaderBoardView : MonoBehaviour
     private void SetMidMenu()
     {
         // Fraction of the screen width inside the safe area, such as 0.9 on a notched screen.
-        float screenWidth = Screen.safeArea.width / Screen.width;
+        float safeAreaWidthRatio = Screen.safeArea.width / Screen.width;
         float midMenuWidth = midMenuRect.rect.width;
-        float necessaryWidth = midMenuWidth * screenWidth;
+        float necessaryWidth = midMenuWidth * safeAreaWidthRatio;
 
         // The pivot moves to the right edge in LandscapeLeft and stays on the left edge otherwise,
         // which sets the side that the size change grows from.
