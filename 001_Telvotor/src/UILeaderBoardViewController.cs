@@ -249,7 +249,7 @@ public class UILeaderBoardViewController : UIViewController
         // Collects the IDs from the picked entry to the end of the page, in rank order.
         for (int i = partID; i < leaderboard.users.Length; i++)
         {
-            Master.instance.leaderboardUsersID.Add(int.Parse(leaderboard.users[i].user_id.ToString()));
+            Master.instance.leaderboardUsersID.Add(leaderboard.users[i].user_id);
         }
         Master.instance.SnoopUser(cells[partID].userID);
     }
