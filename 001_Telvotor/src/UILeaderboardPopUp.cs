@@ -33,8 +33,8 @@ public class UILeaderboardPopUp : UIViewController
         {
             if (_instance == null)
             {
-                UILeaderboardPopUp objRef = Resources.Load<UILeaderboardPopUp>(UIMasterGamePlay.uiPrefabsPath + UILeaderboardPopUp.prefabName);
-                UILeaderboardPopUp._instance = Instantiate<UILeaderboardPopUp>(objRef, UIMasterGamePlay.instance.popupsLoadedParentTransform);
+                UILeaderboardPopUp prefab = Resources.Load<UILeaderboardPopUp>(UIMasterGamePlay.uiPrefabsPath + UILeaderboardPopUp.prefabName);
+                UILeaderboardPopUp._instance = Instantiate<UILeaderboardPopUp>(prefab, UIMasterGamePlay.instance.popupsLoadedParentTransform);
                 _instance.master = FindObjectOfType<UIMaster>();
             }
 
