@@ -78,9 +78,7 @@ public class UILeaderboardPopUp : UIViewController
 
         int levelMinus1Xp = (level != 1) ? MasterData.game.levels[level - 2].xp : 0;
 
-        float fillbarAmount = (xpNowhas - levelMinus1Xp) / (levelNeeded - levelMinus1Xp);
-
-        xpFillBarImage.fillAmount = fillbarAmount;
+        xpFillBarImage.fillAmount = (xpNowhas - levelMinus1Xp) / (levelNeeded - levelMinus1Xp);
     }
 
     public void AddFriend()
