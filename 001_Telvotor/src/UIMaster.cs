@@ -31,11 +31,11 @@ public abstract class UIMaster : MonoBehaviour {
 
 
 	GameObject CreateViewController (UnityEngine.Object prefab) {
-		GameObject obj = Instantiate (prefab, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject viewController = Instantiate (prefab, Vector3.zero, Quaternion.identity) as GameObject;
 		// Created at the origin, then parented to the canvas. SetParent keeps the world position
 		// by default.
-		obj.GetComponent <RectTransform> ().SetParent (canvas.transform);
-		return obj;
+		viewController.GetComponent <RectTransform> ().SetParent (canvas.transform);
+		return viewController;
 	}
 	void InitAnimator () {
 		animator = gameObject.AddComponent <UIAnimator> ();
