@@ -37,22 +37,22 @@ public class UIMasterGamePlay : UIMaster
 
         public void GenerateParticle(UnityEngine.Object particle, int count, Vector3 position)
         {
-            UIParticle heartsParticleCopy = (GameObject.Instantiate(particle, position, Quaternion.identity) as GameObject).GetComponent<UIParticle>();
-            heartsParticleCopy.Rect.position = position;
-            heartsParticleCopy.Rect.SetParent(UIMasterGamePlay.instance.rect);
-            heartsParticleCopy.transform.localScale = Vector3.one;
+            UIParticle particleCopy = (GameObject.Instantiate(particle, position, Quaternion.identity) as GameObject).GetComponent<UIParticle>();
+            particleCopy.Rect.position = position;
+            particleCopy.Rect.SetParent(UIMasterGamePlay.instance.rect);
+            particleCopy.transform.localScale = Vector3.one;
 
             // A negative count makes the particles fall, which shows currency being spent rather
             // than earned.
             if (count < 0)
-                heartsParticleCopy.down = true;
+                particleCopy.down = true;
 
 
             // Up to 15 particles are spawned one to one. Larger amounts grow with a square root,
             // so 60 gives sqrt(900) = 30 and 1000 gives about 122.
-            heartsParticleCopy.count = Mathf.Abs(count) <= 15 ? Mathf.Abs(count) : Mathf.RoundToInt(Mathf.Sqrt(15 * Mathf.Abs(count)));
+            particleCopy.count = Mathf.Abs(count) <= 15 ? Mathf.Abs(count) : Mathf.RoundToInt(Mathf.Sqrt(15 * Mathf.Abs(count)));
 
-            heartsParticleCopy.gameObject.SetActive(true);
+            particleCopy.gameObject.SetActive(true);
         }
 
     }
