@@ -130,8 +130,8 @@ public class UIOtherPlayerVewController : UIViewController
 		int nextLevelXP = MasterData.game.levels[level - 1].xp;
 		// Level 1 starts at 0 XP; otherwise the previous entry's threshold is the band start, e.g.
 		// thresholds 100 and 250 at level 2 give the band 100 to 250.
-		int currentXP = level == 1 ? 0 : MasterData.game.levels[level - 2].xp;
-		StartCoroutine(AnimateXP(xp, currentXP, nextLevelXP));
+		int currentLevelXP = level == 1 ? 0 : MasterData.game.levels[level - 2].xp;
+		StartCoroutine(AnimateXP(xp, currentLevelXP, nextLevelXP));
 		xpText.text = xp.ToString("F0");
 		levelText.text = level.ToString();
 		usernameText.text = Master.PlayerOnView().data.user_name;
