@@ -17,7 +17,7 @@ public class UIParticle : MonoBehaviour
     public float time;
     public bool down;
     private int particlesCount;
-    private int width;
+    private int groupSize;
     private int generated;
 
     private void Start()
@@ -100,7 +100,7 @@ public class UIParticle : MonoBehaviour
 
     void GenerateHearts(int how, float size)
     {
-        width = how;
+        groupSize = how;
 
         // Wider spread for bigger groups: the range grows by a tenth of the group size.
         int xRandom = how / 10;
@@ -114,7 +114,7 @@ public class UIParticle : MonoBehaviour
 
             if(!down)
             {
-                randomX = Random.Range(-200 - width / 10 , 200 + width / 10);
+                randomX = Random.Range(-200 - groupSize / 10 , 200 + groupSize / 10);
             }
 
             RectTransform rectTransform = Instantiate(elementRect.gameObject, elementRect.transform.position + new Vector3(randomX, Random.Range(-10.0f, 10.0f), Random.Range(-10, 10)), Quaternion.identity).GetComponent<RectTransform>();
@@ -167,7 +167,7 @@ public class UIParticle : MonoBehaviour
                     elements[i].localScale += new Vector3(0.01f, 0.01f, 0.01f) * Time.deltaTime;
                     // Each heart drifts outward in proportion to its x while rising, faster for
                     // larger groups.
-                    elements[i].anchoredPosition3D += new Vector3((elements[i].anchoredPosition3D.x * 0.1f), (100 + width / 10), 0) * Time.deltaTime;
+                    elements[i].anchoredPosition3D += new Vector3((elements[i].anchoredPosition3D.x * 0.1f), (100 + groupSize / 10), 0) * Time.deltaTime;
 
                 }
             }
