@@ -87,9 +87,9 @@ public class UIParticle : MonoBehaviour
 
         float size = 1.0f;
 
-        foreach(var o in res)
+        foreach(var heartsInSlot in res)
         {
-            GenerateHearts(o, size);
+            GenerateHearts(heartsInSlot, size);
             size += 0.4f;
         }
 
