@@ -18,8 +18,7 @@ public class UIPregnantMenu : MonoBehaviour
         {
             // Only hours, minutes and seconds are shown, so breeding times of 24 h or more lose
             // their days.
-            string textTimer = string.Format("{0:D2}:{1:D2}:{2:D2}", birthingTimeLeft.Hours, birthingTimeLeft.Minutes, birthingTimeLeft.Seconds);
-            breedTime.text = textTimer;
+            breedTime.text = string.Format("{0:D2}:{1:D2}:{2:D2}", birthingTimeLeft.Hours, birthingTimeLeft.Minutes, birthingTimeLeft.Seconds);
         }
         else
         {
