@@ -21,8 +21,8 @@ public class UISellFishViewController : UIViewController
 		{
 			if(_instance == null)
 			{
-				var prefabInstance = Resources.Load<UISellFishViewController>(UIMasterGamePlay.uiPrefabsPath+prefabName);
-				_instance = Instantiate(prefabInstance, UIMasterGamePlay.instance.popupsLoadedParentTransform);
+				var prefab = Resources.Load<UISellFishViewController>(UIMasterGamePlay.uiPrefabsPath+prefabName);
+				_instance = Instantiate(prefab, UIMasterGamePlay.instance.popupsLoadedParentTransform);
 				_instance.master = FindObjectOfType<UIMaster>();
 			}
 			return _instance;
