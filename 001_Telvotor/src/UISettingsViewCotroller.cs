@@ -18,8 +18,8 @@ public class UISettingsViewCotroller : UIViewController
 		{
 			if(_instance == null)
 			{
-				var prefabInstance = Resources.Load<UISettingsViewCotroller>(UIMasterGamePlay.uiPrefabsPath+prefabName);
-				_instance = Instantiate(prefabInstance, UIMasterGamePlay.instance.menusLoadedParentTransform);
+				var prefab = Resources.Load<UISettingsViewCotroller>(UIMasterGamePlay.uiPrefabsPath+prefabName);
+				_instance = Instantiate(prefab, UIMasterGamePlay.instance.menusLoadedParentTransform);
 				_instance.master = FindObjectOfType<UIMaster>();
 			}
 			return _instance;
