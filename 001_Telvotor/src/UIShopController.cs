@@ -21,8 +21,8 @@ public class UIShopController : UIViewController
 		{
 			if(_instance == null)
 			{
-				var prefabInstance = Resources.Load<UIShopController>(UIMasterGamePlay.uiPrefabsPath+prefabName);
-				_instance = Instantiate(prefabInstance, UIMasterGamePlay.instance.menusLoadedParentTransform);
+				var prefab = Resources.Load<UIShopController>(UIMasterGamePlay.uiPrefabsPath+prefabName);
+				_instance = Instantiate(prefab, UIMasterGamePlay.instance.menusLoadedParentTransform);
 				_instance.master = FindObjectOfType<UIMaster>();
 			}
 			return _instance;
