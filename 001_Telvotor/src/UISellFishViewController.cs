@@ -117,7 +117,7 @@ public class UISellFishViewController : UIViewController
 
 		// The earn text uses the unscaled rush price, not the pearl-adjusted fishPrice used for
 		// the market slider.
-		int earn = Mathf.RoundToInt((float)Master.data.gameData.animals [fish.speciesID].shop.rush_sell_price);
+		int earn = Mathf.RoundToInt(Master.data.gameData.animals [fish.speciesID].shop.rush_sell_price);
 		int cost = MasterData.game.animals [fish.speciesID].game.rush_sell_pearls_cost;
 
 		rushEarnText.text = string.Format ("{1}   <sprite=0> <color=#FF0000>{0:n0}</color>", earn, GameDictionary.GetText(I2.Loc.ScriptLocalization.sell_fish_speed_earn));
