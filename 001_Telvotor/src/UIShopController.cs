@@ -78,18 +78,18 @@ public class UIShopController : UIViewController
 
 		for(int i = 0; i < sortedProductList.Count; i++)
 		{
-			UIShopCell instance = newProductCell();
-			instance.SetUp(sortedProductList[i]);
-			instance.rectTransform.SetParent(productCell.rectTransform.parent);
-			productCells[i] = instance;
+			UIShopCell cell = newProductCell();
+			cell.SetUp(sortedProductList[i]);
+			cell.rectTransform.SetParent(productCell.rectTransform.parent);
+			productCells[i] = cell;
 
 			if(MasterData.game.animals[sortedProductList[i]].game.test == 0 || Master.player.data.meta.developer_mode > 0)
 			{
-				instance.gameObject.SetActive(true);
+				cell.gameObject.SetActive(true);
 			}
 			else if(Master.player.data.meta.developer_mode >= 2)
 			{
-				instance.gameObject.SetActive(true);
+				cell.gameObject.SetActive(true);
 			}
 		}
 
@@ -243,11 +243,11 @@ public class UIShopController : UIViewController
 	{
 		// Cells are destroyed on hide and regenerated on the next load, so shop state is rebuilt
 		// each opening.
-		foreach(UIShopCell instance in productCells)
+		foreach(UIShopCell cell in productCells)
 		{
-			if(instance != null)
+			if(cell != null)
 			{
-				Destroy(instance.gameObject);
+				Destroy(cell.gameObject);
 			}
 		}
 
