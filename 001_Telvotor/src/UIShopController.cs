@@ -279,14 +279,14 @@ public class UIShopController : UIViewController
 		}
 		else
 		{
-			int P_id_1 = (int)MasterData.game.animals[id1].shop.currency == (int)GameMaster.GameCurrencies.hearts ? MasterData.game.animals[id1].shop.price : MasterData.game.animals[id1].shop.price * Mathf.RoundToInt((float)Master.data.gameData.appConfig.pearl_trade_hearts);
-			int P_id_2 = (int)MasterData.game.animals[id2].shop.currency == (int)GameMaster.GameCurrencies.hearts ? MasterData.game.animals[id2].shop.price : MasterData.game.animals[id2].shop.price * Mathf.RoundToInt((float)Master.data.gameData.appConfig.pearl_trade_hearts);
+			int heartsPrice1 = (int)MasterData.game.animals[id1].shop.currency == (int)GameMaster.GameCurrencies.hearts ? MasterData.game.animals[id1].shop.price : MasterData.game.animals[id1].shop.price * Mathf.RoundToInt((float)Master.data.gameData.appConfig.pearl_trade_hearts);
+			int heartsPrice2 = (int)MasterData.game.animals[id2].shop.currency == (int)GameMaster.GameCurrencies.hearts ? MasterData.game.animals[id2].shop.price : MasterData.game.animals[id2].shop.price * Mathf.RoundToInt((float)Master.data.gameData.appConfig.pearl_trade_hearts);
 			
-			if(P_id_1 > P_id_2)
+			if(heartsPrice1 > heartsPrice2)
 			{
 				return 1;
 			}
-			if(P_id_1 < P_id_2)
+			if(heartsPrice1 < heartsPrice2)
 			{
 				return -1;
 			}
