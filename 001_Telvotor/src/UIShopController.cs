@@ -279,8 +279,8 @@ public class UIShopController : UIViewController
 		}
 		else
 		{
-			int heartsPrice1 = (int)MasterData.game.animals[id1].shop.currency == (int)GameMaster.GameCurrencies.hearts ? MasterData.game.animals[id1].shop.price : MasterData.game.animals[id1].shop.price * Mathf.RoundToInt((float)Master.data.gameData.appConfig.pearl_trade_hearts);
-			int heartsPrice2 = (int)MasterData.game.animals[id2].shop.currency == (int)GameMaster.GameCurrencies.hearts ? MasterData.game.animals[id2].shop.price : MasterData.game.animals[id2].shop.price * Mathf.RoundToInt((float)Master.data.gameData.appConfig.pearl_trade_hearts);
+			int heartsPrice1 = MasterData.game.animals[id1].shop.currency == GameMaster.GameCurrencies.hearts ? MasterData.game.animals[id1].shop.price : MasterData.game.animals[id1].shop.price * Mathf.RoundToInt(Master.data.gameData.appConfig.pearl_trade_hearts);
+			int heartsPrice2 = MasterData.game.animals[id2].shop.currency == GameMaster.GameCurrencies.hearts ? MasterData.game.animals[id2].shop.price : MasterData.game.animals[id2].shop.price * Mathf.RoundToInt(Master.data.gameData.appConfig.pearl_trade_hearts);
 			
 			if(heartsPrice1 > heartsPrice2)
 			{
