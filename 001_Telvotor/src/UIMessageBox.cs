@@ -909,9 +909,8 @@ public class UIMessageBox : UIViewController
     public void NotEnough(GameMaster.GameCurrency currency, int ammount, Action _onYes, Action _onNo = null, Action _onAd = null)
     {
         notEnough.SetUp(currency, ammount);
-        Action tempOnNo = _onNo;
         // The buy action is passed as onGoToMenu, so confirming clears the whole queue.
-        ShowPop(notEnough, NotEnoughButtons, null, tempOnNo, _onYes, _onAd);
+        ShowPop(notEnough, NotEnoughButtons, null, _onNo, _onYes, _onAd);
     }
     #endregion
 
