@@ -71,14 +71,14 @@ public class UILeaderboardPopUp : UIViewController
         // 200 fill the bar to 0.5.
         int level = int.Parse(user.level);
 
-        int levelNeeded = MasterData.game.levels[level - 1].xp; //-1 - indexovane od 0 , -1- dalsi level na ziskanie
+        int nextLevelXP = MasterData.game.levels[level - 1].xp; //-1 - indexovane od 0 , -1- dalsi level na ziskanie
 
         float xpNowhas = float.Parse(user.xp);
 
 
         int levelMinus1Xp = (level != 1) ? MasterData.game.levels[level - 2].xp : 0;
 
-        xpFillBarImage.fillAmount = (xpNowhas - levelMinus1Xp) / (levelNeeded - levelMinus1Xp);
+        xpFillBarImage.fillAmount = (xpNowhas - levelMinus1Xp) / (nextLevelXP - levelMinus1Xp);
     }
 
     public void AddFriend()
