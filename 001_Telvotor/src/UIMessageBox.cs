@@ -414,12 +414,12 @@ public class UIMessageBox : UIViewController
                 videoButton.alpha = 1;
                 if (AdLauncher.actualReward.currency == GameMaster.GameCurrencies.pearls)
                 {
-                    buttonCurrencyImage.sprite = Master.game.currency[1].icon;
+                    buttonCurrencyImage.sprite = Master.game.currency[(int)GameMaster.GameCurrencies.pearls].icon;
                     playAdLabel.text = GameDictionary.GetText("not_enough_pop_pearl");
                 }
                 else
                 {
-                    buttonCurrencyImage.sprite = Master.game.currency[0].icon;
+                    buttonCurrencyImage.sprite = Master.game.currency[(int)GameMaster.GameCurrencies.hearts].icon;
                     playAdLabel.text = GameDictionary.GetText("not_enough_pop_hearts");
                 }
             }
@@ -754,7 +754,7 @@ public class UIMessageBox : UIViewController
     {
         // currency[1] is used for pearls and currency[0] otherwise, matching the sprite indices 1
         // and 0 used in the labels.
-        GameMaster.GameCurrency currency = AdLauncher.actualReward.currency == GameMaster.GameCurrencies.pearls ? Master.game.currency[1] : Master.game.currency[0];
+        GameMaster.GameCurrency currency = AdLauncher.actualReward.currency == GameMaster.GameCurrencies.pearls ? Master.game.currency[(int)GameMaster.GameCurrencies.pearls] : Master.game.currency[(int)GameMaster.GameCurrencies.hearts];
 
         Details.CurrencyData[] currencyData = new Details.CurrencyData[]
         {
@@ -927,7 +927,7 @@ public class UIMessageBox : UIViewController
 
             if (!GameMaster.shop.RestoreHealth())
             {
-                NotEnough(Master.game.currency[1], price, () =>
+                NotEnough(Master.game.currency[(int)GameMaster.GameCurrencies.pearls], price, () =>
                 {
                     UIGamePlayViewController.instance.GoToMenu();
                     UIMasterGamePlay.instance.LaunchAppPurchaseViewController();
