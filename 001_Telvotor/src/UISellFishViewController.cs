@@ -147,7 +147,7 @@ public class UISellFishViewController : UIViewController
 		}
 		else
 		{
-			UIMessageBox.instance.NotEnough(Master.game.currency[1], MasterData.game.animals [fish.speciesID].game.rush_sell_pearls_cost, 
+			UIMessageBox.instance.NotEnough(Master.game.currency[(int)GameMaster.GameCurrencies.pearls], MasterData.game.animals [fish.speciesID].game.rush_sell_pearls_cost, 
 			() => //BUY
 			{
 				UISellFishViewController.instance.AlphaAnimationHide();
