@@ -21,8 +21,8 @@ public class UIShopController : UIViewController
 		{
 			if(_instance == null)
 			{
-				var prefabInstance = Resources.Load<UIShopController>(UIMasterGamePlay.uiPrefabsPath+prefabName);
-				_instance = Instantiate(prefabInstance, UIMasterGamePlay.instance.menusLoadedParentTransform);
+				var prefab = Resources.Load<UIShopController>(UIMasterGamePlay.uiPrefabsPath+prefabName);
+				_instance = Instantiate(prefab, UIMasterGamePlay.instance.menusLoadedParentTransform);
 				_instance.master = FindObjectOfType<UIMaster>();
 			}
 			return _instance;
@@ -78,18 +78,18 @@ public class UIShopController : UIViewController
 
 		for(int i = 0; i < sortedProductList.Count; i++)
 		{
-			UIShopCell instance = newProductCell();
-			instance.SetUp(sortedProductList[i]);
-			instance.rectTransform.SetParent(productCell.rectTransform.parent);
-			productCells[i] = instance;
+			UIShopCell cell = newProductCell();
+			cell.SetUp(sortedProductList[i]);
+			cell.rectTransform.SetParent(productCell.rectTransform.parent);
+			productCells[i] = cell;
 
 			if(MasterData.game.animals[sortedProductList[i]].game.test == 0 || Master.player.data.meta.developer_mode > 0)
 			{
-				instance.gameObject.SetActive(true);
+				cell.gameObject.SetActive(true);
 			}
 			else if(Master.player.data.meta.developer_mode >= 2)
 			{
-				instance.gameObject.SetActive(true);
+				cell.gameObject.SetActive(true);
 			}
 		}
 
@@ -243,11 +243,11 @@ public class UIShopController : UIViewController
 	{
 		// Cells are destroyed on hide and regenerated on the next load, so shop state is rebuilt
 		// each opening.
-		foreach(UIShopCell instance in productCells)
+		foreach(UIShopCell cell in productCells)
 		{
-			if(instance != null)
+			if(cell != null)
 			{
-				Destroy(instance.gameObject);
+				Destroy(cell.gameObject);
 			}
 		}
 
@@ -279,14 +279,14 @@ public class UIShopController : UIViewController
 		}
 		else
 		{
-			int P_id_1 = (int)MasterData.game.animals[id1].shop.currency == (int)GameMaster.GameCurrencies.hearts ? MasterData.game.animals[id1].shop.price : MasterData.game.animals[id1].shop.price * Mathf.RoundToInt((float)Master.data.gameData.appConfig.pearl_trade_hearts);
-			int P_id_2 = (int)MasterData.game.animals[id2].shop.currency == (int)GameMaster.GameCurrencies.hearts ? MasterData.game.animals[id2].shop.price : MasterData.game.animals[id2].shop.price * Mathf.RoundToInt((float)Master.data.gameData.appConfig.pearl_trade_hearts);
+			int heartsPrice1 = MasterData.game.animals[id1].shop.currency == GameMaster.GameCurrencies.hearts ? MasterData.game.animals[id1].shop.price : MasterData.game.animals[id1].shop.price * Mathf.RoundToInt(Master.data.gameData.appConfig.pearl_trade_hearts);
+			int heartsPrice2 = MasterData.game.animals[id2].shop.currency == GameMaster.GameCurrencies.hearts ? MasterData.game.animals[id2].shop.price : MasterData.game.animals[id2].shop.price * Mathf.RoundToInt(Master.data.gameData.appConfig.pearl_trade_hearts);
 			
-			if(P_id_1 > P_id_2)
+			if(heartsPrice1 > heartsPrice2)
 			{
 				return 1;
 			}
-			if(P_id_1 < P_id_2)
+			if(heartsPrice1 < heartsPrice2)
 			{
 				return -1;
 			}
