@@ -82,16 +82,16 @@ public class UIShopView : MonoBehaviour
 		}
 		else
 		{	
-			// Wide areas use two rows; despite its name this value is the row height, half the
+			// Wide areas use two rows; this value is the row height, half the
 			// parent height less one spacing.
-			float productRowsOnScreen = (cellsParentHeight / 2) - constantSpacing.y;
+			float rowHeight = (cellsParentHeight / 2) - constantSpacing.y;
 			// Six columns are used when five would be wider than the row is tall, giving 12 cells
 			// instead of 10.
-			bool showAllIn3Cols = (((cellsParentWidth - 4 * constantSpacing.x) / 5) > productRowsOnScreen);
+			bool showAllIn3Cols = (((cellsParentWidth - 4 * constantSpacing.x) / 5) > rowHeight);
 			float cellWidth = showAllIn3Cols ? (cellsParentWidth - 5 * constantSpacing.x) / 6 : (cellsParentWidth - 4 * constantSpacing.x) / 5;
 			cellsOnScreenCount = showAllIn3Cols ? 12 : 10;
 			productsGrid.constraintCount = showAllIn3Cols ? 6 : 5;
-			productsGrid.cellSize = new Vector2(cellWidth, productRowsOnScreen);
+			productsGrid.cellSize = new Vector2(cellWidth, rowHeight);
 		}
 	}
 
