@@ -87,10 +87,10 @@ public class UIShopView : MonoBehaviour
 			float rowHeight = (cellsParentHeight / 2) - constantSpacing.y;
 			// Six columns are used when five would be wider than the row is tall, giving 12 cells
 			// instead of 10.
-			bool showAllIn3Cols = (((cellsParentWidth - 4 * constantSpacing.x) / 5) > rowHeight);
-			float cellWidth = showAllIn3Cols ? (cellsParentWidth - 5 * constantSpacing.x) / 6 : (cellsParentWidth - 4 * constantSpacing.x) / 5;
-			cellsOnScreenCount = showAllIn3Cols ? 12 : 10;
-			productsGrid.constraintCount = showAllIn3Cols ? 6 : 5;
+			bool useSixColumns = (((cellsParentWidth - 4 * constantSpacing.x) / 5) > rowHeight);
+			float cellWidth = useSixColumns ? (cellsParentWidth - 5 * constantSpacing.x) / 6 : (cellsParentWidth - 4 * constantSpacing.x) / 5;
+			cellsOnScreenCount = useSixColumns ? 12 : 10;
+			productsGrid.constraintCount = useSixColumns ? 6 : 5;
 			productsGrid.cellSize = new Vector2(cellWidth, rowHeight);
 		}
 	}
