@@ -98,9 +98,9 @@ public class UIShopView : MonoBehaviour
 	public void SetMidMenu()
 	{ 
 		// Ratio of safe width to full width, e.g. 0.9 on a notched screen.
-		float unSafeArea = Screen.safeArea.width / Screen.width;
+		float safeWidthRatio = Screen.safeArea.width / Screen.width;
 		float midMenuWidth = midMenuRect.rect.width;
-		float scaledMidMenuWidth = midMenuWidth * unSafeArea;
+		float scaledMidMenuWidth = midMenuWidth * safeWidthRatio;
 		// Pivot sits on the right for LandscapeLeft, otherwise the left, so the extra size grows
 		// away from the notch.
 		midMenuRect.pivot = new Vector2(Screen.orientation == ScreenOrientation.LandscapeLeft ? 1 : 0, 0.5f);
