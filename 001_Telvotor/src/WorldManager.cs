@@ -273,10 +273,10 @@ public class WorldManager : MonoBehaviour
     /// </summary>
     public GameFish gameFishByID(int id)
     {
-        int fishID = fishWorldIDByID(id);
-        if (fishID != -1)
+        int worldID = fishWorldIDByID(id);
+        if (worldID != -1)
         {
-            return fishes[fishID];
+            return fishes[worldID];
         }
         Dev.LogError("Can't find a GameFish with id" + id);
         return null;
