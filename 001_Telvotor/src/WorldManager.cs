@@ -460,14 +460,14 @@ public class WorldManager : MonoBehaviour
     {
         foreach (GameFish fish in fishes)
         {
-            int breed =
+            int breedingIndex =
                 Master.PlayerOnView().data.breeding.FindIndex(x => x.secondParentID == fish.data.id);
 
-            if (breed != -1)
+            if (breedingIndex != -1)
             {
                 // Only the second parent gets a partner link, taken from the first matching
                 // breeding record.
-                fish.worldPartner = gameFishByID(Master.PlayerOnView().data.breeding[breed].parentID);
+                fish.worldPartner = gameFishByID(Master.PlayerOnView().data.breeding[breedingIndex].parentID);
             }
         }
     }
