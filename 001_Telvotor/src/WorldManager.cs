@@ -76,17 +76,17 @@ public class WorldManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Spawns how food items for one fish. Nothing happens if fish or food is null or how is 0 or
+    /// Spawns count food items for one fish. Nothing happens if fish or food is null or count is 0 or
     /// less. Each item asks the fish AI for its own step, so every item gets its own target
     /// position.
     /// </summary>
-    public void GenerateFood(GameFish fish, Food food, int how)
+    public void GenerateFood(GameFish fish, Food food, int count)
     {
         if (food != null && fish != null)
         {
-            Dev.Log(fish.name + " " + food.name + " " + how);
+            Dev.Log(fish.name + " " + food.name + " " + count);
             Dev.Log("okaa 1");
-            for (int i = 0; i < how; i++)
+            for (int i = 0; i < count; i++)
             {
                 Dev.Log("okaa 2");
                 Step step = fish.AI.foodStep();
