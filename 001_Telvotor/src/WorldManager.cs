@@ -388,18 +388,18 @@ public class WorldManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves the four side walls to ±how on x and z around pivot 0; the top and bottom limits are
-    /// left alone. Example: how = 10 puts the left limit 10 units left of the pivot.
+    /// Moves the four side walls to ±limit on x and z around pivot 0; the top and bottom limits are
+    /// left alone. Example: limit = 10 puts the left limit 10 units left of the pivot.
     /// </summary>
-    void SetLimits(float how)
+    void SetLimits(float limit)
     {
-        Dev.Log("limit is" + how);
-        limitleft.position = GamePlay.world.pivots[0].transform.position + new Vector3(-how, 0, 0);
-        limitRight.position = GamePlay.world.pivots[0].transform.position + new Vector3(how, 0, 0);
-        limitBack.position = GamePlay.world.pivots[0].transform.position + new Vector3(0, 0, how);
-        limitFront.position = GamePlay.world.pivots[0].transform.position + new Vector3(0, 0, -how);
+        Dev.Log("limit is" + limit);
+        limitleft.position = GamePlay.world.pivots[0].transform.position + new Vector3(-limit, 0, 0);
+        limitRight.position = GamePlay.world.pivots[0].transform.position + new Vector3(limit, 0, 0);
+        limitBack.position = GamePlay.world.pivots[0].transform.position + new Vector3(0, 0, limit);
+        limitFront.position = GamePlay.world.pivots[0].transform.position + new Vector3(0, 0, -limit);
 
-        limits = new Vector3(how, 20, how);
+        limits = new Vector3(limit, 20, limit);
     }
 
     public void CheckUpdatedFishWhenLoading()
