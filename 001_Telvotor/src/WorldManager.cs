@@ -443,14 +443,14 @@ public class WorldManager : MonoBehaviour
     /// </summary>
     public void ShowPlants()
     {
-        int how = Mathf.Min((Master.player.data.actualReefExpandID) * Master.data.gameData.appConfig.parts_per_level,plants.Count);
-        Debug.Log("plantow " + how + " "+plants.Count);
-        for (int i = 0; i < how; i++)
+        int shownCount = Mathf.Min((Master.player.data.actualReefExpandID) * Master.data.gameData.appConfig.parts_per_level,plants.Count);
+        Debug.Log("plantow " + shownCount + " "+plants.Count);
+        for (int i = 0; i < shownCount; i++)
         {
             plants[i].SetActive(true);
         }
 
-        for (int i = how; i < plants.Count; i++)
+        for (int i = shownCount; i < plants.Count; i++)
         {
             plants[i].SetActive(false);
         }
