@@ -29,8 +29,8 @@ public class XMLDownloader : MonoBehaviour {
 
             // Whole seconds counted from DateTime.MinValue, sent as "t". The URL changes every
             // second, so a cached copy is not reused.
-            string ticks = Math.Round (TimeSpan.FromTicks (DateTime.UtcNow.Ticks).TotalSeconds).ToString ();
-			var www = new WWW (MasterData.game.appConfig.actual_domain_api + "XML/" + gameXMLHttp + "?t=" + ticks);
+            string seconds = Math.Round (TimeSpan.FromTicks (DateTime.UtcNow.Ticks).TotalSeconds).ToString ();
+			var www = new WWW (MasterData.game.appConfig.actual_domain_api + "XML/" + gameXMLHttp + "?t=" + seconds);
 			print (www.url);
 			yield return www;
 			
@@ -50,7 +50,7 @@ public class XMLDownloader : MonoBehaviour {
 				File.WriteAllBytes (MasterData.filePath + MasterData.gameDataFilePath, www.bytes);
 
 				// Load assets data
-				var www2 = new WWW (MasterData.game.appConfig.actual_domain_api+"XML/" + assetsDataHttp + "?t=" + ticks);
+				var www2 = new WWW (MasterData.game.appConfig.actual_domain_api+"XML/" + assetsDataHttp + "?t=" + seconds);
 				// Uses the same "t" value as the game data request.
 				yield return www2;
 				// On an error nothing is written and the download event does not fire.
