@@ -50,19 +50,19 @@ public class XMLDownloader : MonoBehaviour {
 				File.WriteAllBytes (MasterData.filePath + MasterData.gameDataFilePath, www.bytes);
 
 				// Load assets data
-				var www2 = new WWW (MasterData.game.appConfig.actual_domain_api+"XML/" + assetsDataHttp + "?t=" + seconds);
+				var assetsWww = new WWW (MasterData.game.appConfig.actual_domain_api+"XML/" + assetsDataHttp + "?t=" + seconds);
 				// Uses the same "t" value as the game data request.
-				yield return www2;
+				yield return assetsWww;
 				// On an error nothing is written and the download event does not fire.
-				if (www2.error != null) {
-					Master.LogError ("[2]WARNING2 " + www2.error, true, new string[] {"Continue"}, "Error");
-				} else if (www2.bytes != null) {
+				if (assetsWww.error != null) {
+					Master.LogError ("[2]WARNING2 " + assetsWww.error, true, new string[] {"Continue"}, "Error");
+				} else if (assetsWww.bytes != null) {
 
 					if (File.Exists (MasterData.filePath + MasterData.newAssetsDataFilePath)) {
 						File.Delete (MasterData.filePath + MasterData.newAssetsDataFilePath);
 					}
 
-					File.WriteAllBytes (MasterData.filePath + MasterData.newAssetsDataFilePath, www2.bytes);
+					File.WriteAllBytes (MasterData.filePath + MasterData.newAssetsDataFilePath, assetsWww.bytes);
 
 					// If gameData has been updated
 					if (OnXMLGameDataDownloaded != null) {
