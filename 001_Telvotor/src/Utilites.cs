@@ -59,13 +59,13 @@ public class Utilites : MonoBehaviour {
 
 		// Pixels are scaled before Resize, which leaves this caller-owned texture's contents
 		// undefined.
-		Color[] texBlackAndWhite = TextureScale.Bilinear (input, Mathf.RoundToInt(NewSize.x),Mathf.RoundToInt(NewSize.y));
+		Color[] scaledPixels = TextureScale.Bilinear (input, Mathf.RoundToInt(NewSize.x),Mathf.RoundToInt(NewSize.y));
 
 
 
 		input.Resize (Mathf.RoundToInt(NewSize.x), Mathf.RoundToInt(NewSize.y));
 
-		input.SetPixels (texBlackAndWhite);
+		input.SetPixels (scaledPixels);
 
 
 		isWide = input.width >= input.height;
