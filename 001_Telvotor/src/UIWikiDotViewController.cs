@@ -131,12 +131,12 @@ public class UIWikiDotViewController : UIViewController
 
     #region Uniweb
 
-    public void Closed(string argument1 = "", string argument2 = "")
+    public void Closed(string field = "", string value = "")
     {
-        if (argument1 == "email")
+        if (field == "email")
         {
-            Dev.LogError("robi email: " + argument2);
-            Master.player.data.email = argument2;
+            Dev.LogError("robi email: " + value);
+            Master.player.data.email = value;
         }
     }
 
