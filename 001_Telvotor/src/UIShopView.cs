@@ -82,25 +82,25 @@ public class UIShopView : MonoBehaviour
 		}
 		else
 		{	
-			// Wide areas use two rows; despite its name this value is the row height, half the
+			// Wide areas use two rows; this value is the row height, half the
 			// parent height less one spacing.
-			float productRowsOnScreen = (cellsParentHeight / 2) - constantSpacing.y;
+			float rowHeight = (cellsParentHeight / 2) - constantSpacing.y;
 			// Six columns are used when five would be wider than the row is tall, giving 12 cells
 			// instead of 10.
-			bool showAllIn3Cols = (((cellsParentWidth - 4 * constantSpacing.x) / 5) > productRowsOnScreen);
-			float cellWidth = showAllIn3Cols ? (cellsParentWidth - 5 * constantSpacing.x) / 6 : (cellsParentWidth - 4 * constantSpacing.x) / 5;
-			cellsOnScreenCount = showAllIn3Cols ? 12 : 10;
-			productsGrid.constraintCount = showAllIn3Cols ? 6 : 5;
-			productsGrid.cellSize = new Vector2(cellWidth, productRowsOnScreen);
+			bool useSixColumns = (((cellsParentWidth - 4 * constantSpacing.x) / 5) > rowHeight);
+			float cellWidth = useSixColumns ? (cellsParentWidth - 5 * constantSpacing.x) / 6 : (cellsParentWidth - 4 * constantSpacing.x) / 5;
+			cellsOnScreenCount = useSixColumns ? 12 : 10;
+			productsGrid.constraintCount = useSixColumns ? 6 : 5;
+			productsGrid.cellSize = new Vector2(cellWidth, rowHeight);
 		}
 	}
 
 	public void SetMidMenu()
 	{ 
 		// Ratio of safe width to full width, e.g. 0.9 on a notched screen.
-		float unSafeArea = Screen.safeArea.width / Screen.width;
+		float safeWidthRatio = Screen.safeArea.width / Screen.width;
 		float midMenuWidth = midMenuRect.rect.width;
-		float scaledMidMenuWidth = midMenuWidth * unSafeArea;
+		float scaledMidMenuWidth = midMenuWidth * safeWidthRatio;
 		// Pivot sits on the right for LandscapeLeft, otherwise the left, so the extra size grows
 		// away from the notch.
 		midMenuRect.pivot = new Vector2(Screen.orientation == ScreenOrientation.LandscapeLeft ? 1 : 0, 0.5f);

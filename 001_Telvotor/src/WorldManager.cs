@@ -76,17 +76,17 @@ public class WorldManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Spawns how food items for one fish. Nothing happens if fish or food is null or how is 0 or
+    /// Spawns count food items for one fish. Nothing happens if fish or food is null or count is 0 or
     /// less. Each item asks the fish AI for its own step, so every item gets its own target
     /// position.
     /// </summary>
-    public void GenerateFood(GameFish fish, Food food, int how)
+    public void GenerateFood(GameFish fish, Food food, int count)
     {
         if (food != null && fish != null)
         {
-            Dev.Log(fish.name + " " + food.name + " " + how);
+            Dev.Log(fish.name + " " + food.name + " " + count);
             Dev.Log("okaa 1");
-            for (int i = 0; i < how; i++)
+            for (int i = 0; i < count; i++)
             {
                 Dev.Log("okaa 2");
                 Step step = fish.AI.foodStep();
@@ -273,10 +273,10 @@ public class WorldManager : MonoBehaviour
     /// </summary>
     public GameFish gameFishByID(int id)
     {
-        int fishID = fishWorldIDByID(id);
-        if (fishID != -1)
+        int worldID = fishWorldIDByID(id);
+        if (worldID != -1)
         {
-            return fishes[fishID];
+            return fishes[worldID];
         }
         Dev.LogError("Can't find a GameFish with id" + id);
         return null;
@@ -388,18 +388,18 @@ public class WorldManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves the four side walls to ±how on x and z around pivot 0; the top and bottom limits are
-    /// left alone. Example: how = 10 puts the left limit 10 units left of the pivot.
+    /// Moves the four side walls to ±limit on x and z around pivot 0; the top and bottom limits are
+    /// left alone. Example: limit = 10 puts the left limit 10 units left of the pivot.
     /// </summary>
-    void SetLimits(float how)
+    void SetLimits(float limit)
     {
-        Dev.Log("limit is" + how);
-        limitleft.position = GamePlay.world.pivots[0].transform.position + new Vector3(-how, 0, 0);
-        limitRight.position = GamePlay.world.pivots[0].transform.position + new Vector3(how, 0, 0);
-        limitBack.position = GamePlay.world.pivots[0].transform.position + new Vector3(0, 0, how);
-        limitFront.position = GamePlay.world.pivots[0].transform.position + new Vector3(0, 0, -how);
+        Dev.Log("limit is" + limit);
+        limitleft.position = GamePlay.world.pivots[0].transform.position + new Vector3(-limit, 0, 0);
+        limitRight.position = GamePlay.world.pivots[0].transform.position + new Vector3(limit, 0, 0);
+        limitBack.position = GamePlay.world.pivots[0].transform.position + new Vector3(0, 0, limit);
+        limitFront.position = GamePlay.world.pivots[0].transform.position + new Vector3(0, 0, -limit);
 
-        limits = new Vector3(how, 20, how);
+        limits = new Vector3(limit, 20, limit);
     }
 
     public void CheckUpdatedFishWhenLoading()
@@ -443,14 +443,14 @@ public class WorldManager : MonoBehaviour
     /// </summary>
     public void ShowPlants()
     {
-        int how = Mathf.Min((Master.player.data.actualReefExpandID) * Master.data.gameData.appConfig.parts_per_level,plants.Count);
-        Debug.Log("plantow " + how + " "+plants.Count);
-        for (int i = 0; i < how; i++)
+        int shownCount = Mathf.Min((Master.player.data.actualReefExpandID) * Master.data.gameData.appConfig.parts_per_level,plants.Count);
+        Debug.Log("plantow " + shownCount + " "+plants.Count);
+        for (int i = 0; i < shownCount; i++)
         {
             plants[i].SetActive(true);
         }
 
-        for (int i = how; i < plants.Count; i++)
+        for (int i = shownCount; i < plants.Count; i++)
         {
             plants[i].SetActive(false);
         }
@@ -460,14 +460,14 @@ public class WorldManager : MonoBehaviour
     {
         foreach (GameFish fish in fishes)
         {
-            int breed =
+            int breedingIndex =
                 Master.PlayerOnView().data.breeding.FindIndex(x => x.secondParentID == fish.data.id);
 
-            if (breed != -1)
+            if (breedingIndex != -1)
             {
                 // Only the second parent gets a partner link, taken from the first matching
                 // breeding record.
-                fish.worldPartner = gameFishByID(Master.PlayerOnView().data.breeding[breed].parentID);
+                fish.worldPartner = gameFishByID(Master.PlayerOnView().data.breeding[breedingIndex].parentID);
             }
         }
     }
