@@ -84,7 +84,7 @@ public class SecrectClam : MonoBehaviour
     {
 
 
-        UIMessageBox.Details.CurrencyData[] currencyDataArray = new UIMessageBox.Details.CurrencyData[] {new UIMessageBox.Details.CurrencyData(pearlsAmmount, Master.game.currency[1]) };
+        UIMessageBox.Details.CurrencyData[] currencyDataArray = new UIMessageBox.Details.CurrencyData[] {new UIMessageBox.Details.CurrencyData(pearlsAmmount, Master.game.currency[(int)GameMaster.GameCurrencies.pearls]) };
         UIMessageBox.instance.CurrencyChange(GameDictionary.GetText("clam_found_popup_header"), currencyDataArray);
     }
 

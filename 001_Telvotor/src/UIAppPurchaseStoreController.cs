@@ -167,7 +167,7 @@ public class UIAppPurchaseStoreController : UIViewController
         else
         {
             //Not enough pearls
-            UIMessageBox.instance.NotEnough(Master.game.currency[1], 1, () =>
+            UIMessageBox.instance.NotEnough(Master.game.currency[(int)GameMaster.GameCurrencies.pearls], 1, () =>
             {
             }, null, null);
         }
@@ -203,7 +203,7 @@ public class UIAppPurchaseStoreController : UIViewController
     {
         // A pearls reward maps to currency[1], and any other reward maps to currency[0]. The
         // amount is read from the current reward when the player taps.
-        GameMaster.GameCurrency c = (AdLauncher.actualReward.currency == GameMaster.GameCurrencies.pearls) ? Master.game.currency[1] : Master.game.currency[0];
+        GameMaster.GameCurrency c = (AdLauncher.actualReward.currency == GameMaster.GameCurrencies.pearls) ? Master.game.currency[(int)GameMaster.GameCurrencies.pearls] : Master.game.currency[(int)GameMaster.GameCurrencies.hearts];
         // The same rewards array is used for the prompt before the ad and for the message after
         // it.
         var rewards = new UIMessageBox.Details.CurrencyData[]

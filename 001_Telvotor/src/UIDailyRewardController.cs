@@ -227,7 +227,7 @@ public class UIDailyRewardController : UIViewController
                         StartCoroutine(ShowNotEnough(Master.player.data.rewardPrice));
                 });
 
-            UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_extra_spin"), new UIMessageBox.Details.CurrencyData[1] { new UIMessageBox.Details.CurrencyData(Master.player.data.rewardPrice, Master.game.currency[1]) }), buy);
+            UIMessageBox.instance.YesOrNo(new UIMessageBox.Details(GameDictionary.GetText("message_box_extra_spin"), new UIMessageBox.Details.CurrencyData[1] { new UIMessageBox.Details.CurrencyData(Master.player.data.rewardPrice, Master.game.currency[(int)GameMaster.GameCurrencies.pearls]) }), buy);
         }
     }
 
@@ -238,7 +238,7 @@ public class UIDailyRewardController : UIViewController
     {
         yield return new WaitForSeconds(0.3f);
 
-        UIMessageBox.instance.NotEnough(Master.game.currency[1], Master.player.data.rewardPrice, () =>
+        UIMessageBox.instance.NotEnough(Master.game.currency[(int)GameMaster.GameCurrencies.pearls], Master.player.data.rewardPrice, () =>
             {
                 AlphaAnimationHide();
                 UIGamePlayViewController.instance.GoToMenu();
@@ -275,7 +275,7 @@ public class UIDailyRewardController : UIViewController
     /// </summary>
     public void TutorialClicked()
     {
-        GameMaster.GameCurrency currency = AdLauncher.actualReward.currency == GameMaster.GameCurrencies.pearls ? Master.game.currency[1] : Master.game.currency[0];
+        GameMaster.GameCurrency currency = AdLauncher.actualReward.currency == GameMaster.GameCurrencies.pearls ? Master.game.currency[(int)GameMaster.GameCurrencies.pearls] : Master.game.currency[(int)GameMaster.GameCurrencies.hearts];
 
         UIMessageBox.Details.CurrencyData[] currencyData = new UIMessageBox.Details.CurrencyData[1] { new UIMessageBox.Details.CurrencyData(AdLauncher.actualReward.amount, currency) };
 

@@ -161,7 +161,7 @@ public class UIFoodShopViewController : UIViewController
             AlphaAnimationHide();
 
             UIMessageBox.instance.NotEnough(
-                Master.game.currency[0],
+                Master.game.currency[(int)GameMaster.GameCurrencies.hearts],
                 price,
                 () => { UIShopController.instance.AlphaAnimationHide(); UIMasterGamePlay.instance.LaunchAppPurchaseViewController(); },
                 () => UIGamePlayViewController.instance.BackToGameplay(),

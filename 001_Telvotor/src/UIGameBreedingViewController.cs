@@ -172,7 +172,7 @@ public class UIGameBreedingViewController : UIViewController {
                 return true;
             }
             else
-                UIMessageBox.instance.NotEnough(Master.game.currency[0], price - Player.Data.heartsCount, delegate () { ClearCells(); gameObject.SetActive(false); UIGamePlayViewController.instance.GoToMenu(); UIMasterGamePlay.instance.LaunchAppPurchaseViewController(); }, null, null);
+                UIMessageBox.instance.NotEnough(Master.game.currency[(int)GameMaster.GameCurrencies.hearts], price - Player.Data.heartsCount, delegate () { ClearCells(); gameObject.SetActive(false); UIGamePlayViewController.instance.GoToMenu(); UIMasterGamePlay.instance.LaunchAppPurchaseViewController(); }, null, null);
         }
         return false;
     }

@@ -119,7 +119,7 @@ public class UIGamePlayAdCounter : MonoBehaviour
         if (!AdLauncher.actualReward.showTimer)
         {
 
-            GameMaster.GameCurrency currency = AdLauncher.actualReward.currency == GameMaster.GameCurrencies.pearls ? Master.game.currency[1] : Master.game.currency[0];
+            GameMaster.GameCurrency currency = AdLauncher.actualReward.currency == GameMaster.GameCurrencies.pearls ? Master.game.currency[(int)GameMaster.GameCurrencies.pearls] : Master.game.currency[(int)GameMaster.GameCurrencies.hearts];
 
 
 

@@ -62,7 +62,7 @@ public class UIWebShopViewController : UIViewController
             UIMessageBox.instance.YesOrNo(
                 new UIMessageBox.Details(JsonUtility.ToJson(details),
                 new UIMessageBox.Details.CurrencyData[] {
-                    new UIMessageBox.Details.CurrencyData(details.price, Master.game.currency[0]),
+                    new UIMessageBox.Details.CurrencyData(details.price, Master.game.currency[(int)GameMaster.GameCurrencies.hearts]),
                 }),
                 yes, no);
         }
