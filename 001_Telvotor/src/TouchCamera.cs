@@ -67,8 +67,8 @@ public class TouchCamera : MonoBehaviour
                 transform.position += transform.TransformDirection((Vector3)((oldTouchPositions[0] + oldTouchPositions[1] - screen) * GetComponent<Camera>().orthographicSize / screen.y));
                 // Cross product over both lengths is the sine of the angle between old and new
                 // finger vectors; clamped since rounding can exceed 1 and Asin would return NaN.
-                // Dividing by 0.0174532924 converts radians to degrees.
-                transform.localRotation *= Quaternion.Euler(new Vector3(0, 0, Mathf.Asin(Mathf.Clamp((oldTouchVector.y * newTouchVector.x - oldTouchVector.x * newTouchVector.y) / oldTouchDistance / newTouchDistance, -1f, 1f)) / 0.0174532924f));
+                // Dividing by Mathf.Deg2Rad converts radians to degrees.
+                transform.localRotation *= Quaternion.Euler(new Vector3(0, 0, Mathf.Asin(Mathf.Clamp((oldTouchVector.y * newTouchVector.x - oldTouchVector.x * newTouchVector.y) / oldTouchDistance / newTouchDistance, -1f, 1f)) / Mathf.Deg2Rad));
                 // Spreading fingers from 100 to 200 px halves orthographicSize, zooming in twice.
                 GetComponent<Camera>().orthographicSize *= oldTouchDistance / newTouchDistance;
                 transform.position -= transform.TransformDirection((Vector3)((newTouchPositions[0] + newTouchPositions[1] - screen) * GetComponent<Camera>().orthographicSize / screen.y));

@@ -2,7 +2,8 @@
 using System;
 namespace UnityEngine {
 	public static class Mathf {
-		internal const float PI = (float)Math.PI, Deg2Rad = PI / 180f, Rad2Deg = 180f / PI;
+		internal const float PI = (float)Math.PI, Rad2Deg = 180f / PI;
+		public const float Deg2Rad = PI / 180f;
 		public static int RoundToInt(float f) => (int)Math.Round(f);
 		public static float Round(float f) => (float)Math.Round(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
