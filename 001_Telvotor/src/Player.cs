@@ -197,10 +197,10 @@ public class Player : User
             UserData.FishByID(data.breeding[breedingID].secondParentID).isPregnant = false;
         // A null result means the second parent is no longer in the world, for example after being
         // sold.
-        GameFish tatato = GamePlay.world.gameFishByID(data.breeding[breedingID].secondParentID);
-        if(tatato != null)
+        GameFish secondParent = GamePlay.world.gameFishByID(data.breeding[breedingID].secondParentID);
+        if(secondParent != null)
         {
-            tatato.worldPartner = null;
+            secondParent.worldPartner = null;
         }
         else
         {
