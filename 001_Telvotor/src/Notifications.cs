@@ -579,11 +579,11 @@ public class DeepLink
 
     public static System.Collections.IDictionary ToDictionary(DeepLink link)
     {
-        System.Collections.IDictionary mikalojus = new Dictionary<string, string>();
+        System.Collections.IDictionary dictionary = new Dictionary<string, string>();
 
-        mikalojus["link"] = JsonUtility.ToJson(link);
+        dictionary["link"] = JsonUtility.ToJson(link);
 
-        return mikalojus;
+        return dictionary;
         
     }
 }
