@@ -115,9 +115,9 @@ public class UIGenusFilter : MonoBehaviour
         }
         else
         {
-            int pom = cells[currentlyClicked].genusIndex;
+            int genusIndex = cells[currentlyClicked].genusIndex;
             filteredByGenus = true;
-            genusFilteredList = new List<int>(MasterData.game.speciesInGenus(MasterData.game.animalsGenuses[pom]));
+            genusFilteredList = new List<int>(MasterData.game.speciesInGenus(MasterData.game.animalsGenuses[genusIndex]));
         }
     }
 
