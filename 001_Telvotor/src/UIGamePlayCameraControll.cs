@@ -50,7 +50,7 @@ public class UIGamePlayCameraControll : MonoBehaviour
     }
     /// <summary>
     /// cameraType also indexes cameraModePictures, so the list needs a sprite for every mode passed
-    /// in, or line 65 throws.
+    /// in, or the sprite lookup at the end throws.
     /// </summary>
     public void ChangeCamera(int cameraType)
     {
@@ -95,7 +95,7 @@ public class UIGamePlayCameraControll : MonoBehaviour
             UIGameFishDetailsViewController.instance.HideMenu();
             if (UIFishesInSelectionViewController.instance.isShown)
             {
-                // -1 seems to mean that no list cell is followed any more.
+                // -1 means that no list cell is followed any more.
                 UIFishesInSelectionViewController.instance.ChangeFollowed(-1, true);
             }
         }
