@@ -15,8 +15,8 @@ public class UITipsViewController : UIViewController
 		{
 			if(_instance == null)
 			{
-				var prefabInstance = Resources.Load<UITipsViewController>(UIMasterGamePlay.uiPrefabsPath+prefabName);
-				_instance = Instantiate(prefabInstance, UIMasterGamePlay.instance.popupsLoadedParentTransform);
+				var prefab = Resources.Load<UITipsViewController>(UIMasterGamePlay.uiPrefabsPath+prefabName);
+				_instance = Instantiate(prefab, UIMasterGamePlay.instance.popupsLoadedParentTransform);
 				_instance.master = FindObjectOfType<UIMaster>();
 			}
 			return _instance;
