@@ -98,17 +98,17 @@ public class UIParticle : MonoBehaviour
         Invoke("DestroyMe", 3.00f + (count) * 0.015f);
     }
 
-    void GenerateHearts(int how, float size)
+    void GenerateHearts(int heartsInGroup, float size)
     {
-        groupSize = how;
+        groupSize = heartsInGroup;
 
         // Wider spread for bigger groups: the range grows by a tenth of the group size.
-        int xRandom = how / 10;
+        int xRandom = heartsInGroup / 10;
 
         int startFrom = generated;
 
 
-        for (int i = 0; i < how; i++)
+        for (int i = 0; i < heartsInGroup; i++)
         {
             int randomX = 0;
 
